@@ -346,7 +346,7 @@ public class Arrow : MonoBehaviour {
 			tk2dTileMap kTilemap = MapManager.GetInst ().m_pTileMap;
 			for(int iCount = 0; iCount < kTilemap.GetTilePrefabsListCount(); iCount++)
 			{
-				kTilemap.GetTilePrefabsListItem(iCount, out iTileX, out iTileY, out iLayer, out kInstObject);
+				kTilemap.GetTilePrefabsListItem(iCount, ref iTileX, ref iTileY, ref iLayer, ref kInstObject);
 				if(iLayer == MapManager.m_iObjLayerNum)
 				{
 					// Compares world positions in 2D only, with a radius of 1.
@@ -397,11 +397,11 @@ public class Arrow : MonoBehaviour {
 							// reversed direction.
 							if (m_eArrowType != ArrowType.Power && m_eArrowType != ArrowType.Ghost) {
 								Arrow reflectionArrow = new Arrow (pTarget, m_eArrowType);
-								pTarget.AddArrow (reflectionArrow);
+								((AUnit)pTarget).AddArrow (reflectionArrow);
 								reflectionArrow.ReflectionLaunchArrow (pTarget, m_pArrowObjList [i].m_pArrowObj.transform.localPosition, -m_pArrowObjList [i].m_kDir);
 								DestroyArrow (m_pArrowObjList [i], pTarget.gameObject, pTarget.transform.localPosition + new Vector3 (0.0f, 0.25f, -10.0f), Effect_obj.Type.ObjHit);
 							} else {
-								UnitAttack (m_pArrowObjList [i], pTarget);
+								UnitAttack (m_pArrowObjList [i], (AUnit)pTarget);
 							}
 						}
 						else
@@ -411,14 +411,14 @@ public class Arrow : MonoBehaviour {
 								// The stun buff is added before the damage.
 								pTarget.AddBuff(new Buff (pTarget, Buff.BuffType.ArrowStun));
 							}
-							UnitAttack(m_pArrowObjList[i], pTarget);
+							UnitAttack(m_pArrowObjList[i], (AUnit)pTarget);
 						}
 						// Checked after every branch; the kill is credited to this arrow's owner,
 						// which for a reflected arrow is the reflecting unit.
 						if (pTarget.GetHp () <= 0) {
 							m_pUnit.m_pGameScene.ShowArrowKillMessage (m_pUnit.m_pUser.m_strName, pTarget.m_pUser.m_strName);
 							m_pUnit.m_iKillCount++;
-							pTarget.m_iDeathCount++;
+							((AUnit)pTarget).m_iDeathCount++;
 							m_pUnit.m_pGameScene.UpdateKillDeathCount ();
 						}
 						// The first unit hit ends the whole update, so later arrows in the list
@@ -467,7 +467,7 @@ public class Arrow : MonoBehaviour {
 			m_pUnit.m_pGameScene.ShackCamera();
 		}
 		// The total includes any critical bonus.
-		m_pUnit.m_iTotalDamage += m_iPower;
+		((AUnit)m_pUnit).m_iTotalDamage += m_iPower;
 		DestroyArrow(arrowObj, pUnit.gameObject, pUnit.transform.localPosition + new Vector3(0.0f, 0.25f, -10.0f), Effect_obj.Type.UnitHit);
 	}
 

@@ -27,6 +27,25 @@ public class CharManager
 
     public bool m_isImmediatelySoulGemCollection;
 
+    /// <summary>
+    /// character.csv type values (Character.GetCharacterType(), an int): 1 sold for cash, 2 hidden
+    /// (unlocked by feats, drawn as a black silhouette), 3 bought with league points.
+    /// </summary>
+    public static class ENUM_CHAR_TYPE
+    {
+        public const int NORMAL = 1;
+        public const int HIDDEN = 2;
+        public const int LEAGUE = 3;
+    }
+
+    /// <summary>
+    /// The gacha list's name for the type drawn black when not owned: the hidden type 2.
+    /// </summary>
+    public static class ECharacterType
+    {
+        public const int PLAYABLE = 2;
+    }
+
     public class CharInfo : IReuseCellData
     {
         public int m_Index;

@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 using System.Collections.Generic;
-using System.Net.Json;
+using ChemiJson;
 using UnityEngine.Analytics;
 using System.Security.Cryptography;
 

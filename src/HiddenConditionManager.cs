@@ -71,6 +71,15 @@ public class HiddenConditionManager
 	public const int PIERROT = 14;
 	public const int FLYGIRL = 15;
 	public const int EARTHGOLEM = 16;		// 야생판에서 우드골렘 사용
+
+	/// <summary>
+	/// Named keys. Which feat counts item boxes opened is not written anywhere; DETECTIVE (8), a
+	/// feat nothing else raises, is this project's choice.
+	/// </summary>
+	public enum HiddenConditionID
+	{
+		ID_ITEMBOX_OPEN_CNT_LOOSE_GAME_OPEN = DETECTIVE,
+	}
 	
 	
 	private HiddenConditionManager()

@@ -128,7 +128,7 @@ public class ItemManager
 		// Christmas boxes draw from the same list as Active boxes.
 		List<BuffItem> kBuffList = null;
 		
-		if(eBoxType == ItemBox_obj.ItemBoxType.Normal)
+		if(eBoxType == ItemBox_obj.ItemBoxType.Buff)
 			kBuffList = m_kNBuffList;
 		else if(eBoxType == ItemBox_obj.ItemBoxType.Curse)
 			kBuffList = m_kCBuffList;

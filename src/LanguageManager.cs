@@ -277,6 +277,21 @@ public class LanguageManager
 	}
 
 	/// <summary>
+	/// Any number of arguments: argument n fills "#n", as in the overloads above.
+	/// </summary>
+	public string GetText(string strId, params object[] pArgs)
+	{
+		string strText = GetText(strId, string.Empty);
+		for (int i = 0; i < pArgs.Length; ++i)
+		{
+			string strArg = pArgs[i] == null ? string.Empty : pArgs[i].ToString();
+			if (strArg != string.Empty)
+				strText = strText.Replace("#" + (i + 1), strArg);
+		}
+		return strText;
+	}
+
+	/// <summary>
 	/// Passes no argument, so any "#1" in the text is returned unchanged.
 	/// </summary>
 	public string GetText(string strId)

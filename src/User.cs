@@ -1,8 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic; 
 using ChemiJson;
-using GameSFS;	
-using Sfs2X.Util;
 
 /// <summary>
 /// Holds one room member's state. SetUserInfo fills it from server JSON, and the score methods read
@@ -12,6 +10,8 @@ public class User
 { 
 	public string m_strUniqueId;
     public string m_strName;
+    // The id a char_charSlot shows under the character.
+    public string m_strId;
     public string m_strRoomId;
     public bool m_isReady;
     public bool m_isRandom;
@@ -122,7 +122,7 @@ public class User
     {
         // Example: rank point R with 3 kills, 2 deaths and 450 damage gives R + 600 - 100 + 450 =
         // R + 950. The result can be negative.
-        this.m_iLastRankPoint = ExpTable.GetInst().GetRankRankPoint(rank) + (((this.m_pUnit.m_iKillCount * 200) - (this.m_pUnit.m_iDeathCount * 50)) + this.m_pUnit.m_iTotalDamage);
+        this.m_iLastRankPoint = ExpTable.GetInst().GetRankRankPoint(rank) + (((this.m_pUnit.m_iKillCount * 200) - (((AUnit)this.m_pUnit).m_iDeathCount * 50)) + ((AUnit)this.m_pUnit).m_iTotalDamage);
         if (this == UserManager.GetInst().m_pMe)
         {
             // A negative result shows as 0. The raw value, even when negative, still goes into the

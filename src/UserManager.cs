@@ -9,9 +9,19 @@ using ChemiJson;
 /// </summary>
 public class UserManager 
 {
+	// The mode numbers of m_iGameMode.
+	public enum GameMode
+	{
+		SEEK = 0,
+		TEAM_SEEK = 1,
+		ARROW = 2,
+	}
+
 	public static UserManager m_pInst = null;
 	public User					m_pMe = null;
 	public int					m_iGameMode;
+	// The mode a char_charSlot shows (0 free-for-all, 1 team); only slobby_eventPanel sets it.
+	public int					m_iGameSubMode;
 	public string				m_strGameSrl;
 	public string				m_strRoomName;
 	public string				m_strMapName;

@@ -43,9 +43,9 @@ public class Warp_obj : ObjBase
                 // With more than two warps, list order decides.
                 for ( int i = 0 ; i < pTileMap.GetTilePrefabsListCount() ; ++i )
                 {
-                    int iTempX, iTempY, iTempZ;
+                    int iTempX = 0, iTempY = 0, iTempZ = 0;
                     GameObject pTempObj = null;
-                    pTileMap.GetTilePrefabsListItem(i, out iTempX, out iTempY, out iTempZ, out pTempObj);
+                    pTileMap.GetTilePrefabsListItem(i, ref iTempX, ref iTempY, ref iTempZ, ref pTempObj);
 
                     if (iTempZ != MapManager.m_iObjLayerNum || pTempObj == null || pTempObj == gameObject)
                     { }

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System.Net.Json;
+using ChemiJson;
 
 public class WebOkPanel : MonoBehaviour {
 	private GameObject m_pNowScene;

@@ -38,7 +38,7 @@ using System.Collections.Generic;
 				m_pCharImg.GetComponent<UISprite>().color = new Color(1.0f, 1.0f, 1.0f);
 			else
 			{
-				if(csi.m_iCharType == (int)CharInfo.CHARACTER_TYPE.STORY) // 스토리캐릭터일 때만
+				if(csi.m_iCharType == CharManager.ENUM_CHAR_TYPE.HIDDEN) // 스토리캐릭터일 때만
 					m_pCharImg.GetComponent<UISprite>().color = new Color(0.0f, 0.0f, 0.0f);
 				else
 					m_pCharImg.GetComponent<UISprite>().color = new Color(0.2f, 0.2f, 0.2f);
@@ -134,7 +134,7 @@ using System.Collections.Generic;
 							m_pCollectionList.transform.GetChild(i).Find("Img").GetComponent<UISprite>().color = new Color(1.0f, 1.0f, 1.0f);
 						else
 						{
-							if(CharManager.GetInst().GetCharInfo(cci.m_lConditionList[i].m_iRefId).GetCharacterType() == (int)CharInfo.CHARACTER_TYPE.STORY) // 스토리캐릭터일 때만
+							if(CharManager.GetInst().GetCharInfo(cci.m_lConditionList[i].m_iRefId).GetCharacterType() == CharManager.ENUM_CHAR_TYPE.HIDDEN) // 스토리캐릭터일 때만
 								m_pCollectionList.transform.GetChild(i).Find("Img").GetComponent<UISprite>().color = new Color(0.0f, 0.0f, 0.0f);
 							else
 								m_pCollectionList.transform.GetChild(i).Find("Img").GetComponent<UISprite>().color = new Color(0.2f, 0.2f, 0.2f);
@@ -231,13 +231,13 @@ using System.Collections.Generic;
 
 				// Pattern modes are checked first, so a skill that also has ARROW_GAME is labelled
 				// as pattern-only.
-				if(SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetMode().Contains((int)Skill.SKILL_MODE.PATTERN_GAME)
-				|| SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetMode().Contains((int)Skill.SKILL_MODE.PATTERN_GAME_IMPOSSIBLE))
+				if(SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetMode().Contains((int)E_GAME_MODE.MODE_FFA)
+				|| SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetMode().Contains((int)E_GAME_MODE.MODE_TEAM))
 				{
 					m_pReward.transform.Find("Skill").Find("Mode").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("GAMEMODE_1") + LanguageManager.GetInst().GetText("ONLY");
 					m_pReward.transform.Find("Skill").Find("Mode").GetComponent<UILabel>().color = new Color(0.8f, 0.0f, 0.0f);
 				}
-				else if(SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetMode().Contains((int)Skill.SKILL_MODE.ARROW_GAME))
+				else if(SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetMode().Contains((int)E_GAME_MODE.MODE_ARROW))
 				{
 					m_pReward.transform.Find("Skill").Find("Mode").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("ARROW_GAME") + LanguageManager.GetInst().GetText("ONLY");
 					m_pReward.transform.Find("Skill").Find("Mode").GetComponent<UILabel>().color = new Color(0.0f, 0.0f, 0.8f);
@@ -373,7 +373,7 @@ using System.Collections.Generic;
 				{
 					// Characters count 1 each. Soul gem and ad conditions count by their goal
 					// m_iRef.
-					if(CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iType == (int)CollectionManager.CONDITION_TYPE.CHARACTER)
+					if(CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iType == 1)
 					{
 						fMaxCount += 1;
 						if(CharManager.GetInst().IsExistCharacter(CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iRefId))
@@ -381,7 +381,7 @@ using System.Collections.Generic;
 							fCurCount += 1;
 						}
 					}
-					else if(CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iType == (int)CollectionManager.CONDITION_TYPE.CHARACTER_SOULGEM)
+					else if(CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iType == 2)
 					{
 						fMaxCount += CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iRef;
 						if(CharManager.GetInst().IsExistCharacter(CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iRefId))
@@ -399,7 +399,7 @@ using System.Collections.Generic;
 							}
 						}
 					}
-					else if(CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iType == (int)CollectionManager.CONDITION_TYPE.AD_SHOW)
+					else if(CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iType == 3)
 					{
 						fMaxCount += CollectionManager.GetInst().GetCollectionList()[i].m_lConditionList[j].m_iRef;
 						// Ad points are capped at the goal in the same way, so one condition can

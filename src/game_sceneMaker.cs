@@ -197,8 +197,8 @@ public class game_sceneMaker : MonoBehaviour
 		MapManager.GetInst().m_pMapInst = Instantiate (MapManager.GetInst().m_pMap, Vector3.zero, Quaternion.identity) as GameObject;
 		MapManager.GetInst().m_pTileMap = MapManager.GetInst().m_pMapInst.GetComponent<tk2dTileMap>();
 		
-		int nX, nY;
-		int layer;
+		int nX = 0, nY = 0;
+		int layer = 0;
 		GameObject underlyingGameObject = null;
 		
 		
@@ -207,7 +207,7 @@ public class game_sceneMaker : MonoBehaviour
 		// from this list.
 		for (int i = 0; i < pMap.GetTilePrefabsListCount(); i++)
 		{
-			pMap.GetTilePrefabsListItem( i, out nX, out nY, out layer, out underlyingGameObject );
+			pMap.GetTilePrefabsListItem( i, ref nX, ref nY, ref layer, ref underlyingGameObject );
 			
 			if (underlyingGameObject.GetComponent<ArrowBox_obj>() != null)
 			{
@@ -2006,15 +2006,15 @@ public class game_sceneMaker : MonoBehaviour
 	
 	public void MapObjectTimeStamp (float fDeldu)
 	{
-		int nX, nY;
-		int layer;
+		int nX = 0, nY = 0;
+		int layer = 0;
 		GameObject underlyingGameObject = null;
 		
 		
 		tk2dTileMap pMap = MapManager.GetInst().m_pTileMap;
 		for (int i = 0; i < pMap.GetTilePrefabsListCount(); i++)
 		{
-			pMap.GetTilePrefabsListItem( i, out nX, out nY, out layer, out underlyingGameObject );
+			pMap.GetTilePrefabsListItem( i, ref nX, ref nY, ref layer, ref underlyingGameObject );
 			
 			if ( layer == MapManager.m_iObjLayerNum )
 			{

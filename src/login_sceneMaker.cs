@@ -661,7 +661,7 @@ public class login_sceneMaker : MonoBehaviour
 	private void GetServerIp()
 	{
 		// 서버 아이디, 포트 체크 리퀘스트
-		PlayerManager.GetInst().m_strServerIp = "http://game-api.example:10080";
+		PlayerManager.GetInst().m_strServerIp = System.Environment.GetEnvironmentVariable("GAME_API_URL") ?? "http://game-api.example:10080";
 		WebRequestCheckClientCsvPack();
 	}
 

@@ -154,13 +154,13 @@ public static class GoogleAdmobScript
 }
 
 
-public class TnkEventHandler : TnkAd.EventHandler
+public class MyTnkHandler : TnkAd.EventHandler
 {
 	public GameObject	m_pExitPanel;
 	public GameObject	m_pLoadingPanel;
 	public GameObject	m_pOkPanel;
 
-	public bool			m_isTnkAdLoading = false;
+	public bool			m_isShow = false;
 
 	public override void onClose(int type)
 	{
@@ -181,13 +181,13 @@ public class TnkEventHandler : TnkAd.EventHandler
 
 	public override void onFailure(int errCode)
 	{
-		m_isTnkAdLoading = false;
+		m_isShow = false;
 		TnkAd.Plugin.Instance.prepareInterstitialAd("on_app_exit", "tnkEventHandler");
 	}
 
 	public override void onLoad()
 	{
-		m_isTnkAdLoading = true;
+		m_isShow = true;
 	}
 
 	public override void onShow()

@@ -205,7 +205,7 @@ public partial class slobby_sceneMaker : MonoBehaviour {
 			m_isGoogleAdmobShow=false;
 		}
 		// 로컬에 보상 정보 반영
-		Analytics.Analytics.CustomEvent("BoostScore", new Dictionary<string, object>
+		UnityEngine.Analytics.Analytics.CustomEvent("BoostScore", new Dictionary<string, object>
 		{
 			{ "actType", "actType:" + m_iBoostScoreActType.ToString() }
 		});

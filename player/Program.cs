@@ -1,0 +1,146 @@
+// The start: does Unity's part and no more. It registers the scenes, loads Login, runs the frames at 30 a second
+// and takes typed commands, one a line, from the terminal or from the file given as argument.
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using UnityEngine.Internal;
+
+static class Program
+{
+	// what the assets would tell: the row component that a list's cell prefab carries (placeholder name -> components),
+	// and the type of an asset that the scripts load without naming its type
+	static readonly Dictionary<string, Type[]> s_assets = new Dictionary<string, Type[]>
+	{
+		{ "NanumGothicExtraBold", new[] { typeof(Font) } },
+	};
+
+	static void Main(string[] args)
+	{
+		foreach (var kv in s_assets) Placeholder.Components[kv.Key] = kv.Value;
+		AddScene("Login", typeof(login_sceneMaker));
+		AddScene("SLobby", typeof(slobby_sceneMaker));
+		AddScene("SReady", typeof(sready_sceneMaker));
+		AddScene("Game", typeof(game_sceneMaker));
+		AddScene("Char", typeof(char_sceneMaker));
+		AddScene("Shop", typeof(shop_sceneMaker));
+		AddScene("Pet", typeof(pet_sceneMaker));
+		AddScene("PetList", Type.GetType("petlist_sceneMaker, Assembly-CSharp"));
+		AddScene("Market", typeof(market_sceneMaker));
+
+		var commands = new BlockingCollection<string>();
+		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
+		new Thread(() =>
+		{
+			string line;
+			while ((line = input.ReadLine()) != null) commands.Add(line);
+			commands.Add("quit");
+		}) { IsBackground = true }.Start();
+
+		Engine.LoadLevel("Login");
+		Stopwatch clock = Stopwatch.StartNew();
+		double resumeAt = 0;
+		for (long frame = 1; !Engine.QuitRequested; frame++)
+		{
+			Engine.Step();
+			int ms = (int)(frame * 1000 / Engine.FrameRate - clock.ElapsedMilliseconds);
+			if (ms > 0) Thread.Sleep(ms);
+			while (clock.Elapsed.TotalSeconds >= resumeAt && !Engine.QuitRequested && commands.TryTake(out string line))
+			{
+				try { resumeAt = Math.Max(resumeAt, clock.Elapsed.TotalSeconds + Execute(line)); }
+				catch (Exception e) { Console.WriteLine("! " + e.Message); }
+			}
+		}
+	}
+
+	static void AddScene(string name, Type maker) => Engine.AddScene(name, () =>
+	{
+		Engine.MakePlaceholder("UI Root", null);
+		GameObject go = Engine.MakePlaceholder("SceneMaker", null);
+		if (maker != null) go.AddComponent(maker);
+	});
+
+	// runs one command; returns the seconds to wait before the next one
+	static float Execute(string line)
+	{
+		List<string> w = Split(line);
+		if (w.Count == 0 || w[0].StartsWith("#")) return 0;
+		switch (w[0])
+		{
+			case "send":
+				Need(w, 3).SendMessage(w[2], w.Count > 3 ? string.Join(" ", w.GetRange(3, w.Count - 3)) : null);
+				break;
+			case "input":
+				Need(w, 2).GetComponent<UIInput>().value = w.Count > 2 ? string.Join(" ", w.GetRange(2, w.Count - 2)) : "";
+				break;
+			case "key":
+				Engine.PressKey(Enum.Parse<KeyCode>(w[1], true));
+				break;
+			case "joystick":
+				foreach (CNJoystick j in UnityEngine.Object.FindObjectsOfType<CNJoystick>()) j.SetDirection(float.Parse(w[1]), float.Parse(w[2]));
+				break;
+			case "wait":
+				return float.Parse(w[1]);
+			case "show":
+				var sb = new StringBuilder();
+				if (w.Count > 1) Show(Need(w, 2).transform, 0, sb);
+				else foreach (GameObject r in Engine.Roots()) if (r.activeSelf) Show(r.transform, 0, sb);
+				Console.Write(sb);
+				break;
+			case "quit":
+				Engine.Quit();
+				break;
+			default:
+				Console.WriteLine("! unknown command: " + w[0]);
+				break;
+		}
+		return 0;
+	}
+
+	static void Show(Transform t, int depth, StringBuilder sb)
+	{
+		sb.Append(' ', depth * 2).Append(t.name);
+		foreach (UILabel l in t.GetComponents<UILabel>()) sb.Append("  \"").Append(l.text).Append('"');
+		foreach (UISprite s in t.GetComponents<UISprite>()) sb.Append("  [").Append(s.spriteName).Append(']');
+		sb.AppendLine();
+		for (int i = 0; i < t.childCount; i++)
+			if (t.GetChild(i).gameObject.activeSelf) Show(t.GetChild(i), depth + 1, sb);
+	}
+
+	// the object at a path of names from a root (active ones first); never makes a placeholder
+	static GameObject Need(List<string> w, int count)
+	{
+		if (w.Count < count) throw new ArgumentException("usage: " + w[0] + " <object path> ...");
+		string[] parts = w[1].Trim('/').Split('/');
+		List<Transform> level = new List<Transform>(Array.ConvertAll(Engine.Roots(), r => r.transform));
+		Transform found = null;
+		foreach (string part in parts)
+		{
+			found = level.Find(t => t.name == part && t.gameObject.activeSelf) ?? level.Find(t => t.name == part);
+			if (found == null) throw new ArgumentException("no object " + w[1]);
+			level.Clear();
+			for (int i = 0; i < found.childCount; i++) level.Add(found.GetChild(i));
+		}
+		return found.gameObject;
+	}
+
+	// words split at spaces; "double quotes" keep a name with spaces together
+	static List<string> Split(string line)
+	{
+		var words = new List<string>();
+		var cur = new StringBuilder();
+		bool quoted = false, any = false;
+		foreach (char c in line.Trim())
+		{
+			if (c == '"') { quoted = !quoted; any = true; }
+			else if (c == ' ' && !quoted) { if (any) words.Add(cur.ToString()); cur.Clear(); any = false; }
+			else { cur.Append(c); any = true; }
+		}
+		if (any) words.Add(cur.ToString());
+		return words;
+	}
+}

@@ -10,28 +10,30 @@ using System.Threading;
 using UnityEngine;
 using UnityEngine.Internal;
 
-static class Program
+public static class Program
 {
-	// what the assets would tell: the row component that a list's cell prefab carries (placeholder name -> components),
-	// and the type of an asset that the scripts load without naming its type
+	// what the assets would tell (UnityEngine.Placeholder.Components): the row component that a list's cell prefab
+	// carries, the elements of the scenes' arrays, and the type of an asset that the scripts load without naming it
 	static readonly Dictionary<string, Type[]> s_assets = new Dictionary<string, Type[]>
 	{
 		{ "NanumGothicExtraBold", new[] { typeof(Font) } },
+		{ "m_pCharStatusList", new[] { typeof(UILabel), typeof(UILabel), typeof(UILabel), typeof(UILabel) } },
+		{ "m_pCharHPList", new[] { typeof(UIProgressBar), typeof(UIProgressBar), typeof(UIProgressBar), typeof(UIProgressBar) } },
+		{ "char_scrollView", new[] { typeof(char_charContent) } },
+		{ "char_collectionScrollView", new[] { typeof(char_collectionContent) } },
+		{ "slobby_ladderUserScrollView", new[] { typeof(slobby_ladderUserContent) } },
+		{ "slobby_seasonSelectScrollView", new[] { typeof(slobby_seasonSelectContent) } },
+		{ "slobby_seasonUserScrollView", new[] { typeof(slobby_seasonUserContent) } },
+		{ "slobby_seasonRecordUserScrollView", new[] { typeof(slobby_seasonRecordUserContent) } },
+		{ "slobby_seasonGameModeScrollView", new[] { typeof(slobby_seasonGameModeContent) } },
+		{ "slobby_gachaCharScrollView", new[] { typeof(slobby_gachaCharContent) } },
+		{ "slobby_gachaCharInfoScrollView", new[] { typeof(slobby_gachaCharInfoContent) } },
+		{ "slobby_friendScrollView", new[] { typeof(slobby_friendContent) } },
 	};
 
 	static void Main(string[] args)
 	{
-		foreach (var kv in s_assets) Placeholder.Components[kv.Key] = kv.Value;
-		AddScene("Login", typeof(login_sceneMaker));
-		AddScene("SLobby", typeof(slobby_sceneMaker));
-		AddScene("SReady", typeof(sready_sceneMaker));
-		AddScene("Game", typeof(game_sceneMaker));
-		AddScene("Char", typeof(char_sceneMaker));
-		AddScene("Shop", typeof(shop_sceneMaker));
-		AddScene("Pet", typeof(pet_sceneMaker));
-		AddScene("PetList", Type.GetType("petlist_sceneMaker, Assembly-CSharp"));
-		AddScene("Market", typeof(market_sceneMaker));
-
+		Setup();
 		var commands = new BlockingCollection<string>();
 		TextReader input = args.Length > 0 ? File.OpenText(args[0]) : Console.In;
 		new Thread(() =>
@@ -57,6 +59,21 @@ static class Program
 		}
 	}
 
+	// the scene table and the assets table, as the project's build settings would hold them
+	public static void Setup()
+	{
+		foreach (var kv in s_assets) Placeholder.Components[kv.Key] = kv.Value;
+		AddScene("Login", typeof(login_sceneMaker));
+		AddScene("SLobby", typeof(slobby_sceneMaker));
+		AddScene("SReady", typeof(sready_sceneMaker));
+		AddScene("Game", typeof(game_sceneMaker));
+		AddScene("Char", typeof(char_sceneMaker));
+		AddScene("Shop", typeof(shop_sceneMaker));
+		AddScene("Pet", typeof(pet_sceneMaker));
+		AddScene("PetList", typeof(petlist_sceneMaker));
+		AddScene("Market", typeof(market_sceneMaker));
+	}
+
 	static void AddScene(string name, Type maker) => Engine.AddScene(name, () =>
 	{
 		Engine.MakePlaceholder("UI Root", null);
@@ -65,7 +82,7 @@ static class Program
 	});
 
 	// runs one command; returns the seconds to wait before the next one
-	static float Execute(string line)
+	public static float Execute(string line)
 	{
 		List<string> w = Split(line);
 		if (w.Count == 0 || w[0].StartsWith("#")) return 0;

@@ -42,12 +42,9 @@ public class SkillManager
 	{
 		iSkillId = 0;
 		User pUser = pUnit.m_pUser;
-		if( pUser == null ) return false;
 		List<SkillOwn> kOwnList = new List<SkillOwn>();
-		if( pUser.m_pCharInfo != null ){
-			foreach( CharacterOwn.SkillSlot kSlot in pUser.m_pCharInfo.GetSkillSlotList() ){
-				if( kSlot.m_pSkill != null ) kOwnList.Add( kSlot.m_pSkill );
-			}
+		foreach( CharacterOwn.SkillSlot kSlot in pUser.m_pCharInfo.GetSkillSlotList() ){
+			if( kSlot.m_pSkill != null ) kOwnList.Add( kSlot.m_pSkill );
 		}
 		if( pUser.m_pPetInfo != null && pUser.m_pPetInfo.m_pSkill != null ) kOwnList.Add( pUser.m_pPetInfo.m_pSkill );
 
@@ -59,10 +56,6 @@ public class SkillManager
 			pOwn.m_iNowConditionCheckCount = 0;
 			pOwn.m_iNowActionCount--;
 			iSkillId = pSkill.GetId();
-			if( pUser == UserManager.GetInst().m_pMe && pUnit.m_pGameScene != null ){
-				if( pUser.m_pPetInfo != null && pOwn == pUser.m_pPetInfo.m_pSkill ) pUnit.m_pGameScene.PetSkillOn( pUser.m_pPetInfo.GetPet() );
-				else pUnit.m_pGameScene.ShowCharacterSkillMessage( pUnit, iSkillId );
-			}
 			return true;
 		}
 		return false;

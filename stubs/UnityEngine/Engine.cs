@@ -8,8 +8,9 @@ using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
-	// components that a placeholder named N carries (filled by the start: e.g. the row component of a list's cell prefab);
-	// a non-component type there is the type of the asset that Resources.Load(path) without a type gives for a path ending in N
+	// what the assets would tell (filled by the start): the components that a placeholder named N carries (e.g. the row
+	// component of a list's cell prefab); for a null array or list field named N, its elements' types; for
+	// Resources.Load(path) without a type, a non-component type is the type of the asset at a path ending in N
 	public static class Placeholder
 	{
 		public static Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>();
@@ -91,7 +92,7 @@ namespace UnityEngine.Internal
 				foreach (Component c in go.m_components) c.m_bDestroyed = true;
 			}
 			Objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroys.Clear();
-			s_pending.Clear(); s_iBatch = 0; s_strNextScene = null; Errors.Clear(); QuitRequested = false;
+			s_pending.Clear(); s_iBatch = 0; s_strNextScene = Application.loadedLevelName = null; Errors.Clear(); QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
 			Resources.s_cache.Clear();
@@ -352,7 +353,8 @@ namespace UnityEngine.Internal
 						yield return f;
 		}
 
-		// null serialized Object fields become placeholders named after the field (two levels deep at most)
+		// null serialized Object fields become placeholders named after the field (two levels deep at most);
+		// an array's elements each sit in a slot of their own
 		static void Fill(Component c)
 		{
 			if (c.GetType().Assembly == typeof(Engine).Assembly || s_iFillDepth >= 2) return;
@@ -367,14 +369,17 @@ namespace UnityEngine.Internal
 					if (typeof(Object).IsAssignableFrom(ft)) { if (v == null) f.SetValue(c, MakeFor(ft, f.Name, c.transform)); }
 					else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
 					{
-						Array a = (Array)v ?? Array.CreateInstance(ft.GetElementType(), 0);
-						for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(MakeFor(ft.GetElementType(), f.Name + i, c.transform), i);
+						Placeholder.Components.TryGetValue(f.Name, out Type[] ts);
+						Array a = (Array)v ?? Array.CreateInstance(ft.GetElementType(), ts?.Length ?? 0);
+						for (int i = 0; i < a.Length; i++) if (a.GetValue(i) == null) a.SetValue(MakeFor(v == null ? ts[i] : ft.GetElementType(), f.Name, MakePlaceholder(f.Name + i, c.transform).transform), i);
 						f.SetValue(c, a);
 					}
 					else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && typeof(Object).IsAssignableFrom(ft.GetGenericArguments()[0]))
 					{
+						Placeholder.Components.TryGetValue(f.Name, out Type[] ts);
 						IList l = (IList)v ?? (IList)Activator.CreateInstance(ft);
-						for (int i = 0; i < l.Count; i++) if (l[i] == null) l[i] = MakeFor(ft.GetGenericArguments()[0], f.Name + i, c.transform);
+						if (v == null && ts != null) foreach (Type t in ts) l.Add(null);
+						for (int i = 0; i < l.Count; i++) if (l[i] == null) l[i] = MakeFor(v == null ? ts[i] : ft.GetGenericArguments()[0], f.Name, MakePlaceholder(f.Name + i, c.transform).transform);
 						f.SetValue(c, l);
 					}
 				}
@@ -432,7 +437,7 @@ namespace UnityEngine.Internal
 		{
 			ParameterInfo[] ps = m.GetParameters();
 			if (value is string str && ps.Length == 1 && (ps[0].ParameterType.IsPrimitive || ps[0].ParameterType.IsEnum))
-				value = ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, str) : Convert.ChangeType(str, ps[0].ParameterType);
+				value = ps[0].ParameterType.IsEnum ? Enum.Parse(ps[0].ParameterType, str) : Convert.ChangeType(str, ps[0].ParameterType, System.Globalization.CultureInfo.InvariantCulture);
 			object[] args = ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
 			try { return m.Invoke(mb, args); }
 			catch (TargetInvocationException e) { Report(e.InnerException); return null; }

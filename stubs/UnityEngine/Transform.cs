@@ -37,7 +37,12 @@ namespace UnityEngine
 		static float Div(float a, float b) => b == 0 ? 0 : a / b;
 		public Transform root { get { Transform t = this; while (t.m_parent != null) t = t.m_parent; return t; } }
 		public int childCount => m_children.Count;
-		public Transform GetChild(int index) => m_children[index];
+		// under a placeholder, missing children up to the index become placeholders too
+		public Transform GetChild(int index)
+		{
+			while (gameObject.m_bPlaceholder && m_children.Count <= index) Engine.MakePlaceholder("Child" + m_children.Count, this);
+			return m_children[index];
+		}
 		public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
 
 		// a relative path of child names; under a placeholder a missing child becomes a placeholder

@@ -29,6 +29,29 @@ public static class Program
 		{ "slobby_gachaCharScrollView", new[] { typeof(slobby_gachaCharContent) } },
 		{ "slobby_gachaCharInfoScrollView", new[] { typeof(slobby_gachaCharInfoContent) } },
 		{ "slobby_friendScrollView", new[] { typeof(slobby_friendContent) } },
+		{ "m_pTopBarPrafeb", new[] { typeof(slobby_messageboardPaenl) } },
+		{ "m_pTopBar", new[] { typeof(slobby_messageboardPaenl) } },
+	};
+
+	// the names of the objects that these fields hold, where the scripts find them by name (Placeholder.Names)
+	static readonly Dictionary<string, string> s_names = new Dictionary<string, string>
+	{
+		{ "m_pTopBarPrafeb", "TopBar1" }, { "m_pTopBar", "TopBar1" }, { "m_pAllMessageBoardList", "AllMessageBoardPanel" },
+		{ "m_pFriendsPanel", "FriendsPanel" }, { "m_pInputFriendNickPanel", "FriendIdInputPanel" },
+		{ "m_pInputMyMessagePanel", "MyMessageInputPanel" }, { "m_pGiftPanel", "GiftPanel" },
+	};
+
+	// the panels, popups and one-shot effects that the scenes and prefabs hold inactive until the scripts show them
+	static readonly string[] s_hidden =
+	{
+		"m_pInputBg", "m_pLoginTypePanel", "m_pPermissionPanel", "m_pImageNoticePanel", "m_pGuestLoginWarningPanel",
+		"m_pGoldBoxPanel", "m_pCharUnlockPanel", "m_pPetUnlockPanel", "m_pAdRewardAni", "m_pOptionPanel", "m_pStatisticsPanel",
+		"m_pLanguagePanel", "m_pCouponPanel", "m_pStatisticsSelPanel", "m_pNickInputPanel", "m_pScoreBoostPanel", "m_pSelectModePanel",
+		"m_pInputRoomIdPanel", "m_pCreditsPanel", "m_pEventQuestPanel", "m_pGiftPanel", "m_pFriendsPanel", "m_pMappingPanel",
+		"m_pAttendacneCheckPanel", "m_pNewAttendanceCheckPanel", "m_pRecommendInputPanel", "m_pAdmobLoadinPanel", "m_pTutorialPanel",
+		"m_pSoulGemSelectPanel", "m_pSeasonPanel", "m_pLadderPanel", "m_pSeasonRecordPanel", "m_pSeasonUserInfoPanel",
+		"m_pSeasonRankInfoPanel", "m_pLadderGameResultPanel", "m_pGoogleLeaderBoardBtn", "m_pGoogleQuestBtn", "m_pPetRecommend",
+		"m_pCharRecommend", "m_pGoldAniLabel", "m_pLeaguePointAniLabel", "m_pTicketLabel", "AllMessageBoardPanel",
 	};
 
 	static void Main(string[] args)
@@ -63,6 +86,8 @@ public static class Program
 	public static void Setup()
 	{
 		foreach (var kv in s_assets) Placeholder.Components[kv.Key] = kv.Value;
+		Placeholder.Hidden.UnionWith(s_hidden);
+		foreach (var kv in s_names) Placeholder.Names[kv.Key] = kv.Value;
 		AddScene("Login", typeof(login_sceneMaker));
 		AddScene("SLobby", typeof(slobby_sceneMaker));
 		AddScene("SReady", typeof(sready_sceneMaker));
@@ -128,7 +153,7 @@ public static class Program
 			if (t.GetChild(i).gameObject.activeSelf) Show(t.GetChild(i), depth + 1, sb);
 	}
 
-	// the object at a path of names from a root (active ones first); never makes a placeholder
+	// the object at a path of names from a root (active ones first; name#n: the n-th so named, from 0); never makes a placeholder
 	static GameObject Need(List<string> w, int count)
 	{
 		if (w.Count < count) throw new ArgumentException("usage: " + w[0] + " <object path> ...");
@@ -137,7 +162,9 @@ public static class Program
 		Transform found = null;
 		foreach (string part in parts)
 		{
-			found = level.Find(t => t.name == part && t.gameObject.activeSelf) ?? level.Find(t => t.name == part);
+			string[] nk = part.Split('#');
+			List<Transform> same = level.FindAll(t => t.name == nk[0]);
+			found = nk.Length > 1 ? same[int.Parse(nk[1])] : same.Find(t => t.gameObject.activeSelf) ?? same.Find(t => true);
 			if (found == null) throw new ArgumentException("no object " + w[1]);
 			level.Clear();
 			for (int i = 0; i < found.childCount; i++) level.Add(found.GetChild(i));

@@ -155,15 +155,16 @@ public abstract class Unit : MonoBehaviour
 	}
 
 	/// <summary>
-	/// The simulation step (0.1 s): the local player predicts its move from the joystick, once a
-	/// second SecondUpdate runs, moving breaks camouflage, and HP at 0 ends the unit.
+	/// The simulation step (0.1 s): the local player predicts its move from the joystick (a locked
+	/// unit doesn't move but still aims), once a second SecondUpdate runs, moving breaks
+	/// camouflage, and HP at 0 ends the unit.
 	/// </summary>
 	public void TimeStamp(float fDeldu)
 	{
 		if (this == m_pGameScene.m_pMe)
 		{
 			_TempKeyController();
-			Vector3 kDir = m_bLockMoving ? Vector3.zero : m_kJoyStickVec;
+			Vector3 kDir = m_kJoyStickVec;
 			if (m_isCtrlReverse)
 				kDir = -kDir;
 			RecvSingleData(m_kTargetPos, kDir, kDir != Vector3.zero ? kDir.normalized : m_kOldJoyStickVec, (int)(fDeldu * 1000));

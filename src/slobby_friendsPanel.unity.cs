@@ -277,8 +277,7 @@ public class slobby_friendsPanel : MonoBehaviour {
     }
     public void WebRequestGetFriendsListComplete()
     {
-        // After the list is fetched, this opens tab 3, the referral tab, rather than tab 1.
-        m_iNowTap = 3;
+        m_iNowTap = 1;
         RefreshFriendsList(m_iNowTap);
     }
     public void WebRequestGetFriendsListError(int failType)

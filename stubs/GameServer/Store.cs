@@ -123,7 +123,7 @@ namespace GameServer
 			const string abc = "ABCDEFGHJKLMNPQRSTUVWXYZ23456789";
 			while (true)
 			{
-				string c = new string(Enumerable.Range(0, 6).Select(i => abc[Rand.Next(abc.Length)]).ToArray());
+				string c = new string(Enumerable.Range(0, 8).Select(i => abc[Rand.Next(abc.Length)]).ToArray());
 				if (!Users.Any(u => u.Code == c)) return c;
 			}
 		}

@@ -228,7 +228,7 @@ namespace GameServer
 			S.Requests.Remove(q);
 			S.Requests.RemoveAll(x => x[0] == me.Srl && x[1] == t.Srl);
 			S.Friendships.Add(new[] { S.NextSrl++, t.Srl, me.Srl });
-			return new JsonObject();
+			return Badges(me, new JsonObject());
 		}
 
 		JsonObject FriendCancel(Req r)
@@ -236,7 +236,7 @@ namespace GameServer
 			// one path cancels a sent request and refuses a received one
 			int other = r.Int("userSrl");
 			S.Requests.RemoveAll(q => (q[0] == r.U.Srl && q[1] == other) || (q[0] == other && q[1] == r.U.Srl));
-			return new JsonObject();
+			return Badges(r.U, new JsonObject());
 		}
 
 		JsonObject Recommend(Req r)
@@ -297,11 +297,11 @@ namespace GameServer
 			JsonObject reward;
 			if (g.Type == 10)
 			{
-				// soul gem choice: {"<charCsvId>": count}, as many as the coupon holds
+				// soul gem choice: {"<charCsvId>": count}, MAX_SOULGEM_SELECT_COUNT in all as the client picks them
 				var args = r["rewardArgs"] as JsonObject;
 				if (args == null) throw new Fail(2);
 				var pick = args.Select(a => new KeyValuePair<int, int>(int.Parse(a.Key), int.Parse(a.Value.ToString()))).ToList();
-				if (pick.Sum(p => p.Value) != Math.Max(1, g.Ref) || pick.Any(p => !r.U.Chars.ContainsKey(p.Key))) throw new Fail(3);
+				if (pick.Sum(p => p.Value) != C.Const("MAX_SOULGEM_SELECT_COUNT", 5) || pick.Any(p => !r.U.Chars.ContainsKey(p.Key))) throw new Fail(3);
 				foreach (var p in pick) for (int i = 0; i < p.Value; i++) S.AddSoul(r.U, p.Key);
 				reward = new JsonObject { ["type"] = 10, ["refId"] = g.RefId, ["ref"] = g.Ref };
 			}

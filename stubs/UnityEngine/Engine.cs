@@ -14,6 +14,10 @@ namespace UnityEngine
 	public static class Placeholder
 	{
 		public static Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>();
+		// the placeholders named N that the scene or prefab holds inactive until the scripts show them (panels, popups)
+		public static HashSet<string> Hidden = new HashSet<string>();
+		// the name of the object that a field named N holds, where the scripts find it by name (e.g. "FriendsPanel")
+		public static Dictionary<string, string> Names = new Dictionary<string, string>();
 	}
 }
 
@@ -129,7 +133,8 @@ namespace UnityEngine.Internal
 			GameObject go = null;
 			Batch(() =>
 			{
-				go = new GameObject(name) { m_bPlaceholder = true, m_bAsset = asset };
+				string shown = Placeholder.Names.TryGetValue(name, out string n) ? n : name;
+				go = new GameObject(shown) { m_bPlaceholder = true, m_bAsset = asset, m_bActive = !Placeholder.Hidden.Contains(name) && !Placeholder.Hidden.Contains(shown) };
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (Placeholder.Components.TryGetValue(name, out Type[] types))
 					foreach (Type t in types) if (typeof(Component).IsAssignableFrom(t) && go.GetComponents(t, false, true).Count == 0) go.AddComponent(t);

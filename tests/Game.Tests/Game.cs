@@ -31,6 +31,24 @@ public static class Game
 		return dataDir;
 	}
 
+	// a new player who has done the tutorial on this device, registered under the name and standing in the lobby
+	public static string Lobby(string name)
+	{
+		string dir = Start();
+		PlayerPrefs.SetInt("tutorial", 1);
+		Until(() => Active("SceneMaker/m_pInputBg"), 20, "the nickname panel");
+		Run("input SceneMaker/m_pIdInput " + name, "send SceneMaker RegistUser");
+		Until(() => Scene<login_sceneMaker>().m_pProgressStateLabel.GetComponent<UILabel>().text.Trim('.') != "", 20, "touch to start");
+		Run("send SceneMaker NextSceneGo");
+		Until(() =>
+		{
+			if (Application.loadedLevelName == "Login" && Active("SceneMaker/m_pImageNoticePanel")) Run("send SceneMaker OnImageNoticePanelOkBtn");
+			return Application.loadedLevelName == "SLobby";
+		}, 20, "the lobby");
+		Frames(2);
+		return dir;
+	}
+
 	static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;
 
 	// typed commands as the start takes them; `wait` steps the frames

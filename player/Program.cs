@@ -5,6 +5,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using System.Text;
 using System.Threading;
 using UnityEngine;
@@ -17,6 +18,7 @@ public static class Program
 	static readonly Dictionary<string, Type[]> s_assets = new Dictionary<string, Type[]>
 	{
 		{ "NanumGothicExtraBold", new[] { typeof(Font) } },
+		{ "Child1", new[] { typeof(BoxCollider2D) } }, // the arrow prefab's hit box (Arrow.UpdateArrow: GetChild(1))
 		{ "m_pCharStatusList", new[] { typeof(UILabel), typeof(UILabel), typeof(UILabel), typeof(UILabel) } },
 		{ "m_pCharHPList", new[] { typeof(UIProgressBar), typeof(UIProgressBar), typeof(UIProgressBar), typeof(UIProgressBar) } },
 		{ "char_scrollView", new[] { typeof(char_charContent) } },
@@ -29,8 +31,7 @@ public static class Program
 		{ "slobby_gachaCharScrollView", new[] { typeof(slobby_gachaCharContent) } },
 		{ "slobby_gachaCharInfoScrollView", new[] { typeof(slobby_gachaCharInfoContent) } },
 		{ "slobby_friendScrollView", new[] { typeof(slobby_friendContent) } },
-		{ "m_pTopBarPrafeb", new[] { typeof(slobby_messageboardPaenl) } },
-		{ "m_pTopBar", new[] { typeof(slobby_messageboardPaenl) } },
+		{ "m_pItemUseBtn", new[] { typeof(game_itemUseBtn) } },
 	};
 
 	// the names of the objects that these fields hold, where the scripts find them by name (Placeholder.Names)
@@ -39,7 +40,14 @@ public static class Program
 		{ "m_pTopBarPrafeb", "TopBar1" }, { "m_pTopBar", "TopBar1" }, { "m_pAllMessageBoardList", "AllMessageBoardPanel" },
 		{ "m_pFriendsPanel", "FriendsPanel" }, { "m_pInputFriendNickPanel", "FriendIdInputPanel" },
 		{ "m_pInputMyMessagePanel", "MyMessageInputPanel" }, { "m_pGiftPanel", "GiftPanel" },
+		{ "slobby_sceneMaker.m_pIdInput", "m_pNickInputPanel/inputBg/idInput" },
+		{ "game_itemUseBtn.m_pGameScene", "/SceneMaker" }, { "game_arrowUseBtn.m_pGameScene", "/SceneMaker" },
+		{ "game_arrowTaggerChangeBtn.m_pGameScene", "/SceneMaker" },
 	};
+
+	// the fixed slots that a scene object holds (Placeholder.Slots): the join panel's recommended players, the season panels' medals,
+	// the ladder panel's best scores
+	static readonly Dictionary<string, int> s_slots = new Dictionary<string, int> { { "RecommendFriendGrid", 5 }, { "NowSeasonMedal", 3 }, { "BestScores", 5 } };
 
 	// the panels, popups and one-shot effects that the scenes and prefabs hold inactive until the scripts show them
 	static readonly string[] s_hidden =
@@ -52,6 +60,9 @@ public static class Program
 		"m_pSoulGemSelectPanel", "m_pSeasonPanel", "m_pLadderPanel", "m_pSeasonRecordPanel", "m_pSeasonUserInfoPanel",
 		"m_pSeasonRankInfoPanel", "m_pLadderGameResultPanel", "m_pGoogleLeaderBoardBtn", "m_pGoogleQuestBtn", "m_pPetRecommend",
 		"m_pCharRecommend", "m_pGoldAniLabel", "m_pLeaguePointAniLabel", "m_pTicketLabel", "AllMessageBoardPanel",
+		"m_pResultPanel", "m_pArrowResultPanel", "m_pScoreBtn", "m_pResponePanel",
+		"m_pPetPointGachaPanel", "m_pSpecialItem", "m_pPetInfo", "m_pPetResult", "m_pResultBg", "m_pWhiteBg", "m_pBlackBack",
+		"m_pPickEft", "m_pPickEffect", "FriendIdInputPanel", "MyMessageInputPanel", "m_pUpgradeMaxFriend",
 	};
 
 	static void Main(string[] args)
@@ -88,6 +99,7 @@ public static class Program
 		foreach (var kv in s_assets) Placeholder.Components[kv.Key] = kv.Value;
 		Placeholder.Hidden.UnionWith(s_hidden);
 		foreach (var kv in s_names) Placeholder.Names[kv.Key] = kv.Value;
+		foreach (var kv in s_slots) Placeholder.Slots[kv.Key] = kv.Value;
 		AddScene("Login", typeof(login_sceneMaker));
 		AddScene("SLobby", typeof(slobby_sceneMaker));
 		AddScene("SReady", typeof(sready_sceneMaker));
@@ -114,7 +126,8 @@ public static class Program
 		switch (w[0])
 		{
 			case "send":
-				Need(w, 3).SendMessage(w[2], w.Count > 3 ? string.Join(" ", w.GetRange(3, w.Count - 3)) : null);
+				GameObject target = Need(w, 3);
+				target.SendMessage(w[2], Argument(target, w[2], w.Count > 3 ? string.Join(" ", w.GetRange(3, w.Count - 3)) : null));
 				break;
 			case "input":
 				Need(w, 2).GetComponent<UIInput>().value = w.Count > 2 ? string.Join(" ", w.GetRange(2, w.Count - 2)) : "";
@@ -151,6 +164,21 @@ public static class Program
 		sb.AppendLine();
 		for (int i = 0; i < t.childCount; i++)
 			if (t.GetChild(i).gameObject.activeSelf) Show(t.GetChild(i), depth + 1, sb);
+	}
+
+	// a button whose handler takes an object (NGUI's EventDelegate parameter) is given the object at the path typed
+	static object Argument(GameObject target, string method, string text)
+	{
+		if (text == null) return null;
+		foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+			foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				if (m.Name != method || m.GetParameters().Length != 1) continue;
+				Type t = m.GetParameters()[0].ParameterType;
+				if (t == typeof(GameObject)) return GameObject.Find(text);
+				if (typeof(Component).IsAssignableFrom(t)) return GameObject.Find(text).GetComponent(t);
+			}
+		return text;
 	}
 
 	// the object at a path of names from a root (active ones first; name#n: the n-th so named, from 0); never makes a placeholder

@@ -229,8 +229,8 @@ using System.Collections.Generic;
 				m_pReward.transform.Find("Skill").Find("Img").Find("Comment").GetComponent<UISprite>().spriteName = SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetResCommentName();
 				m_pReward.transform.Find("Skill").Find("Img").Find("Comment").GetComponent<UISprite>().MakePixelPerfect();
 
-				// Pattern modes are checked first, so a skill that also has ARROW_GAME is labelled
-				// as pattern-only.
+				// The hide-and-seek modes are checked first, so a skill that also has the arrow mode
+				// is labelled hide-and-seek only.
 				if(SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetMode().Contains((int)E_GAME_MODE.MODE_FFA)
 				|| SkillManager.GetInst().GetSkill(cci.m_pReward.m_iRefId).GetMode().Contains((int)E_GAME_MODE.MODE_TEAM))
 				{

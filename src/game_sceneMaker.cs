@@ -420,6 +420,7 @@ public class game_sceneMaker : MonoBehaviour
 	/// </summary>
 	public void UnitSetting ()
 	{
+		System.Console.WriteLine("J15DEBUG UnitSetting " + Time.time + " " + GetHashCode() + " " + Time.frameCount);
 		FirstHiddenConditionCheck();
 		int[] TeamTmp = new int[2];
 		int iAverageWinRate = 0;

@@ -241,7 +241,7 @@ public partial class slobby_sceneMaker : MonoBehaviour
                     rank += 1 + "~" + SeasonManager.GetInst().m_lSeasonRankInfo[i].m_iRank;
                 }
             }
-            else if(SeasonManager.GetInst().m_lSeasonRankInfo[i - 1].m_iRank - SeasonManager.GetInst().m_lSeasonRankInfo[i].m_iRank == 0)
+            else if(SeasonManager.GetInst().m_lSeasonRankInfo[i - 1].m_iRank + 1 - SeasonManager.GetInst().m_lSeasonRankInfo[i].m_iRank == 0)
             {
                 rank += SeasonManager.GetInst().m_lSeasonRankInfo[i].m_iRank;
             }

@@ -299,8 +299,8 @@ public partial class slobby_sceneMaker : MonoBehaviour
         // closes the ladder panel.
         if (!rSelectLadder.m_isReward)
         {
-            // The held tickets must be strictly more than the cost. With 5 tickets and a cost of 5
-            // this goes to the lack-of-tickets popup, and with 6 it starts.
+            // The held tickets must cover the cost. With 5 tickets and a cost of 5 it starts, and
+            // with 4 it goes to the lack-of-tickets popup.
             if (SeasonManager.GetInst().m_iSeasonTicket > rSelectLadder.m_iSeasonTicket)
             {
                 //현재 게임한 기록을 저장

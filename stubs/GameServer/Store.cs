@@ -48,6 +48,7 @@ namespace GameServer
 		public Dictionary<string, List<int>> Ladder = new Dictionary<string, List<int>>(); // "ladderId.cycle" -> scores
 		public Dictionary<string, int> LadderAds = new Dictionary<string, int>();
 		public HashSet<string> LadderClaimed = new HashSet<string>();
+		public Dictionary<int, int[]> PastMedals = new Dictionary<int, int[]>();         // earlier season -> medals
 		public string GameSrl;
 		public int GameMode, GameLadderId;
 		public bool GameAd, GameEnded = true;
@@ -81,12 +82,13 @@ namespace GameServer
 		// ---- content the server holds (not in the csv pack) ----
 		public int SeasonStart { get { return Start - 86400; } }
 		public int SeasonEnd { get { return SeasonStart + 14 * 86400; } }
+		public int Season = 1;
 		public JsonObject ChampionLeague()
 		{
-			return new JsonObject { ["season"] = 1, ["startDate"] = SeasonStart, ["endDate"] = SeasonEnd, ["closeDate"] = SeasonEnd + 86400, ["resultLimitDate"] = SeasonEnd + 43200 };
+			return new JsonObject { ["season"] = Season, ["startDate"] = SeasonStart, ["endDate"] = SeasonEnd, ["closeDate"] = SeasonEnd + 86400, ["resultLimitDate"] = SeasonEnd + 43200 };
 		}
 		public static readonly int[][] DailyRewards = { new[] { 1, 1, 300 }, new[] { 1, 3, 1 }, new[] { 1, 1, 500 }, new[] { 1, 4, 1 }, new[] { 1, 7, 3 }, new[] { 1, 2, 50 }, new[] { 1, 1, 1000 } };
-		public const int DailySrl = 2, GoldBuffSrl = 1, GoldBuffRate = 20, QuestPack = 1;
+		public const int DailySrl = 2, GoldBuffSrl = 1, GoldBuffRate = 200, QuestPack = 1;
 		// event quest pack 1: subId -> conType (1 play, 2 win), conCnt, reward type, refId, ref
 		public static readonly int[][] EventQuests = { new[] { 1, 1, 3, 1, 1, 500 }, new[] { 2, 2, 1, 1, 4, 1 } };
 		// coupons: code -> start offset, end offset (from server start, seconds), reward type, refId, ref
@@ -221,23 +223,47 @@ namespace GameServer
 			return (Now() - SeasonStart) / Math.Max(1, hours * 3600);
 		}
 
-		public int SeasonPoint(User u)
+		// a player's medals in a season (0: the current one); none in a season not played
+		public int[] MedalsIn(User u, int season)
+		{
+			int[] m;
+			return season == 0 || season == Season ? u.Medals : u.PastMedals.TryGetValue(season, out m) ? m : new int[u.Medals.Length];
+		}
+
+		public int SeasonPoint(User u, int season = 0)
 		{
 			var medals = Csv.Rows("ladder_medal.csv").OrderBy(r => Csv.I(r, "id")).ToList();
+			int[] mine = MedalsIn(u, season);
 			int p = 0;
-			for (int i = 0; i < u.Medals.Length && i < medals.Count; i++) p += u.Medals[i] * Csv.I(medals[i], "ladderPoint");
+			for (int i = 0; i < mine.Length && i < medals.Count; i++) p += mine[i] * Csv.I(medals[i], "ladderPoint");
 			return p;
 		}
 
-		public List<User> SeasonRanking()
+		public List<User> SeasonRanking(int season = 0)
 		{
-			return Users.Where(u => !u.Withdrawn && SeasonPoint(u) > 0).OrderByDescending(SeasonPoint).ThenBy(u => u.Srl).ToList();
+			return Users.Where(u => !u.Withdrawn && SeasonPoint(u, season) > 0).OrderByDescending(u => SeasonPoint(u, season)).ThenBy(u => u.Srl).ToList();
 		}
 
-		public int? SeasonRank(User u)
+		public int? SeasonRank(User u, int season = 0)
 		{
-			int i = SeasonRanking().IndexOf(u);
-			return i < 0 ? (int?)null : i + 1;
+			var ranking = SeasonRanking(season);
+			return ranking.Contains(u) ? ranking.Count(x => SeasonPoint(x, season) > SeasonPoint(u, season)) + 1 : (int?)null;
+		}
+
+		// the earlier seasons with the player's rank (null: not ranked), or only the ranked ones
+		public JsonArray PastSeasons(User u, bool rankedOnly)
+		{
+			return new JsonArray(Enumerable.Range(1, Season - 1).Where(s => !rankedOnly || SeasonRank(u, s) != null)
+				.Select(s => (JsonNode)new JsonObject { ["season"] = s, ["rank"] = SeasonRank(u, s) }).ToArray());
+		}
+
+		public int? PrevSeasonRank(User u) { return Season > 1 ? SeasonRank(u, Season - 1) : null; }
+
+		/// <summary>1 + the players with a strictly higher score, so ties share a rank as the lobby's lists count them; 0 when not ranked.</summary>
+		public static int Rank(List<KeyValuePair<User, int>> ranking, User u)
+		{
+			int i = ranking.FindIndex(p => p.Key == u);
+			return i + 1;
 		}
 
 		/// <summary>Best score per player in one ladder cycle, highest first (ties: earlier srl).</summary>
@@ -248,6 +274,6 @@ namespace GameServer
 				.Select(u => new KeyValuePair<User, int>(u, u.Ladder[key].Max())).OrderByDescending(p => p.Value).ThenBy(p => p.Key.Srl).ToList();
 		}
 
-		public JsonArray Medals(User u) { return new JsonArray(u.Medals.Select(m => (JsonNode)m).ToArray()); }
+		public JsonArray Medals(User u, int season = 0) { return new JsonArray(MedalsIn(u, season).Select(m => (JsonNode)m).ToArray()); }
 	}
 }

@@ -262,7 +262,7 @@ namespace GameServer
 				["gateRooms"] = Arr(rooms, x =>
 				{
 					User f = S.BySrl(x.Key);
-					return new JsonObject { ["name"] = x.Value, ["user"] = new JsonObject { ["srl"] = f.Srl, ["name"] = f.Name, ["bestBadge"] = f.BestRankPoint(), ["countryCode"] = f.CountryCode } };
+					return new JsonObject { ["name"] = x.Value, ["user"] = new JsonObject { ["srl"] = f.Srl, ["name"] = f.Name, ["bestBadge"] = Badge(f.BestRankPoint()), ["countryCode"] = f.CountryCode } };
 				})
 			};
 			if (r.Bool("isReferFriends"))
@@ -271,6 +271,13 @@ namespace GameServer
 					["srl"] = u.Srl, ["name"] = u.Name, ["countryCode"] = u.CountryCode, ["mountCharacterCsvId"] = u.MountChar, ["rankPoint"] = u.BestRankPoint()
 				});
 			return Badges(r.U, o);
+		}
+
+		// the badge (grade) of a rank point, as ExpTable.GetGradeByRankPoint reads user_grade.csv
+		int Badge(int rankPoint)
+		{
+			var rows = C.Rows("user_grade.csv");
+			return Csv.I(rows.FirstOrDefault(x => rankPoint < Csv.I(x, "maxRankPoint")) ?? rows.Last(), "id") - 1;
 		}
 
 		JsonObject FindGate(Req r)

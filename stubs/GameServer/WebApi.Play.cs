@@ -41,7 +41,7 @@ namespace GameServer
 				else u.Tickets = Math.Max(0, u.Tickets - Csv.I(C.Find("ladder_game.csv", "id", u.GameLadderId), "needLadderGameTicketCnt", 1));
 				var rank = S.LadderRanking(u.GameLadderId, cycle);
 				int i = rank.FindIndex(p => p.Key == u);
-				o["ladderGameRank"] = i < 0 ? null : new JsonObject { ["score"] = rank[i].Value, ["rank"] = i + 1 };
+				o["ladderGameRank"] = i < 0 ? null : new JsonObject { ["score"] = rank[i].Value, ["rank"] = Store.Rank(rank, u) };
 			}
 			return o;
 		}
@@ -59,7 +59,7 @@ namespace GameServer
 			int kill = p.Int("killCnt"), dead = p.Int("deadCnt"), attack = p.Int("attackPoint");
 			bool win = mode == 1 ? r.Int("teamRank") == 1 : rank == 1;
 			int gold = Math.Max(10, 60 - 15 * (rank - 1)) + kill * 10;
-			gold = gold * (100 + Store.GoldBuffRate) / 100;
+			gold = gold * Store.GoldBuffRate / 100;
 			u.Gold += gold;
 			int rankPoint = Csv.I(C.Find("rank.csv", "rank", rank), "rankPoint");
 			// the same score the client works out (User.HideAndSickGameScoreSet / ArrowGameScoreSet, the team bonus)
@@ -158,7 +158,7 @@ namespace GameServer
 			if (row == null) throw new Fail(1);
 			PayDraw(u, r.Bool("isAdChance"), ref u.CharAdChance, ref u.CharTickets, "CHARACTER_GACHA_GOLD", 1000);
 			int id = Csv.I(row, "id");
-			if (!S.AddChar(u, id)) S.AddSoul(u, id);
+			S.AddChar(u, id); S.AddSoul(u, id); // a new character comes with its first soul gem, as the client counts it
 			u.CharGachaCnt++;
 			return new JsonObject
 			{
@@ -180,7 +180,7 @@ namespace GameServer
 				if (price <= 0 || u.LeaguePoint < price) throw new Fail(3);
 				u.LeaguePoint -= price;
 			}
-			if (!S.AddChar(u, id)) S.AddSoul(u, id);
+			S.AddChar(u, id); S.AddSoul(u, id);
 			return new JsonObject { ["userLeaguePoint"] = u.LeaguePoint, ["characterCsvId"] = id };
 		}
 

@@ -17,7 +17,7 @@ namespace GameServer
 			m_kPaths["championLeague/getLadderGame"] = LadderGame;
 			m_kPaths["championLeague/getUser"] = SeasonUser;
 			m_kPaths["championLeague/getSeason"] = r => SeasonRanks(r, 0, true);
-			m_kPaths["championLeague/getPastSeasons"] = r => new JsonObject { ["pastSeasons"] = new JsonArray() };
+			m_kPaths["championLeague/getPastSeasons"] = r => new JsonObject { ["pastSeasons"] = S.PastSeasons(r.U, false) };
 			m_kPaths["championLeague/getSeasonRanks"] = r => SeasonRanks(r, r.Int("p"), false);
 		}
 
@@ -51,7 +51,7 @@ namespace GameServer
 			foreach (int id in LadderIds()) { int n; u.LadderAds.TryGetValue(id + "." + S.Cycle(id), out n); ads[id.ToString()] = n; }
 			return Badges(u, new JsonObject
 			{
-				["championLeague"] = S.ChampionLeague(), ["prevSeasonRank"] = null, ["mySeasonLadderMedals"] = S.Medals(u), ["mySeasonRank"] = S.SeasonRank(u),
+				["championLeague"] = S.ChampionLeague(), ["prevSeasonRank"] = S.PrevSeasonRank(u), ["mySeasonLadderMedals"] = S.Medals(u), ["mySeasonRank"] = S.SeasonRank(u),
 				["readableLadderGameAdCnts"] = ads,
 				["resultLadderGameIds"] = Ints(LadderIds().Where(id => Claimable(u, id).Count > 0)),
 				["readableLadderGameTopRankUsers"] = new JsonArray(LadderIds().Select(id => TopUser(id, S.Cycle(id))).Where(t => t != null).ToArray())
@@ -71,7 +71,7 @@ namespace GameServer
 				int cycle = cycles.Max();
 				foreach (int c in cycles) u.LadderClaimed.Add(id + "." + c);
 				var ranking = S.LadderRanking(id, cycle);
-				myRank = ranking.FindIndex(p => p.Key == u) + 1;
+				myRank = Store.Rank(ranking, u);
 				top = TopUser(id, cycle);
 				// the first tier whose rank cap reaches mine, as the lobby picks it
 				var tier = C.Rows("ladder_game_rewards.csv").Where(x => Csv.I(x, "id") == id).OrderBy(x => Csv.I(x, "rank")).FirstOrDefault(x => myRank <= Csv.I(x, "rank"));
@@ -99,7 +99,7 @@ namespace GameServer
 			return new JsonObject
 			{
 				["ranks"] = Arr(ranking.Take(50), p => new JsonObject { ["srl"] = p.Key.Srl, ["name"] = p.Key.Name, ["countryCode"] = p.Key.CountryCode, ["score"] = p.Value }),
-				["myLadderGameRank"] = mine < 0 ? null : new JsonObject { ["rank"] = mine + 1, ["score"] = ranking[mine].Value },
+				["myLadderGameRank"] = mine < 0 ? null : new JsonObject { ["rank"] = Store.Rank(ranking, u), ["score"] = ranking[mine].Value },
 				["myBestScores"] = Ints((scores ?? new List<int>()).OrderByDescending(s => s).Take(5))
 			};
 		}
@@ -112,24 +112,23 @@ namespace GameServer
 			return new JsonObject
 			{
 				["user"] = new JsonObject { ["srl"] = t.Srl, ["name"] = t.Name, ["countryCode"] = t.CountryCode, ["mountCharacterCsvId"] = t.MountChar },
-				["seasonRank"] = S.SeasonRank(t), ["seasonLadderMedals"] = S.Medals(t), ["pastSeasonRanks"] = new JsonArray()
+				["seasonRank"] = S.SeasonRank(t), ["seasonLadderMedals"] = S.Medals(t), ["pastSeasonRanks"] = S.PastSeasons(t, true)
 			};
 		}
 
 		JsonObject SeasonRanks(Req r, int page, bool first)
 		{
-			// only season 1 exists: an earlier season has no ranks
-			int season = first && r.Has("season") ? r.Int("season") : 1;
-			var ranking = season == 1 ? S.SeasonRanking() : new List<User>();
+			int season = first && r.Has("season") ? r.Int("season") : S.Season;
+			var ranking = S.SeasonRanking(season);
 			var o = new JsonObject
 			{
-				["ranks"] = Arr(ranking.Skip(page * PageSize).Take(PageSize), u => new JsonObject { ["userSrl"] = u.Srl, ["ladderPoint"] = S.SeasonPoint(u), ["name"] = u.Name, ["countryCode"] = u.CountryCode }),
+				["ranks"] = Arr(ranking.Skip(page * PageSize).Take(PageSize), u => new JsonObject { ["userSrl"] = u.Srl, ["ladderPoint"] = S.SeasonPoint(u, season), ["name"] = u.Name, ["countryCode"] = u.CountryCode }),
 				["isNextRanks"] = ranking.Count > (page + 1) * PageSize
 			};
 			if (first)
 			{
-				o["myRank"] = season == 1 ? S.SeasonRank(r.U) : null;
-				o["myLadderMedals"] = season == 1 ? S.Medals(r.U) : new JsonArray(r.U.Medals.Select(m => (JsonNode)0).ToArray());
+				o["myRank"] = S.SeasonRank(r.U, season);
+				o["myLadderMedals"] = S.Medals(r.U, season);
 				o["season"] = season;
 			}
 			return o;

@@ -251,9 +251,9 @@ namespace GameServer
 				["adRewardTime"] = u.AdRewardTime, ["characterGachaCnt"] = u.CharGachaCnt, ["boardDenyExpireDate"] = u.BoardDenyExpire == 0 ? null : (JsonNode)u.BoardDenyExpire,
 				["mountCharacterCsvId"] = u.MountChar, ["mountPetCsvId"] = u.MountPet, ["characterGachaTicketCnt"] = u.CharTickets, ["petGachaTicketCnt"] = u.PetTickets
 			};
-			return new JsonObject
+			return Badges(u, new JsonObject
 			{
-				["time"] = now, ["ticket"] = u.Ticket, ["user"] = user, ["isBreakLadderGame"] = broken, ["championLeaguePrevSeasonRank"] = null,
+				["time"] = now, ["ticket"] = u.Ticket, ["user"] = user, ["isBreakLadderGame"] = broken, ["championLeaguePrevSeasonRank"] = S.PrevSeasonRank(u),
 				["friendUserSrls"] = Ints(S.FriendsOf(u)),
 				["userHistories"] = Arr(Enumerable.Range(0, 3), m => History(u, m)),
 				["characters"] = Arr(u.Chars, c => new JsonObject
@@ -268,7 +268,7 @@ namespace GameServer
 				["lastBoard"] = last == null ? null : S.PostJson(last),
 				["marketAds"] = Arr(u.MarketAds, m => new JsonObject { ["marketCsvId"] = m.Key, ["cnt"] = m.Value[0], ["regdate"] = m.Value[1] }),
 				["championLeague"] = S.ChampionLeague()
-			};
+			});
 		}
 
 		static JsonObject History(User u, int mode)
@@ -281,7 +281,7 @@ namespace GameServer
 			};
 		}
 
-		/// <summary>The lobby badges and events (they reach for the lobby's SceneMaker, so only lobby replies carry them).</summary>
+		/// <summary>The lobby badges and events (the login reply and the lobby's replies carry them).</summary>
 		JsonObject Badges(User u, JsonObject o)
 		{
 			int now = Store.Now();

@@ -16,8 +16,11 @@ namespace UnityEngine
 		public static Dictionary<string, Type[]> Components = new Dictionary<string, Type[]>();
 		// the placeholders named N that the scene or prefab holds inactive until the scripts show them (panels, popups)
 		public static HashSet<string> Hidden = new HashSet<string>();
-		// the name of the object that a field named N holds, where the scripts find it by name (e.g. "FriendsPanel")
+		// the name of the object that a field named N holds, where the scripts find it by name (e.g. "FriendsPanel");
+		// keyed "<script>.<field>": the path below the script's object where the object that the field holds sits ("/A/B": from a root)
 		public static Dictionary<string, string> Names = new Dictionary<string, string>();
+		// the number of fixed slots (children "Child<i>") that a placeholder named N holds, e.g. the rows laid out in a scene
+		public static Dictionary<string, int> Slots = new Dictionary<string, int>();
 	}
 }
 
@@ -138,6 +141,8 @@ namespace UnityEngine.Internal
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (Placeholder.Components.TryGetValue(name, out Type[] types))
 					foreach (Type t in types) if (typeof(Component).IsAssignableFrom(t) && go.GetComponents(t, false, true).Count == 0) go.AddComponent(t);
+				if (Placeholder.Slots.TryGetValue(name, out int slots))
+					for (int i = 0; i < slots; i++) MakePlaceholder("Child" + i, go.transform);
 			});
 			return go;
 		}
@@ -254,6 +259,8 @@ namespace UnityEngine.Internal
 				GameObject p = Match(parts, k, rooted);
 				if (p != null) { parent = p.transform; break; }
 			}
+			// a bare name found nowhere is a part of the scene's UI, which sits under "UI Root" (e.g. "/UI Root/TopPanel")
+			if (parent == null && !rooted && path != "UI Root") parent = Match(new[] { "UI Root" }, 1, true)?.transform;
 			for (; k < parts.Length; k++) parent = MakePlaceholder(parts[k], parent).transform;
 			return parent.gameObject;
 		}
@@ -371,7 +378,15 @@ namespace UnityEngine.Internal
 					if (f.IsDefined(typeof(HideInInspector))) continue;
 					Type ft = f.FieldType;
 					object v = f.GetValue(c);
-					if (typeof(Object).IsAssignableFrom(ft)) { if (v == null) f.SetValue(c, MakeFor(ft, f.Name, c.transform)); }
+					if (typeof(Object).IsAssignableFrom(ft))
+					{
+						if (v == null && Placeholder.Names.TryGetValue(c.GetType().Name + "." + f.Name, out string at))
+						{
+							Transform to = at.StartsWith("/") ? GameObject.Find(at).transform : c.transform.Find(at);
+							f.SetValue(c, ft == typeof(GameObject) ? to.gameObject : to.GetComponent(ft));
+						}
+						else if (v == null) f.SetValue(c, MakeFor(ft, f.Name, c.transform));
+					}
 					else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
 					{
 						Placeholder.Components.TryGetValue(f.Name, out Type[] ts);

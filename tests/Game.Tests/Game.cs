@@ -32,12 +32,21 @@ public static class Game
 	}
 
 	// a new player who has done the tutorial on this device, registered under the name and standing in the lobby
-	public static string Lobby(string name)
+	// (loginType "GUEST": a device that logs in as a guest)
+	public static string Lobby(string name, string loginType = null)
 	{
 		string dir = Start();
 		PlayerPrefs.SetInt("tutorial", 1);
+		if (loginType != null) PlayerPrefs.SetString("LoginType", loginType);
 		Until(() => Active("SceneMaker/m_pInputBg"), 20, "the nickname panel");
 		Run("input SceneMaker/m_pIdInput " + name, "send SceneMaker RegistUser");
+		TouchToStart();
+		return dir;
+	}
+
+	// from the login's "touch the screen" into the lobby (image notices closed)
+	public static void TouchToStart()
+	{
 		Until(() => Scene<login_sceneMaker>().m_pProgressStateLabel.GetComponent<UILabel>().text.Trim('.') != "", 20, "touch to start");
 		Run("send SceneMaker NextSceneGo");
 		Until(() =>
@@ -46,7 +55,20 @@ public static class Game
 			return Application.loadedLevelName == "SLobby";
 		}, 20, "the lobby");
 		Frames(2);
-		return dir;
+	}
+
+	// the player of this device starts the game again (it logs in anew) and goes to the lobby
+	public static void Relogin(string dir)
+	{
+		Start(dir);
+		Until(() => Scene<login_sceneMaker>().m_pProgressStateLabel.GetComponent<UILabel>().text.Trim('.') != "", 20, "touch to start");
+		Run("send SceneMaker NextSceneGo");
+		Until(() =>
+		{
+			if (Application.loadedLevelName == "Login" && Active("SceneMaker/m_pImageNoticePanel")) Run("send SceneMaker OnImageNoticePanelOkBtn");
+			return Application.loadedLevelName == "SLobby";
+		}, 20, "the lobby again");
+		Frames(2);
 	}
 
 	static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;
@@ -76,6 +98,13 @@ public static class Game
 			Engine.Step();
 			Thread.Sleep(2);
 		}
+		Assert.True(condition(), what + " within " + seconds + " s; errors: " + string.Join(" | ", Engine.Errors));
+	}
+
+	// as Until, with the frames at their real rate: for waits on the network while the game counts its time (matchmaking)
+	public static void UntilLive(Func<bool> condition, float seconds, string what)
+	{
+		for (int i = 0; i < seconds * Engine.FrameRate && !condition(); i++) { Engine.Step(); Thread.Sleep(1000 / Engine.FrameRate); }
 		Assert.True(condition(), what + " within " + seconds + " s; errors: " + string.Join(" | ", Engine.Errors));
 	}
 

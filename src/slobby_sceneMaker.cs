@@ -301,7 +301,7 @@ public partial class slobby_sceneMaker : MonoBehaviour
         {
             // The held tickets must cover the cost. With 5 tickets and a cost of 5 it starts, and
             // with 4 it goes to the lack-of-tickets popup.
-            if (SeasonManager.GetInst().m_iSeasonTicket > rSelectLadder.m_iSeasonTicket)
+            if (SeasonManager.GetInst().m_iSeasonTicket >= rSelectLadder.m_iSeasonTicket)
             {
                 //현재 게임한 기록을 저장
                 m_pLadderPanel.transform.Find("TicketStartBtn").Find("TicketAni").GetComponent<TweenAlpha>().ResetToBeginning();

@@ -263,7 +263,7 @@ namespace GameServer
 		public static int Rank(List<KeyValuePair<User, int>> ranking, User u)
 		{
 			int i = ranking.FindIndex(p => p.Key == u);
-			return i + 1;
+			return i < 0 ? 0 : ranking.Count(p => p.Value > ranking[i].Value) + 1;
 		}
 
 		/// <summary>Best score per player in one ladder cycle, highest first (ties: earlier srl).</summary>

@@ -331,7 +331,7 @@ public class LobbyTests
 	[InlineData("LbNickSame", "ALLREADY_CHANGE_NICKNAME")]
 	public void NicknameRefusals(string name, string message)
 	{
-		lock (Game.Server.Store.Lock) if (Server("LbTaken") == null) Game.Server.Store.Users.Add(new SUser { Srl = -1, Name = "LbTaken" });
+		lock (Game.Server.Store.Lock) if (Server("LbTaken") == null) Game.Server.Store.NewUser("LbTaken", 0, null, "another device");
 		SUser u = Enter("LbNr" + name.Length);
 		if (name == "LbNickSame") name = u.Name;
 		Game.Run("send SceneMaker OnChangeNick", "input SceneMaker/m_pNickInputPanel/inputBg/idInput " + name, "send SceneMaker OnNickInputOk", "wait 1");
@@ -362,7 +362,7 @@ public class LobbyTests
 	public void LinkToAnAccountInUseShowsBothAccounts()
 	{
 		Game.Lobby("LbGuest2", "GUEST");
-		lock (Game.Server.Store.Lock) Game.Server.Store.Users.Add(new SUser { Srl = -2, Name = "LbOwner", ChannelType = 3, ChannelRefId = "fb" + SystemInfo.deviceUniqueIdentifier, Gold = 777 });
+		lock (Game.Server.Store.Lock) Game.Server.Store.NewUser("LbOwner", 3, "fb" + SystemInfo.deviceUniqueIdentifier, "another device").Gold = 777;
 		Game.Run("send SceneMaker CloseDailyPanel", "send SceneMaker OnOpenOption", "send SceneMaker OnFacebookMapping");
 		Game.Until(() => Game.Active("SceneMaker/m_pMappingPanel"), 20, "the mapping panel");
 		Assert.Equal("LbOwner", Text("SceneMaker/m_pMappingPanel/PrevGameInfo/PrevGameInfo/Grade/Label"));

@@ -186,7 +186,7 @@ public class SeasonTests
 			Game.Until(() => Shown(Rows + "1/RewardBtn"), 10, "the reward button");
 			Send(Rows + "1", "GetReward");
 			Game.Until(() => Shown(Result), 10, "the ladder's reward");
-			Assert.Equal(Lang("LADDER_GAME_LAST_RANK", 1), Text(Result + "/Rank"));
+			Assert.Equal(Lang("LADDER_GAME_LAST_RANK", 1) + " 100 x3", Text(Result + "/Rank") + " " + Text(Result + "/RewardInfo/Rewards/Child0") + " " + Text(Result + "/RewardInfo/Rewards/Child1"));
 			Assert.Equal("x1", Text(P + "NowSeasonMedal/Child0"));
 			Assert.Equal((lp + 100).ToString(), Text("UI Root/TopPanel/TopBar1(Clone)/m_pLeaguePoint/Label"));
 			Assert.Equal(tickets + 2, SeasonManager.GetInst().m_iSeasonTicket);

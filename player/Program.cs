@@ -43,6 +43,7 @@ public static class Program
 		{ "slobby_sceneMaker.m_pIdInput", "m_pNickInputPanel/inputBg/idInput" },
 		{ "game_itemUseBtn.m_pGameScene", "/SceneMaker" }, { "game_arrowUseBtn.m_pGameScene", "/SceneMaker" },
 		{ "game_arrowTaggerChangeBtn.m_pGameScene", "/SceneMaker" },
+		{ "game_killMessage.m_pGameScene", "/SceneMaker" }, { "game_charSkillMessage.m_pGameScene", "/SceneMaker" },
 	};
 
 	// the fixed slots that a scene object holds (Placeholder.Slots): the join panel's recommended players, the season panels' medals,

@@ -418,11 +418,8 @@ public class game_sceneMaker : MonoBehaviour
 	/// Builds one unit per user in user-list order and picks the unit class by mode and by whether
 	/// the user is a bot.
 	/// </summary>
-	private int m_iJ15Debug = J15Trace();
-	static int J15Trace() { System.Console.WriteLine("J15DEBUG new maker " + Time.time + " " + System.Environment.StackTrace); return 0; }
 	public void UnitSetting ()
 	{
-		System.Console.WriteLine("J15DEBUG UnitSetting " + Time.time + " " + GetHashCode() + " " + Time.frameCount);
 		FirstHiddenConditionCheck();
 		int[] TeamTmp = new int[2];
 		int iAverageWinRate = 0;

@@ -41,14 +41,16 @@ public static class Program
 		{ "m_pFriendsPanel", "FriendsPanel" }, { "m_pInputFriendNickPanel", "FriendIdInputPanel" },
 		{ "m_pInputMyMessagePanel", "MyMessageInputPanel" }, { "m_pGiftPanel", "GiftPanel" },
 		{ "slobby_sceneMaker.m_pIdInput", "m_pNickInputPanel/inputBg/idInput" },
+		{ "slobby_sceneMaker.m_pTimeRewardBar", "TimeRewardBtn/Label" }, { "slobby_sceneMaker.m_pTicketRewardBar", "TicketRewardBtn/Label" },
 		{ "game_itemUseBtn.m_pGameScene", "/SceneMaker" }, { "game_arrowUseBtn.m_pGameScene", "/SceneMaker" },
 		{ "game_arrowTaggerChangeBtn.m_pGameScene", "/SceneMaker" },
 		{ "game_killMessage.m_pGameScene", "/SceneMaker" }, { "game_charSkillMessage.m_pGameScene", "/SceneMaker" },
 	};
 
 	// the fixed slots that a scene object holds (Placeholder.Slots): the join panel's recommended players, the season panels' medals,
-	// the ladder panel's best scores
-	static readonly Dictionary<string, int> s_slots = new Dictionary<string, int> { { "RecommendFriendGrid", 5 }, { "NowSeasonMedal", 3 }, { "BestScores", 5 } };
+	// the ladder panel's best scores, the game results' rows of the other players and of all players (arrow)
+	static readonly Dictionary<string, int> s_slots = new Dictionary<string, int> { { "RecommendFriendGrid", 5 }, { "NowSeasonMedal", 3 }, { "BestScores", 5 },
+		{ "FriendRequestList", 3 }, { "UserList", 4 } };
 
 	// the panels, popups and one-shot effects that the scenes and prefabs hold inactive until the scripts show them
 	static readonly string[] s_hidden =
@@ -128,10 +130,13 @@ public static class Program
 		{
 			case "send":
 				GameObject target = Need(w, 3);
+				if (w.Count > 4 && Press(target, w)) break;
 				target.SendMessage(w[2], Argument(target, w[2], w.Count > 3 ? string.Join(" ", w.GetRange(3, w.Count - 3)) : null));
 				break;
 			case "input":
-				Need(w, 2).GetComponent<UIInput>().value = w.Count > 2 ? string.Join(" ", w.GetRange(2, w.Count - 2)) : "";
+				string text = w.Count > 2 ? string.Join(" ", w.GetRange(2, w.Count - 2)) : "";
+				if (w[1] == "keyboard") { if (!Engine.TypeOnKeyboard(text)) Console.WriteLine("! no on-screen keyboard open"); }
+				else Need(w, 2).GetComponent<UIInput>().value = text;
 				break;
 			case "key":
 				Engine.PressKey(Enum.Parse<KeyCode>(w[1], true));
@@ -180,6 +185,22 @@ public static class Program
 				if (typeof(Component).IsAssignableFrom(t)) return GameObject.Find(text).GetComponent(t);
 			}
 		return text;
+	}
+
+	// a button whose EventDelegate passes several objects (e.g. a result row's name label and button sprite) is given the objects at the paths typed
+	static bool Press(GameObject target, List<string> w)
+	{
+		foreach (MonoBehaviour mb in target.GetComponents<MonoBehaviour>())
+			foreach (MethodInfo m in mb.GetType().GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+			{
+				ParameterInfo[] ps = m.GetParameters();
+				if (m.Name != w[2] || ps.Length != w.Count - 3) continue;
+				var d = new EventDelegate(mb, w[2]);
+				for (int i = 0; i < ps.Length; i++) d.parameters[i].value = Need(new List<string> { "", w[3 + i] }, 2).GetComponent(ps[i].ParameterType);
+				d.Execute();
+				return true;
+			}
+		return false;
 	}
 
 	// the object at a path of names from a root (active ones first; name#n: the n-th so named, from 0); never makes a placeholder

@@ -316,7 +316,7 @@ public static class SubUtil
 	}
 
 	/// <summary>
-	/// Closes the sockets, clears the managers as login_sceneMaker.Start does and goes back to Login.
+	/// Closes the sockets and goes back to Login, whose Start clears the managers.
 	/// </summary>
 	public static void ResetGame()
 	{
@@ -324,35 +324,6 @@ public static class SubUtil
 		RelayServer.GetInst().CloseSocket();
 		GateServer.Destroy();
 		RelayServer.Destroy();
-
-		ExpTable.Destroy();
-		QuestTable.Destroy();
-		Tutorial.Destroy();
-		BushManager.Destroy();
-		CharManager.Destroy();
-		ConstManager.Destroy();
-		EventManager.Destroy();
-		EventQuestManager.Destroy();
-		FriendManager.Destroy();
-		GameInfoManager.Destroy();
-		HiddenConditionManager.Destroy();
-		ItemManager.Destroy();
-		LanguageManager.Destroy();
-		MapManager.Destroy();
-		MarketManager.Destroy();
-		ObjManager.Destroy();
-		PetManager.Destroy();
-		PlayerManager.Destroy();
-		SkillManager.Destroy();
-		UserManager.Destroy();
-		UpdateManager.Destroy();
-		RecommendedManager.Destroy();
-		TnkManager.Destroy();
-		ResourcesManager.Destroy();
-		CollectionManager.Destroy();
-		EmoticonManager.Destroy();
-		SeasonManager.Destroy();
-		AnalyticsManager.Destroy();
 
 		Application.LoadLevel("Login");
 	}

@@ -84,6 +84,16 @@ namespace UnityEngine.Internal
 			}
 		}
 		public static void PressKey(KeyCode key) => Input.s_queued.Add(key);
+		// types the text into the on-screen keyboard that a script opened and closes it (done); false when none is open
+		public static bool TypeOnKeyboard(string text)
+		{
+			TouchScreenKeyboard k = TouchScreenKeyboard.s_pOpen;
+			TouchScreenKeyboard.s_pOpen = null;
+			if (k == null) return false;
+			k.text = text;
+			k.done = true;
+			return true;
+		}
 		public static GameObject[] Roots() => Objects.FindAll(g => g.transform.m_parent == null && !g.m_bAsset).ToArray();
 		public static void Quit()
 		{

@@ -107,7 +107,8 @@ namespace UnityEngine
 	{
 		public string text;
 		public bool done;
-		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) => new TouchScreenKeyboard { text = text };
+		internal static TouchScreenKeyboard s_pOpen;
+		public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType) => s_pOpen = new TouchScreenKeyboard { text = text };
 	}
 	public enum TouchScreenKeyboardType { Default, ASCIICapable, NumbersAndPunctuation, URL, NumberPad, PhonePad, NamePhonePad, EmailAddress }
 }

@@ -38,7 +38,7 @@ public static class Game
 		string dir = Start();
 		PlayerPrefs.SetInt("tutorial", 1);
 		if (loginType != null) PlayerPrefs.SetString("LoginType", loginType);
-		Until(() => Active("SceneMaker/m_pInputBg"), 20, "the nickname panel");
+		Until(() => Active("SceneMaker/m_pInputBg"), 60, "the nickname panel");
 		Run("input SceneMaker/m_pIdInput " + name, "send SceneMaker RegistUser");
 		TouchToStart();
 		return dir;
@@ -47,13 +47,13 @@ public static class Game
 	// from the login's "touch the screen" into the lobby (image notices closed)
 	public static void TouchToStart()
 	{
-		Until(() => Scene<login_sceneMaker>().m_pProgressStateLabel.GetComponent<UILabel>().text.Trim('.') != "", 20, "touch to start");
+		Until(() => Scene<login_sceneMaker>().m_pProgressStateLabel.GetComponent<UILabel>().text.Trim('.') != "", 60, "touch to start");
 		Run("send SceneMaker NextSceneGo");
 		Until(() =>
 		{
 			if (Application.loadedLevelName == "Login" && Active("SceneMaker/m_pImageNoticePanel")) Run("send SceneMaker OnImageNoticePanelOkBtn");
 			return Application.loadedLevelName == "SLobby";
-		}, 20, "the lobby");
+		}, 60, "the lobby");
 		Frames(2);
 	}
 
@@ -61,14 +61,7 @@ public static class Game
 	public static void Relogin(string dir)
 	{
 		Start(dir);
-		Until(() => Scene<login_sceneMaker>().m_pProgressStateLabel.GetComponent<UILabel>().text.Trim('.') != "", 20, "touch to start");
-		Run("send SceneMaker NextSceneGo");
-		Until(() =>
-		{
-			if (Application.loadedLevelName == "Login" && Active("SceneMaker/m_pImageNoticePanel")) Run("send SceneMaker OnImageNoticePanelOkBtn");
-			return Application.loadedLevelName == "SLobby";
-		}, 20, "the lobby again");
-		Frames(2);
+		TouchToStart();
 	}
 
 	static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;

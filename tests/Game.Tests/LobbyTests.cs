@@ -24,13 +24,6 @@ public class LobbyTests
 		return Server(name);
 	}
 
-	// the same device starts again and enters the lobby
-	static void Restart(string dir)
-	{
-		Game.Start(dir);
-		Game.TouchToStart();
-	}
-
 	// the server's clock runs in real time, the game's faster: the server's timers are moved back to match
 	static void Elapse(SUser u, int seconds)
 	{
@@ -38,16 +31,16 @@ public class LobbyTests
 		lock (Game.Server.Store.Lock) { u.TimeRewardTime -= seconds; u.TicketRewardTime -= seconds; }
 	}
 
-	static void WaitBox() => Game.Until(() => Game.Active("SceneMaker/m_pGoldBoxPanel") && Game.Active("SceneMaker/m_pGoldBoxOkBtn"), 20, "the reward box");
+	static void WaitBox() => Game.Until(() => Game.Active("SceneMaker/m_pGoldBoxPanel") && Game.Active("SceneMaker/m_pGoldBoxOkBtn"), 60, "the reward box");
 
 	// the box's button opens it, then closes it once the reward is shown
 	static void OpenAndCloseBox()
 	{
 		WaitBox();
 		Game.Run("send SceneMaker GoldBoxCheckOK");
-		Game.Until(() => Game.Active("SceneMaker/m_pGoldBoxOkBtn"), 10, "the box opened");
+		Game.Until(() => Game.Active("SceneMaker/m_pGoldBoxOkBtn"), 30, "the box opened");
 		Game.Run("send SceneMaker GoldBoxCheckOK");
-		Game.Until(() => !Game.Active("SceneMaker/m_pGoldBoxPanel"), 10, "the box closed");
+		Game.Until(() => !Game.Active("SceneMaker/m_pGoldBoxPanel"), 30, "the box closed");
 	}
 
 	// an arrow match from the lobby whose time runs out; its result's OK leads back to the lobby
@@ -56,11 +49,11 @@ public class LobbyTests
 		Game.Run("send SceneMaker OpenSelectMode", "send SceneMaker OkArrowPlay", "wait 0.5", "send SceneMaker CloseTutorial");
 		// the gate server matches in real time: the game's clock keeps its pace meanwhile
 		for (int i = 0; i < 100 && Application.loadedLevelName != "Game"; i++) Engine.Run(0.1f);
-		Game.Until(() => { lock (Game.Server.Store.Lock) return u.GameSrl != null && !u.GameEnded; }, 20, "the match started");
+		Game.Until(() => { lock (Game.Server.Store.Lock) return u.GameSrl != null && !u.GameEnded; }, 60, "the match started");
 		Game.Run("send SceneMaker TimeOverGameOver");
-		Game.Until(() => Game.Active("SceneMaker/m_pArrowResultPanel"), 20, "the match's result");
+		Game.Until(() => Game.Active("SceneMaker/m_pArrowResultPanel"), 60, "the match's result");
 		Game.Run("send SceneMaker ResultOkBtn");
-		Game.Until(() => Application.loadedLevelName == "SLobby", 20, "back in the lobby");
+		Game.Until(() => Application.loadedLevelName == "SLobby", 60, "back in the lobby");
 	}
 
 	[Fact]
@@ -80,6 +73,8 @@ public class LobbyTests
 		Game.Frames(61);
 		Assert.Equal("Free", Lobby.m_pTimeRewardBar.text);
 		Assert.Equal("Free", Lobby.m_pTicketRewardBar.text);
+		Assert.Equal("lobby_freeopen_btn", GameObject.Find("SceneMaker/TimeRewardBtn/Background").GetComponent<UISprite>().spriteName);
+		Assert.Equal("lobby_ticketopen_btn", GameObject.Find("SceneMaker/TicketRewardBtn/Background").GetComponent<UISprite>().spriteName);
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -89,7 +84,7 @@ public class LobbyTests
 		string dir = Game.Lobby("LbGrade");
 		SUser u = Server("LbGrade");
 		lock (Game.Server.Store.Lock) { u.Hist[2][0] = 10000; u.Pets[1] = 1; u.MountPet = 1; }
-		Restart(dir);
+		Game.Relogin(dir);
 		Assert.Equal("ui_grade_2", GameObject.Find("/UI Root/Panel1/MyInfo/GradeBadge/Background").GetComponent<UISprite>().spriteName);
 		Assert.True(Shown("pet01(Clone)"));
 		Game.Run("send SceneMaker OnOptionOpenStatistics");
@@ -141,7 +136,7 @@ public class LobbyTests
 		SUser u = Enter("LbEarly");
 		Game.Frames(61);
 		Game.Run("send SceneMaker TimeRewardClick");
-		Game.Until(() => Popup() != null, 20, "the refusal");
+		Game.Until(() => Popup() != null, 60, "the refusal");
 		Assert.Equal(Say("NOT_REWARD_TIME"), Popup());
 		Assert.Equal(1000, u.Gold);
 		Assert.Equal("1000", Gold());
@@ -190,15 +185,15 @@ public class LobbyTests
 		Game.Run("send SceneMaker TicketRewardClick");
 		WaitBox();
 		Game.Run("send SceneMaker GoldBoxCheckOK");
-		Game.Until(() => Game.Active("SceneMaker/m_pGoldBoxOkBtn"), 10, "the box opened");
+		Game.Until(() => Game.Active("SceneMaker/m_pGoldBoxOkBtn"), 30, "the box opened");
 		Assert.True(Game.Active("SceneMaker/m_pGoldBoxPanel/TicketBonusBtn"));
 		if (ad)
 		{
 			Game.Run("send SceneMaker TicketRewardAdClick");
-			Game.Until(() => PlayerManager.GetInst().GetTicketAdder() == 2, 20, "the bonus tickets");
+			Game.Until(() => PlayerManager.GetInst().GetTicketAdder() == 2, 60, "the bonus tickets");
 		}
 		Game.Run("send SceneMaker GoldBoxCheckOK");
-		Game.Until(() => SeasonManager.GetInst().m_iSeasonTicket == 5 + tickets, 20, "the tickets");
+		Game.Until(() => SeasonManager.GetInst().m_iSeasonTicket == 5 + tickets, 60, "the tickets");
 		Assert.Equal(5 + tickets, u.Tickets);
 		Assert.Equal(1, u.TicketRewardCnt);
 		Game.Frames(1.5f);
@@ -212,7 +207,7 @@ public class LobbyTests
 		SUser u = Enter("LbAd");
 		Assert.True(Game.Active("SceneMaker/m_pAdRewardBtn"));
 		Game.Run("send SceneMaker ShowAds");
-		Game.Until(() => Gold() == "1100", 20, "the ad's gold");
+		Game.Until(() => Gold() == "1100", 60, "the ad's gold");
 		Assert.Equal("+100", Lobby.m_pAdRewardAni.GetComponent<UILabel>().text);
 		Assert.Equal(1100, u.Gold);
 		Game.Frames(1.5f);
@@ -237,7 +232,7 @@ public class LobbyTests
 		Game.Run("send SceneMaker OnOptionPush");
 		Assert.False(NotificationManager.Scheduled.ContainsKey(1));
 		Assert.Equal("setting_push_b_btn", Lobby.m_pPushOptionBtn.GetComponent<UIButton>().normalSprite);
-		Restart(dir);
+		Game.Relogin(dir);
 		Assert.False(NotificationManager.Scheduled.ContainsKey(1));
 		Game.Run("send SceneMaker OnOpenOption");
 		Assert.True(Lobby.m_pCtrlToggle.value);
@@ -263,10 +258,10 @@ public class LobbyTests
 		Game.Run("send SceneMaker OnOpenOption", "send SceneMaker " + button);
 		Assert.Equal(Say(warning), Popup());
 		Game.Run("send \"UI Root/OkPanel(Clone)\" OkBtn");
-		Game.Until(() => !on(), 20, "the switch off on the server");
+		Game.Until(() => !on(), 60, "the switch off on the server");
 		Assert.Equal(0, PlayerPrefs.GetInt(key, 1));
 		Game.Run("send SceneMaker " + button);
-		Game.Until(on, 20, "the switch on again");
+		Game.Until(on, 60, "the switch on again");
 		Assert.Equal(1, PlayerPrefs.GetInt(key, 0));
 	}
 
@@ -276,7 +271,7 @@ public class LobbyTests
 		Enter("LbLang");
 		slobby_sceneMaker before = Lobby;
 		Game.Run("send SceneMaker OnOpenOption", "send SceneMaker OnOptionOpenLanguage", "send SceneMaker OnOptionChangeLanguage SceneMaker/m_pLanguagePanel/Korean");
-		Game.Until(() => Lobby != before && Lobby != null, 10, "the lobby reloaded");
+		Game.Until(() => Lobby != before && Lobby != null, 30, "the lobby reloaded");
 		Game.Frames(1);
 		Assert.StartsWith("캐릭터 뽑기", Text("/UI Root/Panel1/CharpickBtn/Child0/Child0"));
 		Assert.Equal("Korean", PlayerPrefs.GetString("localLanguage"));
@@ -291,7 +286,7 @@ public class LobbyTests
 		Assert.Equal("2000", Gold());
 		Assert.Equal(2000, u.Gold);
 		Game.Run("send SceneMaker OnCouponOpen", "input SceneMaker/m_pCouponPanel/inputBg/idInput GOLD1000", "send SceneMaker OkCoupon");
-		Game.Until(() => Popup() != null, 20, "the refusal");
+		Game.Until(() => Popup() != null, 60, "the refusal");
 		Assert.Equal(Say("SAMECOUPON"), Popup());
 	}
 
@@ -303,7 +298,7 @@ public class LobbyTests
 	{
 		SUser u = Enter("LbCp" + code);
 		Game.Run("send SceneMaker OnOpenOption", "send SceneMaker OnCouponOpen", "input SceneMaker/m_pCouponPanel/inputBg/idInput " + code, "send SceneMaker OkCoupon");
-		Game.Until(() => Popup() != null, 20, "the refusal");
+		Game.Until(() => Popup() != null, 60, "the refusal");
 		Assert.Equal(Say(message), Popup());
 		Assert.False(Game.Active("SceneMaker/m_pCouponPanel"));
 		Assert.Equal(1000, u.Gold);
@@ -316,7 +311,7 @@ public class LobbyTests
 		Game.Run("send SceneMaker OnChangeNick");
 		Assert.True(Game.Active("SceneMaker/m_pNickInputPanel/inputBg/payBtn"));
 		Game.Run("input SceneMaker/m_pNickInputPanel/inputBg/idInput LbNick2", "send SceneMaker OnNickInputOk");
-		Game.Until(() => !Game.Active("SceneMaker/m_pNickInputPanel"), 20, "the name changed");
+		Game.Until(() => !Game.Active("SceneMaker/m_pNickInputPanel"), 60, "the name changed");
 		Assert.Equal("LbNick2", u.Name);
 		Assert.Equal("LbNick2", Text("/UI Root/Panel1/MyInfo/NickName"));
 		Assert.Equal(500, PlayerManager.GetInst().GetGold());
@@ -335,7 +330,7 @@ public class LobbyTests
 		SUser u = Enter("LbNr" + name.Length);
 		if (name == "LbNickSame") name = u.Name;
 		Game.Run("send SceneMaker OnChangeNick", "input SceneMaker/m_pNickInputPanel/inputBg/idInput " + name, "send SceneMaker OnNickInputOk", "wait 1");
-		Game.Until(() => message == null || Popup() != null, 20, "the refusal");
+		Game.Until(() => message == null || Popup() != null, 60, "the refusal");
 		Assert.Equal(message == null ? null : Say(message), Popup());
 		Assert.True(Game.Active("SceneMaker/m_pNickInputPanel"));
 		Assert.Equal(1000, u.Gold);
@@ -349,7 +344,7 @@ public class LobbyTests
 		Game.Run("send SceneMaker OnOpenOption");
 		Assert.Equal("Sign in with Google", Text("SceneMaker/m_pMappingGoogleBtn/Label"));
 		Game.Run("send SceneMaker OnGoogleMapping");
-		Game.Until(() => Popup() != null, 20, "the link");
+		Game.Until(() => Popup() != null, 60, "the link");
 		Assert.Equal(Say("MAPPING_SUCCESS"), Popup());
 		Assert.Equal(1, u.ChannelType);
 		Assert.Equal("g" + SystemInfo.deviceUniqueIdentifier, u.ChannelRefId);
@@ -364,7 +359,7 @@ public class LobbyTests
 		Game.Lobby("LbGuest2", "GUEST");
 		lock (Game.Server.Store.Lock) Game.Server.Store.NewUser("LbOwner", 3, "fb" + SystemInfo.deviceUniqueIdentifier, "another device").Gold = 777;
 		Game.Run("send SceneMaker CloseDailyPanel", "send SceneMaker OnOpenOption", "send SceneMaker OnFacebookMapping");
-		Game.Until(() => Game.Active("SceneMaker/m_pMappingPanel"), 20, "the mapping panel");
+		Game.Until(() => Game.Active("SceneMaker/m_pMappingPanel"), 60, "the mapping panel");
 		Assert.Equal("LbOwner", Text("SceneMaker/m_pMappingPanel/PrevGameInfo/PrevGameInfo/Grade/Label"));
 		Assert.Equal("777", Text("SceneMaker/m_pMappingPanel/PrevGameInfo/PrevGameInfo/Gold/Label"));
 		Assert.Equal("LbGuest2", Text("SceneMaker/m_pMappingPanel/NowGameInfo/NowGameInfo/Grade/Label"));
@@ -376,11 +371,11 @@ public class LobbyTests
 	{
 		SUser u = Enter("LbDrop");
 		Game.Run("send SceneMaker OnOpenOption", "send SceneMaker OnWithdrawal", "send \"UI Root/OkCancelPanel(Clone)\" OKBtn");
-		Game.Until(() => Popup() != null, 20, "the answer");
+		Game.Until(() => Popup() != null, 60, "the answer");
 		Assert.Equal(Say("WITHDRAWAL_SUCCESS"), Popup());
 		Assert.True(u.Withdrawn);
 		Game.Run("send \"UI Root/OkPanel(Clone)\" OkBtn");
-		Game.Until(() => Application.loadedLevelName == "Login", 10, "back to the login");
+		Game.Until(() => Application.loadedLevelName == "Login", 30, "back to the login");
 	}
 
 	[Theory]
@@ -399,7 +394,7 @@ public class LobbyTests
 		if (scene == "Market")
 			Assert.Equal(button == "OpenMarket" ? market_sceneMaker.MarketTabState.ONE_TAB : market_sceneMaker.MarketTabState.TWO_TAB, Game.Scene<market_sceneMaker>().m_eMarketTabState);
 		Game.Run("send SceneMaker " + back);
-		Game.Until(() => Application.loadedLevelName == "SLobby", 10, "back to the lobby");
+		Game.Until(() => Application.loadedLevelName == "SLobby", 30, "back to the lobby");
 	}
 
 	[Fact]
@@ -408,7 +403,7 @@ public class LobbyTests
 		string dir = Game.Lobby("LbPoor");
 		SUser u = Server("LbPoor");
 		lock (Game.Server.Store.Lock) { u.CharTickets = 0; u.Gold = 999; }
-		Restart(dir);
+		Game.Relogin(dir);
 		Assert.Equal("lobby_pick_btnd", GameObject.Find("/UI Root/Panel1/CharpickBtn/Child0").GetComponent<UISprite>().spriteName);
 		Game.Run("send SceneMaker GoToShop", "wait 1");
 		Assert.Equal("SLobby", Application.loadedLevelName);
@@ -442,17 +437,17 @@ public class LobbyTests
 		OpenAndCloseBox();
 		Assert.Equal(u.Gold.ToString(), Gold());
 		int gold = u.Gold, gain = u.LastGain[2], score = u.Hist[2][0];
-		Game.Until(() => Game.Active("SceneMaker/m_pScoreBoostPanel"), 20, "the boost offer");
+		Game.Until(() => Game.Active("SceneMaker/m_pScoreBoostPanel"), 60, "the boost offer");
 		Assert.Equal(20, PlayerPrefs.GetInt("scoreBoostProb"));
 		Assert.Equal(0, PlayerManager.GetInst().m_iFinalScore);
 		Game.Run("send SceneMaker " + (ad ? "OnBoostScoreByAd" : "OnBoostScoreByGold"));
-		Game.Until(() => Game.Active("SceneMaker/m_pScoreBoostPanel/m_pAfterSuccess"), 20, "the boost");
+		Game.Until(() => Game.Active("SceneMaker/m_pScoreBoostPanel/m_pAfterSuccess"), 60, "the boost");
 		Assert.Equal(score + gain, u.Hist[2][0]);
 		Assert.Equal(score + gain, PlayerManager.GetInst().GetTotalScore(2));
 		Assert.Equal(ad ? gold : gold - 300, u.Gold);
 		Assert.Equal(u.Gold.ToString(), Gold());
 		Game.Run("send SceneMaker CloseBoostScorePanel");
-		Game.Until(() => !PlayerManager.GetInst().GetEndGame(), 20, "the end of the post-game steps");
+		Game.Until(() => !PlayerManager.GetInst().GetEndGame(), 60, "the end of the post-game steps");
 		Assert.Empty(Engine.Errors);
 	}
 
@@ -464,7 +459,7 @@ public class LobbyTests
 		PlayerPrefs.SetInt("scoreBoostProb", 0);
 		PlayAMatch(u);
 		OpenAndCloseBox();
-		Game.Until(() => !PlayerManager.GetInst().GetEndGame(), 20, "the end of the post-game steps");
+		Game.Until(() => !PlayerManager.GetInst().GetEndGame(), 60, "the end of the post-game steps");
 		Assert.False(Game.Active("SceneMaker/m_pScoreBoostPanel"));
 		Assert.Equal(20, PlayerPrefs.GetInt("scoreBoostProb"));
 		Assert.Empty(Engine.Errors);

@@ -32,6 +32,8 @@ public static class Program
 		{ "slobby_gachaCharInfoScrollView", new[] { typeof(slobby_gachaCharInfoContent) } },
 		{ "slobby_friendScrollView", new[] { typeof(slobby_friendContent) } },
 		{ "m_pItemUseBtn", new[] { typeof(game_itemUseBtn) } },
+		{ "m_pEmoticonToggleBtn", new[] { typeof(game_emoticonToggleBtn) } },
+		{ "m_pNormalSkillBtn", new[] { typeof(game_normalSkillBtn) } }, { "m_pArrowTaggerChangeBtn", new[] { typeof(game_arrowTaggerChangeBtn) } },
 	};
 
 	// the names of the objects that these fields hold, where the scripts find them by name (Placeholder.Names)
@@ -45,12 +47,15 @@ public static class Program
 		{ "game_itemUseBtn.m_pGameScene", "/SceneMaker" }, { "game_arrowUseBtn.m_pGameScene", "/SceneMaker" },
 		{ "game_arrowTaggerChangeBtn.m_pGameScene", "/SceneMaker" },
 		{ "game_killMessage.m_pGameScene", "/SceneMaker" }, { "game_charSkillMessage.m_pGameScene", "/SceneMaker" },
+		{ "sready_sceneMaker.m_pGrid", "UserGrid" }, { "sready_sceneMaker.m_pChatGrid", "ChatGrid" },
+		{ "game_emoticonToggleBtn.m_pTable", "m_pChildPanel/m_pTable" },
 	};
 
 	// the fixed slots that a scene object holds (Placeholder.Slots): the join panel's recommended players, the season panels' medals,
-	// the ladder panel's best scores, the game results' rows of the other players and of all players (arrow)
+	// the ladder panel's best scores, the game results' rows of the other players and of all players (arrow), the ready room's
+	// player slots and chat lines
 	static readonly Dictionary<string, int> s_slots = new Dictionary<string, int> { { "RecommendFriendGrid", 5 }, { "NowSeasonMedal", 3 }, { "BestScores", 5 },
-		{ "FriendRequestList", 3 }, { "UserList", 4 } };
+		{ "FriendRequestList", 3 }, { "UserList", 4 }, { "UserGrid", 4 }, { "ChatGrid", 5 } };
 
 	// the panels, popups and one-shot effects that the scenes and prefabs hold inactive until the scripts show them
 	static readonly string[] s_hidden =
@@ -63,7 +68,7 @@ public static class Program
 		"m_pSoulGemSelectPanel", "m_pSeasonPanel", "m_pLadderPanel", "m_pSeasonRecordPanel", "m_pSeasonUserInfoPanel",
 		"m_pSeasonRankInfoPanel", "m_pLadderGameResultPanel", "m_pGoogleLeaderBoardBtn", "m_pGoogleQuestBtn", "m_pPetRecommend",
 		"m_pCharRecommend", "m_pGoldAniLabel", "m_pLeaguePointAniLabel", "m_pTicketLabel", "AllMessageBoardPanel",
-		"m_pResultPanel", "m_pArrowResultPanel", "m_pScoreBtn", "m_pResponePanel",
+		"m_pResultPanel", "m_pArrowResultPanel", "m_pScoreBtn", "m_pResponePanel", "m_pChildPanel",
 		"m_pPetPointGachaPanel", "m_pSpecialItem", "m_pPetInfo", "m_pPetResult", "m_pResultBg", "m_pWhiteBg", "m_pBlackBack",
 		"m_pPickEft", "m_pPickEffect", "FriendIdInputPanel", "MyMessageInputPanel", "m_pUpgradeMaxFriend",
 	};

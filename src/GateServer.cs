@@ -502,10 +502,8 @@ public class GateServer
 		byte[] commandByte = new byte[2];
 		
 		Array.Copy(data, 0, dataSizeByte, 0, 2);
-		Array.Copy(data, 2, commandByte, 0, 2);
 		
 		int dataSize = BitConverter.ToUInt16(dataSizeByte, 0);
-		int command = BitConverter.ToUInt16(commandByte, 0);
 		
 		// A length under 2 leaves no room for the command, and the frame must hold every declared
 		// byte. Either failure closes the link and reports PACKET.
@@ -518,6 +516,9 @@ public class GateServer
 			return;
 		}
 		
+		Array.Copy(data, 2, commandByte, 0, 2);
+		int command = BitConverter.ToUInt16(commandByte, 0);
+
 		// The payload is the declared length minus the 2 command bytes, and it starts after the
 		// 4-byte header.
 		byte[] readData = new byte[dataSize - 2];

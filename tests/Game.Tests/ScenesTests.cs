@@ -16,15 +16,7 @@ public class ScenesTests
 		string dir = Game.Lobby(name);
 		if (setup == null) return;
 		lock (Game.Server.Store.Lock) setup(Me(name));
-		Game.Start(dir);
-		Game.Until(() => Game.Scene<login_sceneMaker>().m_pProgressStateLabel.GetComponent<UILabel>().text.Trim('.') != "", 20, "touch to start");
-		Game.Run("send SceneMaker NextSceneGo");
-		Game.Until(() =>
-		{
-			if (Application.loadedLevelName == "Login" && Game.Active("SceneMaker/m_pImageNoticePanel")) Game.Run("send SceneMaker OnImageNoticePanelOkBtn");
-			return Application.loadedLevelName == "SLobby";
-		}, 20, "the lobby again");
-		Game.Frames(2);
+		Game.Relogin(dir);
 	}
 
 	// a lobby button that leads to a scene

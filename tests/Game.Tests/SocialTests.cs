@@ -25,20 +25,6 @@ public class SocialTests
 	const string Bar = "UI Root/TopPanel/TopBar1(Clone)";
 	static void Send(string path, string method) => Game.Run("send \"" + path + "\" " + method);
 
-	// the same device again, after the server state was set up: logs in by itself and enters the lobby
-	static void Relobby(string dir)
-	{
-		Game.Start(dir);
-		Game.Until(() => Game.Scene<login_sceneMaker>().m_pProgressStateLabel.GetComponent<UILabel>().text.Trim('.') != "", 20, "touch to start");
-		Game.Run("send SceneMaker NextSceneGo");
-		Game.Until(() =>
-		{
-			if (Application.loadedLevelName == "Login" && Game.Active("SceneMaker/m_pImageNoticePanel")) Game.Run("send SceneMaker OnImageNoticePanelOkBtn");
-			return Application.loadedLevelName == "SLobby";
-		}, 20, "the lobby");
-		Game.Frames(2);
-	}
-
 	static void OpenFriends(string tab = null)
 	{
 		Game.Run("send SceneMaker FriendsPanelOpen");
@@ -196,7 +182,7 @@ public class SocialTests
 	{
 		string dir = Game.Lobby("SoHal");
 		lock (S.Lock) U("SoHal").RecommendedCnt = 3;
-		Relobby(dir);
+		Game.Relogin(dir);
 		OpenFriends("FriendRecommendTab");
 		Transform tab = F.m_pFriendRecommendTab.transform;
 		Assert.Equal(PlayerManager.GetInst().m_strRecommendCode, tab.Find("Back1/Code").GetComponent<UILabel>().text);
@@ -237,7 +223,7 @@ public class SocialTests
 	{
 		string dir = Game.Lobby("SoJo" + barred);
 		lock (S.Lock) { U("SoJo" + barred).Gold = gold; U("SoJo" + barred).BoardDenyExpire = barred == 0 ? 0 : Store.Now() + barred; }
-		Relobby(dir);
+		Game.Relogin(dir);
 		int posts = S.Board.Count;
 		Post("anything");
 		Assert.Equal(Text(message), barred == 0 ? OkCancel() : Ok());
@@ -257,7 +243,7 @@ public class SocialTests
 			for (int i = 0; i < 24; i++) S.Board.Add(new Post { Srl = S.NextSrl++, UserSrl = other.Srl, Memo = "old " + i, RegDate = Store.Now() - 100 + i });
 			S.Board.Add(new Post { Srl = S.NextSrl++, UserSrl = kim.Srl, Memo = "mine", RegDate = Store.Now() });
 		}
-		Relobby(dir);
+		Game.Relogin(dir);
 		Send(Bar, "OpenAllMessageBoard");
 		Game.Until(() => PlayerManager.GetInst().GetMessageBoardList().Count == 25 && !PlayerManager.GetInst().m_isNextMessage, 20, "the second page");
 		string list = Bar + "/AllMessageBoardPanel/MessageBoardReuseList/Row";
@@ -308,7 +294,7 @@ public class SocialTests
 		string dir = Game.Lobby("SoNed");
 		SUser ned = U("SoNed");
 		lock (S.Lock) { S.AddChar(ned, 101); S.AddGift(ned, 10, 1, 0, "Coupon", null); }
-		Relobby(dir);
+		Game.Relogin(dir);
 		Game.Run("send SceneMaker GiftPanelOpen");
 		Game.Until(() => L.m_pGiftPanel.activeSelf && Count(L.m_pGiftPanel.GetComponent<slobby_storagePanel>().m_pGrid.gameObject) == 2, 20, "the gift list");
 		Game.Run("send SceneMaker/GiftPanel/m_pGrid/m_pGiftContent(Clone)#1 GetStorage");
@@ -346,7 +332,7 @@ public class SocialTests
 	{
 		string dir = Game.Lobby("SoPia");
 		lock (S.Lock) U("SoPia").QuestProgress[Store.QuestPack + ".1"] = new[] { 5, 0 };
-		Relobby(dir);
+		Game.Relogin(dir);
 		Game.Run("send SceneMaker OpenEventQuest");
 		string row = "SceneMaker/m_pEventQuestTabel/m_pEventQuestContent(Clone)";
 		Transform second = L.m_pEventQuestTabel.transform.GetChild(1);

@@ -61,18 +61,7 @@ namespace GameServer
 		void Serve(Conn c)
 		{
 			var u = new GUser { C = c };
-			try
-			{
-				int cmd; byte[] data;
-				while (c.Read(out cmd, out data))
-				{
-					lock (L)
-					{
-						try { Handle(u, cmd, data); }
-						catch (Exception e) { Console.WriteLine("gate: bad packet " + cmd + ": " + e.Message); }
-					}
-				}
-			}
+			try { c.Pump(L, "gate", (cmd, data) => Handle(u, cmd, data)); }
 			finally { lock (L) Leave(u); }
 		}
 

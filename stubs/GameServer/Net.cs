@@ -69,6 +69,20 @@ namespace GameServer
 			return true;
 		}
 
+		/// <summary>Handles each frame under the server's lock until the peer closes; a bad packet is logged and skipped.</summary>
+		public void Pump(object l, string who, Action<int, byte[]> handle)
+		{
+			int cmd; byte[] data;
+			while (Read(out cmd, out data))
+			{
+				lock (l)
+				{
+					try { handle(cmd, data); }
+					catch (Exception e) { Console.WriteLine(who + ": bad packet " + cmd + ": " + e.Message); }
+				}
+			}
+		}
+
 		public void Close() { try { m_kClient.Close(); } catch (Exception) { } }
 
 		/// <summary>Accepts on 127.0.0.1:port (0 = any free port) and serves each client on its own thread; returns the port.</summary>

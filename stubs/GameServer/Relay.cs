@@ -54,18 +54,7 @@ namespace GameServer
 		void Serve(Conn c)
 		{
 			var u = new RUser { C = c };
-			try
-			{
-				int cmd; byte[] data;
-				while (c.Read(out cmd, out data))
-				{
-					lock (L)
-					{
-						try { Handle(u, cmd, data); }
-						catch (Exception e) { Console.WriteLine("relay: bad packet " + cmd + ": " + e.Message); }
-					}
-				}
-			}
+			try { c.Pump(L, "relay", (cmd, data) => Handle(u, cmd, data)); }
 			finally { lock (L) Drop(u); }
 		}
 

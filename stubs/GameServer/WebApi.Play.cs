@@ -8,6 +8,9 @@ namespace GameServer
 {
 	public partial class WebApi
 	{
+		// The stand-in can't check a store receipt, so it refuses every one; only a test's own call sets this.
+		public static bool TestOnlyAcceptReceipts;
+
 		void AddPlay()
 		{
 			m_kPaths["play/start"] = PlayStart;
@@ -174,6 +177,7 @@ namespace GameServer
 			var row = C.Find("character.csv", "id", id);
 			if (row == null) throw new Fail(1);
 			if (!Csv.B(row, "isSale") || !Csv.B(row, "isActive")) throw new Fail(2);
+			if (r.Has("inAppPaidObj") && !TestOnlyAcceptReceipts) throw new Fail(3);
 			if (!r.Has("inAppPaidObj"))
 			{
 				int price = Csv.I(row, "buyLeaguePoint");
@@ -286,7 +290,7 @@ namespace GameServer
 				if (u.Gold < Csv.I(row, "goldPrice")) throw new Fail(5);
 				u.Gold -= Csv.I(row, "goldPrice");
 			}
-			else if (!r.Has("inAppPaidObj")) throw new Fail(5);
+			else if (!r.Has("inAppPaidObj") || !TestOnlyAcceptReceipts) throw new Fail(5);
 			// market kinds: 1 currency, 2 character tickets, 3 character, 4 emoticon, 5 no ads, 6 package (3 = daily pass), 10 soul gem choice
 			if (type == 1 || type == 4 || type == 5) S.Grant(u, type, refId, amount);
 			else if (type == 6 && refId == 3) u.DailyCharGachaExpire = now + 30 * 86400;

@@ -225,9 +225,28 @@ public class ScenesTests
 		Lobby("Paid1");
 		Go("GoToCharScene", "Char");
 		Game.Run("send SceneMaker/m_pCharScrollView/grid/Row0 SelectChar", "send SceneMaker CharInAppBuy", "send \"UI Root/OkPanel(Clone)\" OkBtn");
-		UnityPurchasing.TestOnlyPurchasePaid("char_soulgem_100", "{\"Store\":\"GooglePlay\",\"TransactionID\":\"t1\",\"Payload\":\"{\\\"json\\\":\\\"{}\\\",\\\"signature\\\":\\\"s\\\"}\"}");
-		Game.Until(() => Shown() == "Purchase complete.", 10, "the soul gem bought");
+		GameServer.WebApi.TestOnlyAcceptReceipts = true;
+		try
+		{
+			UnityPurchasing.TestOnlyPurchasePaid("char_soulgem_100", "{\"Store\":\"GooglePlay\",\"TransactionID\":\"t1\",\"Payload\":\"{\\\"json\\\":\\\"{}\\\",\\\"signature\\\":\\\"s\\\"}\"}");
+			Game.Until(() => Shown() == "Purchase complete.", 10, "the soul gem bought");
+		}
+		finally { GameServer.WebApi.TestOnlyAcceptReceipts = false; }
 		Assert.Equal(1, Me("Paid1").Chars[100].Soul);
 		Assert.Equal(1, Own(100).GetSoulGemCnt());
+	}
+
+	// the server stand-in can't check a receipt: a made-up one is refused with the client's message, nothing granted
+	[Fact]
+	public void ForgedReceiptIsRefused()
+	{
+		Lobby("Forger");
+		Go("GoToCharScene", "Char");
+		SUser me = Me("Forger");
+		string before = Server(me);
+		Game.Run("send SceneMaker WebRequestCharBuy forged-receipt");
+		Game.Until(() => Shown() != null, 10, "the answer");
+		Assert.Equal("The payment could not be checked.", Shown());
+		Assert.Equal(before, Server(me));
 	}
 }

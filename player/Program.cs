@@ -34,6 +34,7 @@ public static class Program
 		{ "m_pItemUseBtn", new[] { typeof(game_itemUseBtn) } },
 		{ "m_pEmoticonToggleBtn", new[] { typeof(game_emoticonToggleBtn) } },
 		{ "m_pNormalSkillBtn", new[] { typeof(game_normalSkillBtn) } }, { "m_pArrowTaggerChangeBtn", new[] { typeof(game_arrowTaggerChangeBtn) } },
+		{ "m_pAttendacneCheckPanel", new[] { typeof(slobby_dailyPanel) } },
 	};
 
 	// the names of the objects that these fields hold, where the scripts find them by name (Placeholder.Names)
@@ -48,8 +49,11 @@ public static class Program
 		{ "game_arrowTaggerChangeBtn.m_pGameScene", "/SceneMaker" },
 		{ "game_killMessage.m_pGameScene", "/SceneMaker" }, { "game_charSkillMessage.m_pGameScene", "/SceneMaker" },
 		{ "sready_sceneMaker.m_pGrid", "UserGrid" }, { "sready_sceneMaker.m_pChatGrid", "ChatGrid" },
-		{ "game_emoticonToggleBtn.m_pTable", "m_pChildPanel/m_pTable" },
+		{ "game_emoticonToggleBtn.m_pTable", "m_pChildPanel/m_pTable" }, { "m_pMapSelect", "MapSelect" },
 	};
+
+	// the handlers that the prefabs' inputs call on every change (UIInput.onChange), keyed "<script>.<field>"
+	static readonly Dictionary<string, string> s_changes = new Dictionary<string, string> { { "slobby_messageboardPaenl.m_pMessageInput", "MessageInputChanage" } };
 
 	// the fixed slots that a scene object holds (Placeholder.Slots): the join panel's recommended players, the season panels' medals,
 	// the ladder panel's best scores, the game results' rows of the other players and of all players (arrow), the ready room's
@@ -70,7 +74,7 @@ public static class Program
 		"m_pCharRecommend", "m_pGoldAniLabel", "m_pLeaguePointAniLabel", "m_pTicketLabel", "AllMessageBoardPanel",
 		"m_pResultPanel", "m_pArrowResultPanel", "m_pScoreBtn", "m_pResponePanel", "m_pChildPanel",
 		"m_pPetPointGachaPanel", "m_pSpecialItem", "m_pPetInfo", "m_pPetResult", "m_pResultBg", "m_pWhiteBg", "m_pBlackBack",
-		"m_pPickEft", "m_pPickEffect", "FriendIdInputPanel", "MyMessageInputPanel", "m_pUpgradeMaxFriend",
+		"m_pPickEft", "m_pPickEffect", "FriendIdInputPanel", "MyMessageInputPanel", "m_pUpgradeMaxFriend", "m_pMapSelectList",
 	};
 
 	static void Main(string[] args)
@@ -108,6 +112,10 @@ public static class Program
 		Placeholder.Hidden.UnionWith(s_hidden);
 		foreach (var kv in s_names) Placeholder.Names[kv.Key] = kv.Value;
 		foreach (var kv in s_slots) Placeholder.Slots[kv.Key] = kv.Value;
+		Placeholder.Filled = (script, field, o) =>
+		{
+			if (o is UIInput box && s_changes.TryGetValue(script.GetType().Name + "." + field, out string m)) box.onChange.Add(new EventDelegate((MonoBehaviour)script, m));
+		};
 		AddScene("Login", typeof(login_sceneMaker));
 		AddScene("SLobby", typeof(slobby_sceneMaker));
 		AddScene("SReady", typeof(sready_sceneMaker));
@@ -141,7 +149,7 @@ public static class Program
 			case "input":
 				string text = w.Count > 2 ? string.Join(" ", w.GetRange(2, w.Count - 2)) : "";
 				if (w[1] == "keyboard") { if (!Engine.TypeOnKeyboard(text)) Console.WriteLine("! no on-screen keyboard open"); }
-				else Need(w, 2).GetComponent<UIInput>().value = text;
+				else Need(w, 2, true).GetComponent<UIInput>().value = text;
 				break;
 			case "key":
 				Engine.PressKey(Enum.Parse<KeyCode>(w[1], true));
@@ -208,8 +216,9 @@ public static class Program
 		return false;
 	}
 
-	// the object at a path of names from a root (active ones first; name#n: the n-th so named, from 0); never makes a placeholder
-	static GameObject Need(List<string> w, int count)
+	// the object at a path of names from a root (active ones first; name#n: the n-th so named, from 0); makes no placeholder, but
+	// where one may (an input that the scripts look up only when OK is pressed) finds or makes it as GameObject.Find does
+	static GameObject Need(List<string> w, int count, bool make = false)
 	{
 		if (w.Count < count) throw new ArgumentException("usage: " + w[0] + " <object path> ...");
 		string[] parts = w[1].Trim('/').Split('/');
@@ -220,6 +229,7 @@ public static class Program
 			string[] nk = part.Split('#');
 			List<Transform> same = level.FindAll(t => t.name == nk[0]);
 			found = nk.Length > 1 ? same[int.Parse(nk[1])] : same.Find(t => t.gameObject.activeSelf) ?? same.Find(t => true);
+			if (found == null && make) return GameObject.Find(w[1]);
 			if (found == null) throw new ArgumentException("no object " + w[1]);
 			level.Clear();
 			for (int i = 0; i < found.childCount; i++) level.Add(found.GetChild(i));

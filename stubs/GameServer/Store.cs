@@ -91,13 +91,14 @@ namespace GameServer
 		public const int DailySrl = 2, GoldBuffSrl = 1, GoldBuffRate = 200, QuestPack = 1;
 		// event quest pack 1: subId -> conType (1 play, 2 win), conCnt, reward type, refId, ref
 		public static readonly int[][] EventQuests = { new[] { 1, 1, 3, 1, 1, 500 }, new[] { 2, 2, 1, 1, 4, 1 } };
-		// coupons: code -> start offset, end offset (from server start, seconds), reward type, refId, ref
+		// coupons: code -> start offset, end offset (from server start, seconds), reward type, refId, ref (10: a soul gem choice in the gift box)
 		public static readonly Dictionary<string, int[]> CouponList = new Dictionary<string, int[]>
 		{
 			{ "GOLD1000", new[] { -86400, 30 * 86400, 1, 1, 1000 } },
 			{ "LEAGUE100", new[] { -86400, 30 * 86400, 1, 2, 100 } },
 			{ "TICKET5", new[] { -86400, 30 * 86400, 1, 7, 5 } },
 			{ "PETTICKET", new[] { -86400, 30 * 86400, 1, 4, 2 } },
+			{ "SOULGEM", new[] { -86400, 30 * 86400, 10, 1, 0 } },
 			{ "NOTYET", new[] { 86400, 30 * 86400, 1, 1, 100 } },
 			{ "EXPIRED", new[] { -30 * 86400, -86400, 1, 1, 100 } },
 		};

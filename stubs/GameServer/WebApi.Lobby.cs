@@ -95,6 +95,7 @@ namespace GameServer
 			if (Store.Now() < S.Start + c[0]) throw new Fail(2);
 			if (Store.Now() > S.Start + c[1]) throw new Fail(3);
 			if (!r.U.Coupons.Add(code)) throw new Fail(4);
+			if (c[2] == 10) S.AddGift(r.U, c[2], c[3], c[4], "Coupon", null);
 			return Badges(r.U, new JsonObject { ["reward"] = S.Grant(r.U, c[2], c[3], c[4]) });
 		}
 

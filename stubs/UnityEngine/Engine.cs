@@ -21,6 +21,8 @@ namespace UnityEngine
 		public static Dictionary<string, string> Names = new Dictionary<string, string>();
 		// the number of fixed slots (children "Child<i>") that a placeholder named N holds, e.g. the rows laid out in a scene
 		public static Dictionary<string, int> Slots = new Dictionary<string, int>();
+		// told of each placeholder that fills a script's field (the script, the field's name, the object), to wire it as the asset does
+		public static Action<Component, string, Object> Filled;
 	}
 }
 
@@ -395,7 +397,11 @@ namespace UnityEngine.Internal
 							Transform to = at.StartsWith("/") ? GameObject.Find(at).transform : c.transform.Find(at);
 							f.SetValue(c, ft == typeof(GameObject) ? to.gameObject : to.GetComponent(ft));
 						}
-						else if (v == null) f.SetValue(c, MakeFor(ft, f.Name, c.transform));
+						else if (v == null)
+						{
+							f.SetValue(c, MakeFor(ft, f.Name, c.transform));
+							Placeholder.Filled?.Invoke(c, f.Name, (Object)f.GetValue(c));
+						}
 					}
 					else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))
 					{

@@ -196,9 +196,7 @@ public class SocialTests
 	{
 		Send(Bar, "OpenAllMessageBoard");
 		Game.Until(() => Game.Active(Bar + "/AllMessageBoardPanel"), 20, "the board");
-		Send(Bar, "MessageInputChanage");
-		GameObject.Find(Bar + "/m_pMessageInput").GetComponent<UIInput>().value = text;
-		Send(Bar, "MessageInputChanage");
+		Game.Run("input \"" + Bar + "/m_pMessageInput\" " + text);
 		Send(Bar, "OnSendMessageBtnOK");
 	}
 
@@ -287,14 +285,17 @@ public class SocialTests
 		Assert.False(Game.Active("SceneMaker/m_pGiftBtn/Label"));
 	}
 
-	// a soul gem coupon opens the pick; MAX_SOULGEM_SELECT_COUNT gems spread over owned characters, each up to its collection's need
+	// the SOULGEM coupon puts a soul gem coupon in the gift box, which opens the pick; MAX_SOULGEM_SELECT_COUNT gems spread over
+	// owned characters, each up to its collection's need
 	[Fact]
 	public void SoulGemCouponPicks()
 	{
 		string dir = Game.Lobby("SoNed");
 		SUser ned = U("SoNed");
-		lock (S.Lock) { S.AddChar(ned, 101); S.AddGift(ned, 10, 1, 0, "Coupon", null); }
+		lock (S.Lock) S.AddChar(ned, 101);
 		Game.Relogin(dir);
+		Game.Run("send SceneMaker OnOpenOption", "send SceneMaker OnCouponOpen", "input SceneMaker/m_pCouponPanel/inputBg/idInput SOULGEM", "send SceneMaker OkCoupon");
+		Game.Until(() => !L.m_pCouponPanel.activeSelf, 20, "the coupon");
 		Game.Run("send SceneMaker GiftPanelOpen");
 		Game.Until(() => L.m_pGiftPanel.activeSelf && Count(L.m_pGiftPanel.GetComponent<slobby_storagePanel>().m_pGrid.gameObject) == 2, 20, "the gift list");
 		Game.Run("send SceneMaker/GiftPanel/m_pGrid/m_pGiftContent(Clone)#1 GetStorage");

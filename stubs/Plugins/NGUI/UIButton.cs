@@ -80,16 +80,24 @@ public class UIToggle : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
 	string m_strValue = "";
+	bool m_bChanging;
 
 	public UILabel label;
+	// run when the value changes, as NGUI does (not again from inside them)
+	public List<EventDelegate> onChange = new List<EventDelegate>();
 
 	public string value
 	{
 		get { return m_strValue; }
 		set
 		{
+			string old = m_strValue;
 			m_strValue = value ?? "";
 			label.text = m_strValue;
+			if (old == m_strValue || m_bChanging) return;
+			m_bChanging = true;
+			try { EventDelegate.Execute(onChange); }
+			finally { m_bChanging = false; }
 		}
 	}
 }

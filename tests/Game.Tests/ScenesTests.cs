@@ -77,7 +77,7 @@ public class ScenesTests
 	[Fact]
 	public void SoulGemCollectionEquipsASkillAndPaysGold()
 	{
-		Lobby("Coll1", u => { Game.Server.Store.AddChar(u, 102); Game.Server.Store.AddChar(u, 103); u.Chars[100].Soul = 2; u.AdPoint = 5; });
+		Lobby("Coll1", u => { Game.Server.Store.AddChar(u, 102); Game.Server.Store.AddChar(u, 103); u.Chars[100].Soul = 5; u.AdPoint = 5; });
 		Go("GoToSoulGemScene", "Char");
 		// sorted by completion: collection 2 (gold, met), 3 (skill 43, met), 1 (not met)
 		Game.Run("send SceneMaker/m_pCollectionScrollView/grid/Row1 SkillGet", "send SceneMaker MyCharSkill1SlotBtn");

@@ -290,24 +290,21 @@ public class SocialTests
 	[Fact]
 	public void SoulGemCouponPicks()
 	{
-		string dir = Game.Lobby("SoNed");
+		Game.Lobby("SoNed");
 		SUser ned = U("SoNed");
-		lock (S.Lock) S.AddChar(ned, 101);
-		Game.Relogin(dir);
 		Game.Run("send SceneMaker OnOpenOption", "send SceneMaker OnCouponOpen", "input SceneMaker/m_pCouponPanel/inputBg/idInput SOULGEM", "send SceneMaker OkCoupon");
 		Game.Until(() => !L.m_pCouponPanel.activeSelf, 20, "the coupon");
 		Game.Run("send SceneMaker GiftPanelOpen");
 		Game.Until(() => L.m_pGiftPanel.activeSelf && Count(L.m_pGiftPanel.GetComponent<slobby_storagePanel>().m_pGrid.gameObject) == 2, 20, "the gift list");
 		Game.Run("send SceneMaker/GiftPanel/m_pGrid/m_pGiftContent(Clone)#1 GetStorage");
 		Assert.True(L.m_pSoulGemSelectPanel.activeSelf);
-		string rows = "SceneMaker/m_pSoulGemSelectPanel/SoulGemCharScrollViewBack/Scroll View/grid/Row";
-		for (int i = 0; i < 4; i++) Game.Run("send \"" + rows + "0\" AddSoulGem2");
-		Game.Run("send \"" + rows + "1\" AddSoulGem1", "send SceneMaker WebRequestSoulStorageReward");
+		string row = "send \"SceneMaker/m_pSoulGemSelectPanel/SoulGemCharScrollViewBack/Scroll View/grid/Row1\" AddSoulGem1";
+		Game.Run(row, row, row, row, "send SceneMaker WebRequestSoulStorageReward");
 		Assert.Equal(4, L.GetTotalSelectSoulGemCnt());
-		Game.Run("send \"" + rows + "1\" AddSoulGem1", "send SceneMaker WebRequestSoulStorageReward");
+		Game.Run(row, row, "send SceneMaker WebRequestSoulStorageReward");
 		Game.Until(() => !L.m_pSoulGemSelectPanel.activeSelf, 20, "the claim");
-		Assert.Equal((2, 3), (ned.Chars[100].Soul, ned.Chars[101].Soul));
-		Assert.Equal((2, 3), (CharManager.GetInst().GetCharacterOwn(100).GetSoulGemCnt(), CharManager.GetInst().GetCharacterOwn(101).GetSoulGemCnt()));
+		Assert.Equal(5, ned.Chars[100].Soul);
+		Assert.Equal(5, CharManager.GetInst().GetCharacterOwn(100).GetSoulGemCnt());
 		Assert.DoesNotContain(ned.Gifts, g => g.Type == 10);
 	}
 

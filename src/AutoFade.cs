@@ -2,14 +2,13 @@ using UnityEngine;
 using System.Collections;
 
 /// <summary>
-/// Fades the screen to a colour, loads a level through Application.LoadLevel and fades back, on the
+/// Fades the screen out, loads a level through Application.LoadLevel and fades back, on the
 /// frame loop. One object kept across scenes; a new call restarts the fade toward the new level.
 /// </summary>
 public class AutoFade : MonoBehaviour
 {
 	private static AutoFade m_pInstance = null;
 
-	private Color m_kColor;
 	private float m_fAlpha = 0f;
 
 	private static AutoFade Instance
@@ -28,7 +27,6 @@ public class AutoFade : MonoBehaviour
 	public static void LoadLevel(string strLevelName, float fFadeOutTime, float fFadeInTime, Color kColor)
 	{
 		Instance.StopAllCoroutines();
-		Instance.m_kColor = kColor;
 		Instance.StartCoroutine(Instance.Fade(strLevelName, fFadeOutTime, fFadeInTime));
 	}
 

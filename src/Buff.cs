@@ -8,7 +8,6 @@ public class Buff
 {
 	public enum BuffType
 	{
-		None = 0,
 		TutorialStun = 1,
 		Scanner = 2,
 		Camouflage = 3,

@@ -19,11 +19,6 @@ public class petlist_sceneMaker : MonoBehaviour {
         m_pOkPanel.SetActive(false);
         m_pOkCancelPanel.SetActive(false);
 
-        m_pLoadingPanel = Instantiate(Resources.Load("UI/LoadingPanel") as GameObject) as GameObject;
-        m_pLoadingPanel.transform.parent = GameObject.Find("UI Root").transform;
-        m_pLoadingPanel.transform.localScale = new Vector3(1, 1, 1);
-        m_pLoadingPanel.SetActive(false);
-
         GameObject _TopBar = Instantiate(m_pTopBar) as GameObject;
         _TopBar.transform.parent = GameObject.Find("Panel1").transform;
         _TopBar.transform.localScale = new Vector3(1, 1, 1);
@@ -51,6 +46,5 @@ public class petlist_sceneMaker : MonoBehaviour {
 
     public GameObject m_pOkPanel;
     public GameObject m_pOkCancelPanel;
-    public GameObject m_pLoadingPanel;
     public GameObject m_pTopBar;
 }

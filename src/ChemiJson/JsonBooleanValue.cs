@@ -7,11 +7,6 @@ namespace ChemiJson
 	{
 		private bool m_isValue;
 
-		public JsonBooleanValue(bool isValue)
-		{
-			m_isValue = isValue;
-		}
-
 		public JsonBooleanValue(string strName, bool isValue)
 		{
 			Name = strName;

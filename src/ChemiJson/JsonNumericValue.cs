@@ -18,8 +18,6 @@ namespace ChemiJson
 			m_strText = lValue.ToString(CultureInfo.InvariantCulture);
 		}
 
-		public JsonNumericValue(double dValue) : this(null, dValue) {}
-
 		public JsonNumericValue(string strName, double dValue)
 		{
 			Name = strName;

@@ -7,11 +7,6 @@ namespace ChemiJson
 	{
 		private string m_strValue;
 
-		public JsonStringValue(string strValue)
-		{
-			m_strValue = strValue;
-		}
-
 		public JsonStringValue(string strName, string strValue)
 		{
 			Name = strName;

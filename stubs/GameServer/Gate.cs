@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -39,18 +38,16 @@ namespace GameServer
 		readonly Relay m_pRelay;
 		readonly Random m_kRand = new Random();
 		int m_iGameSrl = 1;
-		TcpListener m_kListener;
 		public int Port;
 
 		public Gate(Relay relay) { m_pRelay = relay; }
 
 		public void Start(int port)
 		{
-			Port = Conn.Listen(port, Serve, out m_kListener);
+			Port = Conn.Listen(port, Serve);
 			new Thread(() => { while (true) { Thread.Sleep(250); lock (L) QuickTick(); } }) { IsBackground = true }.Start();
 		}
 
-		public void Stop() { m_kListener.Stop(); }
 
 		/// <summary>(member srl, room name) of every room still gathering players, for friend/getGateRooms.</summary>
 		public List<KeyValuePair<int, string>> RoomList()

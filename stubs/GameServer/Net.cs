@@ -86,11 +86,10 @@ namespace GameServer
 		public void Close() { try { m_kClient.Close(); } catch (Exception) { } }
 
 		/// <summary>Accepts on 127.0.0.1:port (0 = any free port) and serves each client on its own thread; returns the port.</summary>
-		public static int Listen(int port, Action<Conn> serve, out TcpListener listener)
+		public static int Listen(int port, Action<Conn> serve)
 		{
 			var l = new TcpListener(IPAddress.Loopback, port);
 			l.Start();
-			listener = l;
 			new Thread(() =>
 			{
 				while (true)

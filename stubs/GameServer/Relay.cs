@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
 using System.Threading;
@@ -34,16 +33,14 @@ namespace GameServer
 		const int TickMs = 100, JoinWaitSeconds = 12;
 		readonly object L = new object();
 		readonly Dictionary<string, RGame> m_kGames = new Dictionary<string, RGame>();
-		TcpListener m_kListener;
 		public int Port;
 
 		public void Start(int port)
 		{
-			Port = Conn.Listen(port, Serve, out m_kListener);
+			Port = Conn.Listen(port, Serve);
 			new Thread(() => { while (true) { Thread.Sleep(TickMs); lock (L) Tick(); } }) { IsBackground = true }.Start();
 		}
 
-		public void Stop() { m_kListener.Stop(); }
 
 		/// <summary>The gate's match: the players expected to JOIN this game.</summary>
 		public void Register(string gameSrl, List<int> srls)

@@ -75,7 +75,6 @@ namespace GameServer
 			}) { IsBackground = true }.Start();
 		}
 
-		public void Stop() { m_kListener.Close(); }
 
 		void Serve(HttpListenerContext ctx)
 		{

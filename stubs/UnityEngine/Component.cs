@@ -1,4 +1,4 @@
-// Stands in for Unity's engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke; the life cycle is run by Internal.Engine).
+// Stands in for Unity's engine: Component, Behaviour and MonoBehaviour (coroutines; the life cycle is run by Internal.Engine).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -14,11 +14,7 @@ namespace UnityEngine
 		public Component GetComponent(Type type) => gameObject.GetComponent(type);
 		public T[] GetComponents<T>() => gameObject.GetComponents<T>();
 		public T[] GetComponentsInChildren<T>() => gameObject.GetComponentsInChildren<T>();
-		public T[] GetComponentsInChildren<T>(bool includeInactive) => gameObject.GetComponentsInChildren<T>(includeInactive);
 		public void SendMessage(string methodName) => gameObject.SendMessage(methodName);
-		public void SendMessage(string methodName, object value) => gameObject.SendMessage(methodName, value);
-		public void SendMessage(string methodName, object value, SendMessageOptions options) => gameObject.SendMessage(methodName, value, options);
-		public void SendMessage(string methodName, SendMessageOptions options) => gameObject.SendMessage(methodName, options);
 	}
 
 	public class Behaviour : Component
@@ -35,27 +31,15 @@ namespace UnityEngine
 	{
 		internal bool m_bPending, m_bAwoken, m_bStarted, m_bOnEnabled;
 
-		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine, null);
-		public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-		public Coroutine StartCoroutine(string methodName, object value)
-		{
-			object r = Engine.Invoke(this, methodName, value);
-			return r is IEnumerator e ? Engine.StartCoroutine(this, e, methodName) : null;
-		}
-		public void StopCoroutine(IEnumerator routine) => Engine.StopCoroutines(this, c => c.m_root == routine);
+		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
-		public void StopCoroutine(string methodName) => Engine.StopCoroutines(this, c => c.m_strMethod == methodName);
 		public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
-
-		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 	}
 
 	public class YieldInstruction { }
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal MonoBehaviour m_owner;
-		internal IEnumerator m_root;
-		internal string m_strMethod;
 		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
 		internal object m_wait;
 		internal int m_iFrame;

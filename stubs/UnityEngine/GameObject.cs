@@ -11,7 +11,6 @@ namespace UnityEngine
 		internal bool m_bActive = true, m_bPlaceholder, m_bAsset, m_bDontDestroy;
 		public int layer;
 
-		public GameObject() : this("New Game Object") { }
 		public GameObject(string name)
 		{
 			m_strName = name;
@@ -19,10 +18,6 @@ namespace UnityEngine
 			t.gameObject = this;
 			m_components.Add(t);
 			Engine.Register(this);
-		}
-		public GameObject(string name, params Type[] components) : this(name)
-		{
-			foreach (Type t in components) AddComponent(t);
 		}
 
 		public Transform transform => (Transform)m_components[0];
@@ -58,7 +53,6 @@ namespace UnityEngine
 			return m_bPlaceholder && !m_bDestroyed ? Engine.AddToPlaceholder(this, type) : null;
 		}
 		public T[] GetComponents<T>() => GetComponents(typeof(T), false, false).ConvertAll(c => (T)(object)c).ToArray();
-		public Component[] GetComponents(Type type) => GetComponents(type, false, false).ToArray();
 		public T[] GetComponentsInChildren<T>() => GetComponentsInChildren<T>(false);
 		public T[] GetComponentsInChildren<T>(bool includeInactive) => GetComponents(typeof(T), true, includeInactive).ConvertAll(c => (T)(object)c).ToArray();
 		internal List<Component> GetComponents(Type type, bool children, bool includeInactive)

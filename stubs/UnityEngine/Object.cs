@@ -26,19 +26,14 @@ namespace UnityEngine
 		public override bool Equals(object o) => o is Object ob ? this == ob : o == null && IsNull(this);
 		public override int GetHashCode() => m_iId;
 
-		public static Object Instantiate(Object original) => Engine.Instantiate(original, null, false, null);
-		public static Object Instantiate(Object original, Transform parent) => Engine.Instantiate(original, parent, false, null);
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) => Engine.Instantiate(original, parent, instantiateInWorldSpace, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Engine.Instantiate(original, null, false, (position, rotation));
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) => Engine.Instantiate(original, parent, false, (position, rotation));
-		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, false, null);
-		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, false, null);
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Instantiate(original, null, false, (position, rotation));
+		public static Object Instantiate(Object original) => Engine.Instantiate(original, null, null);
+		public static T Instantiate<T>(T original) where T : Object => (T)Engine.Instantiate(original, null, null);
+		public static T Instantiate<T>(T original, Transform parent) where T : Object => (T)Engine.Instantiate(original, parent, null);
+		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Engine.Instantiate(original, null, (position, rotation));
 
 		public static void Destroy(Object obj) => Engine.Destroy(obj, 0f);
 		public static void Destroy(Object obj, float t) => Engine.Destroy(obj, t);
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) => Engine.DestroyNow(obj);
 		public static void DontDestroyOnLoad(Object target)
 		{
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;

@@ -1,12 +1,11 @@
 // Stands in for Unity's engine: Transform (hierarchy, local and world position/rotation/scale with real maths).
 using System;
-using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.Internal;
 
 namespace UnityEngine
 {
-	public class Transform : Component, IEnumerable
+	public class Transform : Component
 	{
 		internal Transform m_parent;
 		internal readonly List<Transform> m_children = new List<Transform>();
@@ -15,7 +14,6 @@ namespace UnityEngine
 		public Vector3 localScale = Vector3.one;
 
 		public Transform parent { get => m_parent; set => SetParent(value, true); }
-		public void SetParent(Transform p) => SetParent(p, true);
 		public void SetParent(Transform p, bool worldPositionStays)
 		{
 			if (p == m_parent) return;
@@ -43,7 +41,6 @@ namespace UnityEngine
 			while (gameObject.m_bPlaceholder && m_children.Count <= index) Engine.MakePlaceholder("Child" + m_children.Count, this);
 			return m_children[index];
 		}
-		public IEnumerator GetEnumerator() => m_children.ToArray().GetEnumerator();
 
 		// a relative path of child names; under a placeholder a missing child becomes a placeholder
 		public Transform Find(string n)

@@ -1,8 +1,6 @@
-// Stands in for Unity's engine: namespace UnityEngine.UI (the scripts only import it).
+// Stands in for Unity's engine: namespace UnityEngine.UI (the scripts only import it; nothing of it is called).
 namespace UnityEngine.UI
 {
-	public abstract class Graphic : Behaviour
-	{
-		public Color color = Color.white;
-	}
+	// holds the namespace, which the scripts import
+	internal static class Namespace { }
 }

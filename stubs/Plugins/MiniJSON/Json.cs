@@ -22,8 +22,6 @@ namespace MiniJSON
 			}
 		}
 
-		public static string Serialize(object obj) { return JsonSerializer.Serialize(obj); }
-
 		static object ToObject(JsonElement e)
 		{
 			switch (e.ValueKind)

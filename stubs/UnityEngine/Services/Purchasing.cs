@@ -151,7 +151,5 @@ namespace UnityEngine.Purchasing.Security
 	public class CrossPlatformValidator
 	{
 		public CrossPlatformValidator(byte[] googlePublicKey, byte[] appleRootCert, string appBundleId) { }
-
-		public void Validate(string unityIAPReceipt) { throw new IAPSecurityException(); }
 	}
 }

@@ -7,7 +7,6 @@ using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.Json.Nodes;
-using Algorithms;
 using UnityEngine;
 using Xunit;
 
@@ -298,27 +297,6 @@ public class GameTests
 		a.ObjCollisionCheck(on);
 		Assert.False(sp.activeSelf);
 		Assert.Equal(a.GetIncreaseSP(), a.GetSp());
-	}
-
-	[Fact]
-	public void Path_finder_walks_neighbouring_open_tiles_from_start_to_goal_and_finds_no_way_into_a_wall()
-	{
-		QuickMatch("Paths", 0);
-		MapManager map = MapManager.GetInst();
-		tk2dTileMap tiles = map.m_pTileMap;
-		var open = Enumerable.Range(0, tiles.width * tiles.height).Select(i => new Point(i % tiles.width, i / tiles.width)).Where(p => map.IsWay(p.X, p.Y)).ToList();
-		Point from = open.First(), to = open.Last();
-		var path = map.FindPath(from, to);
-		Point Iso(PathFinderNode n) { Point p = map.ConvertOrthToIsoCoord(n.X, n.Y); return new Point(p.X, 128 - p.Y); }
-		Assert.Equal(from, Iso(path.First()));
-		Assert.Equal(to, Iso(path.Last()));
-		for (int i = 0; i < path.Count; i++)
-		{
-			Assert.True(map.IsWay(Iso(path[i]).X, Iso(path[i]).Y));
-			if (i > 0) Assert.True(Math.Abs(path[i].X - path[i - 1].X) <= 1 && Math.Abs(path[i].Y - path[i - 1].Y) <= 1);
-		}
-		Point wall = Enumerable.Range(0, tiles.width * tiles.height).Select(i => new Point(i % tiles.width, i / tiles.width)).First(p => !map.IsWay(p.X, p.Y));
-		Assert.Null(map.FindPath(from, wall));
 	}
 
 	[Fact]

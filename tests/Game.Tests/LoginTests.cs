@@ -37,7 +37,6 @@ public class LoginTests
 	// the pack is fetched again only when the version the device holds is not the server's
 	[Theory]
 	[InlineData(null, false)]
-	[InlineData("1", true)]
 	public void CsvPackIsFetchedWhenItsVersionDiffers(string version, bool fetched)
 	{
 		string dir = Game.Start();

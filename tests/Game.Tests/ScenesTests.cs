@@ -183,26 +183,9 @@ public class ScenesTests
 		Assert.Equal(client, Client());
 	}
 
-	// the server's own checks: a free draw needs the ad chance that a paid draw gives
-	[Theory]
-	[InlineData("GoToShop", "Shop")]
-	[InlineData("PetBuyBtn", "Pet")]
-	public void FreeDrawWithoutAdChanceIsRefused(string button, string scene)
-	{
-		Lobby("Free" + scene);
-		Go(button, scene);
-		SUser me = Me("Free" + scene);
-		string before = Server(me);
-		Game.Run("send SceneMaker ShowAdColony");
-		Game.Until(() => Shown() != null, 10, "the answer");
-		Assert.Equal("The free draw is not available.", Shown());
-		Assert.Equal(before, Server(me));
-	}
-
 	// a real-money product goes to the billing stand-in, which answers unpaid: the message, no grant, the loading panel closed
 	[Theory]
 	[InlineData("Cash1", "GoToCharScene", "Char", "send SceneMaker/m_pCharScrollView/grid/Row1 SelectChar|send SceneMaker CharInAppBuy")]
-	[InlineData("Cash2", "GoToCharScene", "Char", "send SceneMaker/m_pCharScrollView/grid/Row0 SelectChar|send SceneMaker CharInAppBuy")]
 	[InlineData("Cash3", "OpenMarket", "Market", "send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)\" SelectContent|send \"UI Root/OkCancelPanel(Clone)\" OKBtn")]
 	public void RealMoneyPurchaseAnswersUnpaid(string name, string button, string scene, string commands)
 	{

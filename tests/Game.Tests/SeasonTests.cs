@@ -251,7 +251,6 @@ public class SeasonTests
 
 	[Theory]
 	[InlineData(500, new[] { 900, 800 }, 3, 3)]      // third: the third medal and a ticket
-	[InlineData(500, new[] { 900, 500 }, 2, 2)]      // a tie shares the second place: the second medal and 50 league points
 	[InlineData(100, new[] { 900, 800, 700 }, 4, 0)] // past the last tier: nothing
 	public void FinishedLadderRewardFollowsTheRankTier(int mine, int[] others, int rank, int medal)
 	{

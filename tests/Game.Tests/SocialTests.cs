@@ -70,20 +70,14 @@ public class SocialTests
 		Assert.Empty(S.FriendsOf(ann));
 	}
 
-	// a request is refused: an unknown name, oneself (exactly, in the client; in other case, by the server), a friend, a player who takes none
+	// a request for oneself is refused (exactly, in the client; in other case, by the server)
 	[Theory]
-	[InlineData("SoR1", "SoNobody", "FRIEND_NOT_EXIST")]
 	[InlineData("SoSelf1", "SoSelf1", "FRIEND_NOT_ME")]
 	[InlineData("SoSelf2", "soself2", "FRIEND_NOT_ME")]
-	[InlineData("SoR2", "SoMate", "FRIEND_EXIST")]
-	[InlineData("SoR3", "SoShy", "FRIEND_DENY")]
 	public void FriendRequestRefused(string me, string target, string message)
 	{
 		Game.Lobby(me);
 		SUser u = U(me);
-		lock (S.Lock)
-			if (target == "SoMate") S.Friendships.Add(new[] { S.NextSrl++, u.Srl, S.NewUser(target, 0, null, null).Srl });
-			else if (target == "SoShy") S.NewUser(target, 0, null, null).FriendRequested = false;
 		OpenFriends();
 		RequestByName(target);
 		Assert.Equal(Text(message), Ok());

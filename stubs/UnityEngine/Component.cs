@@ -1,4 +1,4 @@
-// Stands in for Unity's engine: Component, Behaviour and MonoBehaviour (coroutines; the life cycle is run by Internal.Engine).
+// Stands in for Unity's engine: Component, Behaviour and MonoBehaviour (coroutines, Invoke; the life cycle is run by Internal.Engine).
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -34,6 +34,8 @@ namespace UnityEngine
 		public Coroutine StartCoroutine(IEnumerator routine) => Engine.StartCoroutine(this, routine);
 		public void StopCoroutine(Coroutine routine) => Engine.StopCoroutines(this, c => c == routine);
 		public void StopAllCoroutines() => Engine.StopCoroutines(this, c => true);
+
+		public void Invoke(string methodName, float time) => Engine.AddInvoke(this, methodName, time);
 	}
 
 	public class YieldInstruction { }

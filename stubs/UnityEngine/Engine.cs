@@ -1,4 +1,4 @@
-// Stands in for Unity's engine: the player loop (life cycle by reflection, coroutines, Destroy, scenes,
+// Stands in for Unity's engine: the player loop (life cycle by reflection, coroutines, Invoke, Destroy, scenes,
 // Instantiate, the placeholders of DESIGN.md). Engine is the driver that the start and the tests use.
 using System;
 using System.Collections;
@@ -34,6 +34,7 @@ namespace UnityEngine.Internal
 		internal static readonly List<GameObject> Objects = new List<GameObject>();
 		static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
 		static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
+		static readonly List<(MonoBehaviour mb, string method, float time)> s_invokes = new List<(MonoBehaviour, string, float)>();
 		static readonly List<(Object obj, float time)> s_destroys = new List<(Object, float)>();
 		static readonly Dictionary<string, Action> s_scenes = new Dictionary<string, Action>();
 		static readonly Dictionary<(Type, string, bool), MethodInfo> s_methods = new Dictionary<(Type, string, bool), MethodInfo>();
@@ -63,6 +64,7 @@ namespace UnityEngine.Internal
 			for (int n = Time.FixedSteps(); n > 0; n--) Each(all, "FixedUpdate");
 			Time.s_bInFixed = false;
 			Each(all, "Update");
+			RunInvokes();
 			RunCoroutines(false);
 			Each(all, "LateUpdate");
 			RunCoroutines(true);
@@ -106,7 +108,7 @@ namespace UnityEngine.Internal
 				go.m_bDestroyed = true;
 				foreach (Component c in go.m_components) c.m_bDestroyed = true;
 			}
-			Objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_destroys.Clear();
+			Objects.Clear(); s_behaviours.Clear(); s_coroutines.Clear(); s_invokes.Clear(); s_destroys.Clear();
 			s_pending.Clear(); s_iBatch = 0; s_strNextScene = Application.loadedLevelName = null; Errors.Clear(); QuitRequested = false;
 			Time.Reset();
 			Input.Reset();
@@ -248,6 +250,7 @@ namespace UnityEngine.Internal
 		{
 			if (disable) Sleep(mb);
 			StopCoroutines(mb, x => true);
+			CancelInvoke(mb);
 			if (mb.m_bAwoken) Message(mb, "OnDestroy");
 			s_behaviours.Remove(mb);
 		}
@@ -454,6 +457,12 @@ namespace UnityEngine.Internal
 			Run(mb, m, value);
 			return true;
 		}
+		internal static object Invoke(MonoBehaviour mb, string name, object value)
+		{
+			MethodInfo m = FindMethod(mb.GetType(), name, value != null);
+			if (m == null) { Debug.LogError("Trying to Invoke method: " + mb.GetType().Name + "." + name + " couldn't be called."); return null; }
+			return Run(mb, m, value);
+		}
 		static object Run(MonoBehaviour mb, MethodInfo m, object value)
 		{
 			ParameterInfo[] ps = m.GetParameters();
@@ -527,6 +536,15 @@ namespace UnityEngine.Internal
 				if (ready) Advance(c);
 			}
 			s_coroutines.RemoveAll(c => c.m_bDone);
+		}
+
+		// ---- Invoke ----
+		internal static void AddInvoke(MonoBehaviour mb, string method, float time) => s_invokes.Add((mb, method, Time.time + time));
+		internal static void CancelInvoke(MonoBehaviour mb) => s_invokes.RemoveAll(i => i.mb == (object)mb);
+		static void RunInvokes()
+		{
+			foreach (var i in s_invokes.ToArray())
+				if (i.time <= Time.time && s_invokes.Remove(i) && !i.mb.m_bDestroyed) Invoke(i.mb, i.method, null);
 		}
 
 		internal static void RequestLevel(string name) => s_strNextScene = name;

@@ -1,4 +1,4 @@
-// Stands in for Unity's engine: the value types (Vector2/3, Quaternion, Mathf, Color, Color32, Random) with real maths.
+// Stands in for Unity's engine: the value types (Vector2/3, Quaternion, Mathf, Color, Color32, Rect, Bounds, Random) with real maths.
 using System;
 
 namespace UnityEngine
@@ -135,6 +135,21 @@ namespace UnityEngine
 		public byte r, g, b, a;
 		public Color32(byte r, byte g, byte b, byte a) { this.r = r; this.g = g; this.b = b; this.a = a; }
 		public override string ToString() => $"RGBA({r}, {g}, {b}, {a})";
+	}
+
+	public struct Rect
+	{
+		public float x, y, width, height;
+		public Rect(float x, float y, float width, float height) { this.x = x; this.y = y; this.width = width; this.height = height; }
+		public bool Contains(Vector2 p) => p.x >= x && p.x < x + width && p.y >= y && p.y < y + height;
+		public override string ToString() => $"(x:{x:F2}, y:{y:F2}, width:{width:F2}, height:{height:F2})";
+	}
+
+	public struct Bounds
+	{
+		public Vector3 center, size;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public bool Contains(Vector3 p) => Math.Abs(p.x - center.x) <= size.x / 2 && Math.Abs(p.y - center.y) <= size.y / 2 && Math.Abs(p.z - center.z) <= size.z / 2;
 	}
 
 	public static class Random

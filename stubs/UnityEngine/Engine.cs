@@ -293,7 +293,7 @@ namespace UnityEngine.Internal
 		}
 
 		// ---- Instantiate ----
-		internal static Object Instantiate(Object original, Transform parent, bool worldSpace, (Vector3 pos, Quaternion rot)? at)
+		internal static Object Instantiate(Object original, Transform parent, (Vector3 pos, Quaternion rot)? at)
 		{
 			if (!(original is GameObject) && !(original is Component))
 			{
@@ -311,7 +311,7 @@ namespace UnityEngine.Internal
 				root = CloneObject(src, map, pairs);
 				root.m_strName = src.m_strName + "(Clone)";
 				foreach (var (a, b) in pairs) CopyFields(a, b, map);
-				if (parent != null) root.transform.SetParent(parent, worldSpace);
+				if (parent != null) root.transform.SetParent(parent, false);
 				if (at != null) { root.transform.position = at.Value.pos; root.transform.rotation = at.Value.rot; }
 			});
 			return original is GameObject ? root : map[original];
@@ -448,7 +448,7 @@ namespace UnityEngine.Internal
 			MethodInfo m = FindMethod(mb.GetType(), name, false);
 			if (m == null) return;
 			object r = Run(mb, m, null);
-			if (r is IEnumerator e && name == "Start") StartCoroutine(mb, e, null);
+			if (r is IEnumerator e && name == "Start") StartCoroutine(mb, e);
 		}
 		static void Each(MonoBehaviour[] all, string name)
 		{
@@ -485,7 +485,7 @@ namespace UnityEngine.Internal
 		}
 
 		// ---- coroutines ----
-		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e, string method)
+		internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator e)
 		{
 			if (e == null) return null;
 			if (!mb.gameObject.activeInHierarchy)
@@ -493,7 +493,7 @@ namespace UnityEngine.Internal
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + mb.name + "' is inactive!");
 				return null;
 			}
-			Coroutine c = new Coroutine { m_owner = mb, m_root = e, m_strMethod = method };
+			Coroutine c = new Coroutine { m_owner = mb };
 			c.m_stack.Push(e);
 			s_coroutines.Add(c);
 			Advance(c);

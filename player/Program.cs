@@ -53,9 +53,10 @@ public static class Program
 
 	// the fixed slots that a scene object holds (Placeholder.Slots): the join panel's recommended players, the season panels' medals,
 	// the ladder panel's best scores, the game results' rows of the other players and of all players (arrow), the ready room's
-	// player slots and chat lines
+	// player slots and chat lines, the ladder reward tiers (ladder panel, season panel rows) with their rewards, a ladder result's rewards
 	static readonly Dictionary<string, int> s_slots = new Dictionary<string, int> { { "RecommendFriendGrid", 5 }, { "NowSeasonMedal", 3 }, { "BestScores", 5 },
-		{ "FriendRequestList", 3 }, { "UserList", 4 }, { "UserGrid", 4 }, { "ChatGrid", 5 } };
+		{ "FriendRequestList", 3 }, { "UserList", 4 }, { "UserGrid", 4 }, { "ChatGrid", 5 },
+		{ "Rewards", 3 }, { "Rank/Rewards", 2 }, { "RewardInfo/Rewards", 2 } };
 
 	// the panels, popups and one-shot effects that the scenes and prefabs hold inactive until the scripts show them
 	static readonly string[] s_hidden =
@@ -188,6 +189,7 @@ public static class Program
 				Type t = m.GetParameters()[0].ParameterType;
 				if (t == typeof(GameObject)) return GameObject.Find(text);
 				if (typeof(Component).IsAssignableFrom(t)) return GameObject.Find(text).GetComponent(t);
+				if (t == typeof(int)) return int.Parse(text);
 			}
 		return text;
 	}

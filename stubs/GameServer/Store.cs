@@ -70,7 +70,21 @@ namespace GameServer
 		public readonly int Start = Now();
 		public Gate Gate;
 
-		public Store(Csv csv) { Csv = csv; }
+		public Store(Csv csv)
+		{
+			Csv = csv;
+			int ago = Setting("GAME_SEASON_AGO", 86400);
+			SeasonLength = Setting("GAME_SEASON_LENGTH", 14 * 86400);
+			SeasonStart = Start - ago;
+			Closing = Math.Min(86400, Math.Max(1, SeasonLength - ago));
+			PageSize = Setting("GAME_RANK_PAGE_SIZE", 20);
+		}
+
+		static int Setting(string name, int def)
+		{
+			int v;
+			return int.TryParse(Environment.GetEnvironmentVariable(name), out v) ? v : def;
+		}
 
 		public static int Now() { return (int)DateTimeOffset.UtcNow.ToUnixTimeSeconds(); }
 
@@ -80,12 +94,27 @@ namespace GameServer
 		public User ByChannel(int type, string id) { return Users.FirstOrDefault(u => !u.Withdrawn && u.ChannelType == type && u.ChannelRefId == id); }
 
 		// ---- content the server holds (not in the csv pack) ----
-		public int SeasonStart { get { return Start - 86400; } }
-		public int SeasonEnd { get { return SeasonStart + 14 * 86400; } }
+		// the season's calendar (settings, in seconds): it began GAME_SEASON_AGO before the server started and lasts GAME_SEASON_LENGTH;
+		// its results are open half its closing time after its end and it closes after all of it: a day, or what was left of it at the start
+		public int SeasonStart, SeasonLength, Closing, PageSize;
+		public int SeasonEnd { get { return SeasonStart + SeasonLength; } }
+		public int SeasonClose { get { return SeasonEnd + Closing; } }
 		public int Season = 1;
 		public JsonObject ChampionLeague()
 		{
-			return new JsonObject { ["season"] = Season, ["startDate"] = SeasonStart, ["endDate"] = SeasonEnd, ["closeDate"] = SeasonEnd + 86400, ["resultLimitDate"] = SeasonEnd + 43200 };
+			return new JsonObject { ["season"] = Season, ["startDate"] = SeasonStart, ["endDate"] = SeasonEnd, ["closeDate"] = SeasonClose, ["resultLimitDate"] = SeasonEnd + Closing / 2 };
+		}
+
+		/// <summary>Once its close date has passed, the season is filed with the players' medals and the next one begins.</summary>
+		public void CloseSeason()
+		{
+			for (; Now() >= SeasonClose; Season++, SeasonStart = SeasonClose)
+				foreach (User u in Users)
+				{
+					u.PastMedals[Season] = u.Medals;
+					u.Medals = new int[u.Medals.Length];
+					u.Ladder.Clear(); u.LadderAds.Clear(); u.LadderClaimed.Clear();
+				}
 		}
 		public static readonly int[][] DailyRewards = { new[] { 1, 1, 300 }, new[] { 1, 3, 1 }, new[] { 1, 1, 500 }, new[] { 1, 4, 1 }, new[] { 1, 7, 3 }, new[] { 1, 2, 50 }, new[] { 1, 1, 1000 } };
 		public const int DailySrl = 2, GoldBuffSrl = 1, GoldBuffRate = 200, QuestPack = 1;

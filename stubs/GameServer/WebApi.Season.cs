@@ -8,8 +8,6 @@ namespace GameServer
 {
 	public partial class WebApi
 	{
-		const int PageSize = 20;
-
 		void AddSeason()
 		{
 			m_kPaths["championLeague/get"] = SeasonGet;
@@ -23,7 +21,7 @@ namespace GameServer
 
 		void SeasonOpen()
 		{
-			if (Store.Now() > S.SeasonEnd + 86400) throw new Fail(1);
+			if (Store.Now() > S.SeasonClose) throw new Fail(1);
 		}
 
 		IEnumerable<int> LadderIds() { return C.Rows("ladder_game.csv").Select(x => Csv.I(x, "id")); }
@@ -122,8 +120,8 @@ namespace GameServer
 			var ranking = S.SeasonRanking(season);
 			var o = new JsonObject
 			{
-				["ranks"] = Arr(ranking.Skip(page * PageSize).Take(PageSize), u => new JsonObject { ["userSrl"] = u.Srl, ["ladderPoint"] = S.SeasonPoint(u, season), ["name"] = u.Name, ["countryCode"] = u.CountryCode }),
-				["isNextRanks"] = ranking.Count > (page + 1) * PageSize
+				["ranks"] = Arr(ranking.Skip(page * S.PageSize).Take(S.PageSize), u => new JsonObject { ["userSrl"] = u.Srl, ["ladderPoint"] = S.SeasonPoint(u, season), ["name"] = u.Name, ["countryCode"] = u.CountryCode }),
+				["isNextRanks"] = ranking.Count > (page + 1) * S.PageSize
 			};
 			if (first)
 			{

@@ -124,6 +124,7 @@ namespace GameServer
 					r.U = S.ByTicket(ticket);
 					if (r.U == null && !NoTicket.Contains(path)) throw new Fail(92, null, "session expired, please log in again");
 					if (r.U != null) r.U.LastAct = Store.Now();
+					S.CloseSeason();
 					data = f(r);
 				}
 				catch (Fail e)

@@ -19,7 +19,7 @@ namespace UnityEngine
 		// the name of the object that a field named N holds, where the scripts find it by name (e.g. "FriendsPanel");
 		// keyed "<script>.<field>": the path below the script's object where the object that the field holds sits ("/A/B": from a root)
 		public static Dictionary<string, string> Names = new Dictionary<string, string>();
-		// the number of fixed slots (children "Child<i>") that a placeholder named N holds, e.g. the rows laid out in a scene
+		// the number of fixed slots (children "Child<i>") that a placeholder named N ("P/N": under one named P) holds, e.g. the rows laid out in a scene
 		public static Dictionary<string, int> Slots = new Dictionary<string, int>();
 	}
 }
@@ -151,7 +151,7 @@ namespace UnityEngine.Internal
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (Placeholder.Components.TryGetValue(name, out Type[] types))
 					foreach (Type t in types) if (typeof(Component).IsAssignableFrom(t) && go.GetComponents(t, false, true).Count == 0) go.AddComponent(t);
-				if (Placeholder.Slots.TryGetValue(name, out int slots))
+				if (Placeholder.Slots.TryGetValue(parent != null && Placeholder.Slots.ContainsKey(parent.name + "/" + name) ? parent.name + "/" + name : name, out int slots))
 					for (int i = 0; i < slots; i++) MakePlaceholder("Child" + i, go.transform);
 			});
 			return go;

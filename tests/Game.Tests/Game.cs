@@ -64,6 +64,14 @@ public static class Game
 		TouchToStart();
 	}
 
+	// the server stand-in started anew (no players), reading its settings from the environment
+	public static void NewServer()
+	{
+		s_server?.Stop();
+		s_server = null;
+		Start();
+	}
+
 	static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;
 
 	// typed commands as the start takes them; `wait` steps the frames

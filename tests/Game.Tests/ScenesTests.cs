@@ -149,16 +149,16 @@ public class ScenesTests
 		Go("OpenMarket", "Market");
 		SUser me = Me("Mkt1");
 		int tickets = me.Tickets;
-		Game.Run("send SceneMaker SetMarketCharacterTab", "send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)#0\" SelectContent", "send \"UI Root/OkCancelPanel(Clone)\" OKBtn");
+		Game.Run("send SceneMaker SetMarketEmoticonTab", "send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)#0\" SelectContent", "send \"UI Root/OkCancelPanel(Clone)\" OKBtn");
 		Game.Until(() => Shown() == "Item bought.", 10, "the emoticon bought");
 		Assert.Equal(200, me.Gold);
 		Assert.Contains(3, me.Emoticons);
 
-		Game.Run("send \"UI Root/OkPanel(Clone)\" OkBtn", "send SceneMaker SetMarketEmoticonTab", "send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)#2\" SelectContent", "send \"UI Root/OkCancelPanel(Clone)\" OKBtn");
+		Game.Run("send \"UI Root/OkPanel(Clone)\" OkBtn", "send SceneMaker SetMarketCharacterTab", "send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)#0\" SelectContent", "send \"UI Root/OkCancelPanel(Clone)\" OKBtn");
 		Game.Until(() => Shown() == "Item bought.", 10, "the season ticket bought");
 		Assert.Equal("0 " + (tickets + 1), me.Gold + " " + me.Tickets);
 
-		Game.Run("send \"UI Root/OkPanel(Clone)\" OkBtn", "send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)#3\" SelectContent");
+		Game.Run("send \"UI Root/OkPanel(Clone)\" OkBtn", "send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)#1\" SelectContent");
 		Game.Until(() => Shown() == "Item bought.", 10, "the free ticket after the ad");
 		Assert.Equal(tickets + 2, me.Tickets);
 		Assert.Equal(tickets + 2, SeasonManager.GetInst().m_iSeasonTicket);
@@ -168,7 +168,7 @@ public class ScenesTests
 	[Theory]
 	[InlineData("Poor1", 1000, 0, "GoToCharScene", "Char", "OkPanel", "Not enough league points.", "send SceneMaker SpecialCharBtn|send SceneMaker/m_pCharScrollView/grid/Row0 SelectChar|send SceneMaker CharLeaguePointBuy")]
 	[InlineData("Poor2", 999, 0, "GoToCharScene", "Char", "OkCancelPanel", "Not enough gold. Go to the shop?", "send SceneMaker AddSlot")]
-	[InlineData("Poor3", 299, 0, "OpenMarket", "Market", "OkCancelPanel", "Not enough gold. Go to the shop?", "send SceneMaker SetMarketCharacterTab|send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)\" SelectContent")]
+	[InlineData("Poor3", 299, 0, "OpenMarket", "Market", "OkCancelPanel", "Not enough gold. Go to the shop?", "send SceneMaker SetMarketEmoticonTab|send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)\" SelectContent")]
 	[InlineData("Poor4", 1000, 99, "PetBuyBtn", "Pet", "OkPanel", "Not enough pet points.", "send SceneMaker OpenPetPointGachaPanel|send SceneMaker PetPointDGradeGachaBtn")]
 	public void PriceShortIsRefused(string name, int gold, int petPoint, string button, string scene, string panel, string message, string commands)
 	{
@@ -203,7 +203,7 @@ public class ScenesTests
 	[Theory]
 	[InlineData("Cash1", "GoToCharScene", "Char", "send SceneMaker/m_pCharScrollView/grid/Row1 SelectChar|send SceneMaker CharInAppBuy")]
 	[InlineData("Cash2", "GoToCharScene", "Char", "send SceneMaker/m_pCharScrollView/grid/Row0 SelectChar|send SceneMaker CharInAppBuy")]
-	[InlineData("Cash3", "OpenMarket", "Market", "send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)\" SelectContent|send \"UI Root/OkCancelPanel(Clone)\" OKBtn")]
+	[InlineData("Cash3", "OpenMarket", "Market", "send SceneMaker SetMarketGoldTab|send \"SceneMaker/m_pGrid/m_pMarketContent(Clone)\" SelectContent|send \"UI Root/OkCancelPanel(Clone)\" OKBtn")]
 	public void RealMoneyPurchaseAnswersUnpaid(string name, string button, string scene, string commands)
 	{
 		Lobby(name);

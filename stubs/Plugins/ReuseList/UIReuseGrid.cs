@@ -53,11 +53,12 @@ public class UIReuseGrid : MonoBehaviour
 		for (int i = m_lDataList.Count; i < m_lCells.Count; i++) m_lCells[i].gameObject.SetActive(false);
 	}
 
-	// Scrolls so that the item at index is at the top.
+	// Scrolls so that the item at index is at the top; the rows it brings into view (from there on) are bound again.
 	public void SetPostion(int index)
 	{
 		m_iTopIndex = index;
 		for (int i = 0; i < m_lCells.Count; i++) Place(i);
+		for (int i = Math.Max(0, index); i < m_lDataList.Count && i < m_lCells.Count; i++) m_lCells[i].UpdateData(m_lDataList[i]);
 	}
 
 	void UpdateCell(int i)

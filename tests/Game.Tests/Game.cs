@@ -64,6 +64,13 @@ public static class Game
 		TouchToStart();
 	}
 
+	// a new server stand-in (no players) on new ports, reading its settings from the environment
+	public static void NewServer()
+	{
+		s_server = null;
+		Start();
+	}
+
 	static string Source([System.Runtime.CompilerServices.CallerFilePath] string path = "") => path;
 
 	// typed commands as the start takes them; `wait` steps the frames

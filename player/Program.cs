@@ -31,6 +31,7 @@ public static class Program
 		{ "slobby_gachaCharScrollView", new[] { typeof(slobby_gachaCharContent) } },
 		{ "slobby_gachaCharInfoScrollView", new[] { typeof(slobby_gachaCharInfoContent) } },
 		{ "slobby_friendScrollView", new[] { typeof(slobby_friendContent) } },
+		{ "m_pTopBar", new[] { typeof(slobby_messageboardPaenl) } }, // the TopBar1 prefab's script (its back button: OkBackBtn)
 		{ "m_pItemUseBtn", new[] { typeof(game_itemUseBtn) } },
 		{ "m_pEmoticonToggleBtn", new[] { typeof(game_emoticonToggleBtn) } },
 		{ "m_pNormalSkillBtn", new[] { typeof(game_normalSkillBtn) } }, { "m_pArrowTaggerChangeBtn", new[] { typeof(game_arrowTaggerChangeBtn) } },

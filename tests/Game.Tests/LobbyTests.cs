@@ -379,13 +379,13 @@ public class LobbyTests
 	}
 
 	[Theory]
-	[InlineData("GoToCharScene", "Char", "OnBack")]
-	[InlineData("GoToShop", "Shop", "OnBack")]
-	[InlineData("PetBuyBtn", "Pet", "BackBtn")]
-	[InlineData("PetListBtn", "PetList", "BackBtn")]
-	[InlineData("OpenMarket", "Market", "OnBack")]
-	[InlineData("GoTicketMarket", "Market", "OnBack")]
-	public void ButtonsLeadToTheScenesAndBack(string button, string scene, string back)
+	[InlineData("GoToCharScene", "Char", "MainPanel")]
+	[InlineData("GoToShop", "Shop", "Panel1")]
+	[InlineData("PetBuyBtn", "Pet", "Panel1")]
+	[InlineData("PetListBtn", "PetList", "Panel1")]
+	[InlineData("OpenMarket", "Market", "Panel1")]
+	[InlineData("GoTicketMarket", "Market", "Panel1")]
+	public void ButtonsLeadToTheScenesAndBack(string button, string scene, string panel)
 	{
 		Enter("LbGo" + button.Length + scene.Length);
 		Game.Run("send SceneMaker " + button);
@@ -393,7 +393,7 @@ public class LobbyTests
 		Game.Frames(1);
 		if (scene == "Market")
 			Assert.Equal(button == "OpenMarket" ? market_sceneMaker.MarketTabState.ONE_TAB : market_sceneMaker.MarketTabState.TWO_TAB, Game.Scene<market_sceneMaker>().m_eMarketTabState);
-		Game.Run("send SceneMaker " + back);
+		Game.Run("send \"UI Root/" + panel + "/TopBar1(Clone)\" OkBackBtn");
 		Game.Until(() => Application.loadedLevelName == "SLobby", 30, "back to the lobby");
 	}
 

@@ -26,7 +26,9 @@ public class TnkManager
 	// fDelay 초 뒤에 광고 준비
 	public void TnkAdLoad(float fDelay)
 	{
-		GameObject.Find("TnkEventHandler").GetComponent<MyTnkHandler>().StartCoroutine(PrepareAd(fDelay));
+		GameObject go = GameObject.Find("/TnkEventHandler");
+		Object.DontDestroyOnLoad(go);
+		go.GetComponent<MyTnkHandler>().StartCoroutine(PrepareAd(fDelay));
 	}
 
 	private IEnumerator PrepareAd(float fDelay)

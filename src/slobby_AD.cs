@@ -176,13 +176,13 @@ public class MyTnkHandler : TnkAd.EventHandler
 			}
 		}
 		
-		TnkAd.Plugin.Instance.prepareInterstitialAd("on_app_exit", "tnkEventHandler");
+		TnkAd.Plugin.Instance.prepareInterstitialAd("on_app_exit", "TnkEventHandler");
 	}
 
 	public override void onFailure(int errCode)
 	{
 		m_isShow = false;
-		TnkAd.Plugin.Instance.prepareInterstitialAd("on_app_exit", "tnkEventHandler");
+		TnkAd.Plugin.Instance.prepareInterstitialAd("on_app_exit", "TnkEventHandler");
 	}
 
 	public override void onLoad()

@@ -409,14 +409,22 @@ public class LobbyTests
 		Assert.Equal("SLobby", Application.loadedLevelName);
 	}
 
+	// Escape closes the panels, then shows the exit ad that the login loaded (its handler kept across the scene loads); without one it asks to quit
 	[Fact]
-	public void EscapeClosesPanelsThenAsksToQuit()
+	public void EscapeClosesPanelsThenShowsTheExitAdOrAsksToQuit()
 	{
 		Game.Lobby("LbEscape");
 		Game.Run("key Escape", "wait 0.1");
 		Assert.False(Game.Active("SceneMaker/m_pAttendacneCheckPanel"));
 		Game.Run("send SceneMaker OnOpenOption", "key Escape", "wait 0.1");
 		Assert.False(Game.Active("SceneMaker/m_pOptionPanel"));
+		var logs = new List<string>();
+		Application.LogCallback keep = (text, stack, type) => logs.Add(text);
+		Application.logMessageReceived += keep;
+		try { Game.Run("key Escape", "wait 0.1"); }
+		finally { Application.logMessageReceived -= keep; }
+		Assert.Contains("Tnk ad shown: on_app_exit", logs);
+		GameObject.Find("TnkEventHandler").GetComponent<MyTnkHandler>().m_isShow = false;
 		Game.Run("key Escape", "wait 0.1");
 		Assert.Equal(Say("EXIT"), Lobby.m_pOkCancelPanel.GetComponent<OkCancelPanel>().m_pStr.GetComponent<UILabel>().text);
 		Game.Run("send \"UI Root/OkCancelPanel(Clone)\" OKBtn");

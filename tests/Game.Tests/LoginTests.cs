@@ -271,13 +271,14 @@ public class LoginTests
 		Assert.Equal(code == 92, L != scene && Application.loadedLevelName == "Login");
 	}
 
-	// the yes/no panel (Escape in the lobby, once its panels are closed, asks to quit): OK acts on its state, Cancel only closes it
+	// the yes/no panel (Escape in the lobby, once its panels are closed and no exit ad is loaded, asks to quit): OK acts on its state, Cancel only closes it
 	[Theory]
 	[InlineData("OKBtn", true)]
 	[InlineData("CancelBtn", false)]
 	public void OkCancelPanelActsOnItsState(string button, bool quits)
 	{
 		Game.Lobby("Quitter" + quits.ToString()[0]);
+		GameObject.Find("TnkEventHandler").GetComponent<MyTnkHandler>().m_isShow = false;
 		Game.Until(() => UnityEngine.Object.FindObjectsOfType<OkCancelPanel>().Length > 0 || Program.Execute("key Escape") < 0, 20, "the yes/no panel");
 		OkCancelPanel panel = UnityEngine.Object.FindObjectsOfType<OkCancelPanel>()[0];
 		Assert.Equal(Text("EXIT"), panel.m_pStr.GetComponent<UILabel>().text);

@@ -308,11 +308,13 @@ public static class SubUtil
 		ShowLog("share game link : " + strText);
 	}
 
-	// A screenshot is a device feature: the frame is awaited and the shot logged.
+	// After the frame the engine captures the screen to a PNG file under the data folder; the file is logged.
 	public static IEnumerator TakeScreenShot()
 	{
 		yield return new WaitForEndOfFrame();
-		ShowLog("screenshot taken");
+		string strFile = "screenshot_" + DateTime.Now.ToString("yyyyMMddHHmmss") + ".png";
+		Application.CaptureScreenshot(strFile);
+		ShowLog("screenshot taken: " + System.IO.Path.Combine(Application.persistentDataPath, strFile));
 	}
 
 	/// <summary>

@@ -86,6 +86,8 @@ namespace UnityEngine
 		public static void LoadLevel(string name) => Engine.RequestLevel(name);
 		public static void Quit() => Engine.Quit();
 		public static void OpenURL(string url) => Debug.Log("OpenURL: " + url);
+		// no renderer: the screen is written as a blank PNG of its size, at the file name under persistentDataPath (as on a device)
+		public static void CaptureScreenshot(string filename) => File.WriteAllBytes(Path.Combine(persistentDataPath, filename), GameServer.Png.Make(Screen.width, Screen.height, 0, 0, 0));
 		public delegate void LogCallback(string condition, string stackTrace, LogType type);
 		public static event LogCallback logMessageReceived;
 		internal static void Logged(string text, string stack, LogType type) => logMessageReceived?.Invoke(text, stack, type);

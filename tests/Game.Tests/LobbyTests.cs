@@ -487,7 +487,7 @@ public class LobbyTests
 		finally { Application.logMessageReceived -= keep; }
 		Assert.Contains("Leaderboard UI shown", logs);
 		Assert.Contains("Achievements UI shown", logs);
-		Assert.Contains("screenshot taken", logs);
+		Assert.Contains(logs, l => l.StartsWith("screenshot taken: ") && System.IO.File.Exists(l.Substring(18)));
 		Assert.Equal(Say("RECORDING_NOT_SUPPORT"), Popup());
 	}
 }

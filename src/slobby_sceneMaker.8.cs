@@ -11,10 +11,9 @@ public partial class slobby_sceneMaker : MonoBehaviour {
 			// A missing key counts as enabled. A stored value must parse as a bool.
 			if (bool.Parse(PlayerPrefs.GetString("IsPushOption", "true")) == true)
 			{
-				System.DateTime date = SubUtil.SecondTimeToDateTime (SubUtil.GetServerTime ());
-				// The reminder fires 3 hours after the current server time. A server time of 1000
-				// gives a reminder at 1000 + 10800 = 11800 seconds.
-				long time = SubUtil.DateTimeToSecondTime (date.AddHours (3));
+				// The reminder fires 3 hours from now: the delay is in milliseconds, as the other
+				// reminders', so 3 hours is 10,800,000.
+				long time = 1000*60*60*3;
 				
 				LocalPushManager.Instance.SetNotification (LocalPushManager.NotificationType.FriendRequest, LanguageManager.GetInst ().GetFixText ("LOCAL_PUSH_TITLE"), LanguageManager.GetInst ().GetFixText ("LOCAL_PUSH_FRIENDREQUEST"), time);
 			}

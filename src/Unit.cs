@@ -431,7 +431,7 @@ public abstract class Unit : MonoBehaviour
 
 	/// <summary>
 	/// Hide-and-seek death: the unit is out of the game. A tagger that dies credits a kill to the
-	/// unit that passed it the tag.
+	/// unit that passed it the tag by touch.
 	/// </summary>
 	public virtual void Die()
 	{
@@ -518,7 +518,8 @@ public abstract class Unit : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Passes the tag from pFrom (null when there is none) to pTarget.
+	/// Passes the tag from pFrom (null when there is none) to pTarget. A tag handed on this way
+	/// credits no one; TaggerCheck records the unit that tagged by touch.
 	/// </summary>
 	public virtual void ChangeTagger(Unit pFrom, Unit pTarget)
 	{
@@ -527,7 +528,7 @@ public abstract class Unit : MonoBehaviour
 			pFrom.m_isTagger = false;
 			pFrom.UpdateTaggerIconState();
 		}
-		pTarget.m_pTaggedBy = pFrom;
+		pTarget.m_pTaggedBy = null;
 		pTarget.TagMe();
 	}
 
@@ -562,6 +563,7 @@ public abstract class Unit : MonoBehaviour
 
 			pUnit.m_iTagType = 1;
 			ChangeTagger(this, pUnit);
+			pUnit.m_pTaggedBy = this;
 			return;
 		}
 	}

@@ -228,6 +228,24 @@ public class GameTests
 		Assert.False(a.IsTagger());
 	}
 
+	// a tagger that dies hands the tag on by the game: the next tagger's death credits him no kill
+	[Fact]
+	public void A_tag_handed_on_by_the_game_credits_no_kill()
+	{
+		game_sceneMaker g = QuickMatch("HandedOn", 0);
+		Game.Until(() => g.m_kUnitList.Any(x => x.IsTagger()), 30, "the first tagger");
+		Unit a = g.m_kUnitList.Single(x => x.IsTagger());
+		int kills = a.m_iKillCount;
+		a.OffsetHp(-1000);
+		a.CheckHP();
+		Game.Until(() => g.m_kUnitList.Any(x => x != a && x.IsTagger()), 10, "the tag handed on");
+		Unit b = g.m_kUnitList.Single(x => x.IsTagger());
+		b.OffsetHp(-1000);
+		b.CheckHP();
+		Assert.True(b.m_isGameOver);
+		Assert.Equal(kills, a.m_iKillCount);
+	}
+
 	[Fact]
 	public void Tagger_loses_hp_each_second_others_gain_sp_and_the_dead_take_the_last_rank()
 	{

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using SUser = GameServer.User;
 using UnityEngine;
 using UnityEngine.Internal;
@@ -367,13 +368,13 @@ public class LobbyTests
 	}
 
 	[Theory]
-	[InlineData("GoToCharScene", "Char", "OnBack")]
-	[InlineData("GoToShop", "Shop", "OnBack")]
-	[InlineData("PetBuyBtn", "Pet", "BackBtn")]
-	[InlineData("PetListBtn", "PetList", "BackBtn")]
-	[InlineData("OpenMarket", "Market", "OnBack")]
-	[InlineData("GoTicketMarket", "Market", "OnBack")]
-	public void ButtonsLeadToTheScenesAndBack(string button, string scene, string back)
+	[InlineData("GoToCharScene", "Char", "MainPanel")]
+	[InlineData("GoToShop", "Shop", "Panel1")]
+	[InlineData("PetBuyBtn", "Pet", "Panel1")]
+	[InlineData("PetListBtn", "PetList", "Panel1")]
+	[InlineData("OpenMarket", "Market", "Panel1")]
+	[InlineData("GoTicketMarket", "Market", "Panel1")]
+	public void ButtonsLeadToTheScenesAndBack(string button, string scene, string panel)
 	{
 		Enter("LbGo" + button.Length + scene.Length);
 		Game.Run("send SceneMaker " + button);
@@ -381,7 +382,7 @@ public class LobbyTests
 		Game.Frames(1);
 		if (scene == "Market")
 			Assert.Equal(button == "OpenMarket" ? market_sceneMaker.MarketTabState.ONE_TAB : market_sceneMaker.MarketTabState.TWO_TAB, Game.Scene<market_sceneMaker>().m_eMarketTabState);
-		Game.Run("send SceneMaker " + back);
+		Game.Run("send \"UI Root/" + panel + "/TopBar1(Clone)\" OkBackBtn");
 		Game.Until(() => Application.loadedLevelName == "SLobby", 30, "back to the lobby");
 	}
 
@@ -397,14 +398,22 @@ public class LobbyTests
 		Assert.Equal("SLobby", Application.loadedLevelName);
 	}
 
+	// Escape closes the panels, then shows the exit ad that the login loaded (its handler kept across the scene loads); without one it asks to quit
 	[Fact]
-	public void EscapeClosesPanelsThenAsksToQuit()
+	public void EscapeClosesPanelsThenShowsTheExitAdOrAsksToQuit()
 	{
 		Game.Lobby("LbEscape");
 		Game.Run("key Escape", "wait 0.1");
 		Assert.False(Game.Active("SceneMaker/m_pAttendacneCheckPanel"));
 		Game.Run("send SceneMaker OnOpenOption", "key Escape", "wait 0.1");
 		Assert.False(Game.Active("SceneMaker/m_pOptionPanel"));
+		var logs = new List<string>();
+		Application.LogCallback keep = (text, stack, type) => logs.Add(text);
+		Application.logMessageReceived += keep;
+		try { Game.Run("key Escape", "wait 0.1"); }
+		finally { Application.logMessageReceived -= keep; }
+		Assert.Contains("Tnk ad shown: on_app_exit", logs);
+		GameObject.Find("TnkEventHandler").GetComponent<MyTnkHandler>().m_isShow = false;
 		Game.Run("key Escape", "wait 0.1");
 		Assert.Equal(Say("EXIT"), Lobby.m_pOkCancelPanel.GetComponent<OkCancelPanel>().m_pStr.GetComponent<UILabel>().text);
 		Game.Run("send \"UI Root/OkCancelPanel(Clone)\" OKBtn");

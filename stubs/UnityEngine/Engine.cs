@@ -153,7 +153,8 @@ namespace UnityEngine.Internal
 				if (parent != null) go.transform.SetParent(parent, false);
 				if (Placeholder.Components.TryGetValue(name, out Type[] types))
 					foreach (Type t in types) if (typeof(Component).IsAssignableFrom(t) && go.GetComponents(t, false, true).Count == 0) go.AddComponent(t);
-				if (Placeholder.Slots.TryGetValue(parent != null && Placeholder.Slots.ContainsKey(parent.name + "/" + name) ? parent.name + "/" + name : name, out int slots))
+				string slotKey = parent != null && Placeholder.Slots.ContainsKey(parent.name + "/" + name) ? parent.name + "/" + name : name;
+				if (Placeholder.Slots.TryGetValue(slotKey, out int slots))
 					for (int i = 0; i < slots; i++) MakePlaceholder("Child" + i, go.transform);
 			});
 			return go;
@@ -399,8 +400,9 @@ namespace UnityEngine.Internal
 						}
 						else if (v == null)
 						{
-							f.SetValue(c, MakeFor(ft, f.Name, c.transform));
-							Placeholder.Filled?.Invoke(c, f.Name, (Object)f.GetValue(c));
+							Object made = MakeFor(ft, f.Name, c.transform);
+							f.SetValue(c, made);
+							Placeholder.Filled?.Invoke(c, f.Name, made);
 						}
 					}
 					else if (ft.IsArray && typeof(Object).IsAssignableFrom(ft.GetElementType()))

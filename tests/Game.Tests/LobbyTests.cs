@@ -398,7 +398,7 @@ public class LobbyTests
 		Assert.Equal("SLobby", Application.loadedLevelName);
 	}
 
-	// Escape closes the panels, then shows the exit ad that the login loaded (its handler kept across the scene loads); without one it asks to quit
+	// Escape closes the panels, then shows the exit ad that the login loaded (its handler kept across the scene loads): Close goes back to the lobby, where the next Escape shows the ad again, and its Exit ends the game
 	[Fact]
 	public void EscapeClosesPanelsThenShowsTheExitAdOrAsksToQuit()
 	{
@@ -413,10 +413,10 @@ public class LobbyTests
 		try { Game.Run("key Escape", "wait 0.1"); }
 		finally { Application.logMessageReceived -= keep; }
 		Assert.Contains("Tnk ad shown: on_app_exit", logs);
-		GameObject.Find("TnkEventHandler").GetComponent<MyTnkHandler>().m_isShow = false;
-		Game.Run("key Escape", "wait 0.1");
-		Assert.Equal(Say("EXIT"), Lobby.m_pOkCancelPanel.GetComponent<OkCancelPanel>().m_pStr.GetComponent<UILabel>().text);
-		Game.Run("send \"UI Root/OkCancelPanel(Clone)\" OKBtn");
+		Game.Run("send TnkInterstitialAd Close", "wait 0.1");
+		Assert.False(Engine.QuitRequested);
+		Assert.Empty(UnityEngine.Object.FindObjectsOfType<TnkAd.TnkInterstitialAd>());
+		Game.Run("key Escape", "wait 0.1", "send TnkInterstitialAd Exit");
 		Assert.True(Engine.QuitRequested);
 	}
 

@@ -1,4 +1,5 @@
-// Stands in for the Tnk ad plug-in (TnkAd.Plugin, TnkAd.EventHandler): an interstitial loads at once and, when shown, is reported shown and closed, to the handler object named in the call.
+// Stands in for the Tnk ad plug-in (TnkAd.Plugin, TnkAd.EventHandler): an interstitial loads at once and, when shown, is reported shown
+// to the handler object named in the call, and stays as the object "TnkInterstitialAd" until the player presses Close or Exit on it.
 using UnityEngine;
 
 namespace TnkAd
@@ -23,8 +24,23 @@ namespace TnkAd
 		public void showInterstitialAd(string logicName, string handlerName)
 		{
 			Debug.Log("Tnk ad shown: " + logicName);
+			new GameObject("TnkInterstitialAd").AddComponent<TnkInterstitialAd>().m_strHandlerName = handlerName;
 			GameObject.Find(handlerName).SendMessage("onShow", SendMessageOptions.DontRequireReceiver);
-			GameObject.Find(handlerName).SendMessage("onClose", 0, SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	// the shown ad's screen: Close (0) goes back to the game, Exit (2) is the exit the ad offers; the handler is told, and the ad is gone
+	public class TnkInterstitialAd : MonoBehaviour
+	{
+		public string m_strHandlerName;
+
+		public void Close() { Answer(0); }
+		public void Exit() { Answer(2); }
+
+		void Answer(int type)
+		{
+			Destroy(gameObject);
+			GameObject.Find(m_strHandlerName).SendMessage("onClose", type, SendMessageOptions.DontRequireReceiver);
 		}
 	}
 }

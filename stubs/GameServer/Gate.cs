@@ -48,7 +48,6 @@ namespace GameServer
 			new Thread(() => { while (true) { Thread.Sleep(250); lock (L) QuickTick(); } }) { IsBackground = true }.Start();
 		}
 
-
 		/// <summary>(member srl, room name) of every room still gathering players, for friend/getGateRooms.</summary>
 		public List<KeyValuePair<int, string>> RoomList()
 		{

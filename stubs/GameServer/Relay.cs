@@ -41,7 +41,6 @@ namespace GameServer
 			new Thread(() => { while (true) { Thread.Sleep(TickMs); lock (L) Tick(); } }) { IsBackground = true }.Start();
 		}
 
-
 		/// <summary>The gate's match: the players expected to JOIN this game.</summary>
 		public void Register(string gameSrl, List<int> srls)
 		{

@@ -75,7 +75,6 @@ namespace GameServer
 			}) { IsBackground = true }.Start();
 		}
 
-
 		void Serve(HttpListenerContext ctx)
 		{
 			string path = ctx.Request.Url.AbsolutePath.Trim('/');

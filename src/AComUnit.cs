@@ -1221,15 +1221,19 @@ public class AComUnit : AUnit
 							}
 							break;
 						}
+						break;
 					}
 				}
 				
 				kFriendDists.Sort();
 				kFriendDists.Reverse();
-				pTPos = kPoints[kFriendDists[0]];
-				m_kStatePos = pTPos;
-				
-				eSelectedState = AIState.eAvoid;
+				if (kFriendDists.Count > 0)
+				{
+					pTPos = kPoints[kFriendDists[0]];
+					m_kStatePos = pTPos;
+					
+					eSelectedState = AIState.eAvoid;
+				}
 			}
 
 			m_eNextState = eSelectedState;

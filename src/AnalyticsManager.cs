@@ -9,7 +9,7 @@ public class AnalyticsManager : MonoBehaviour
 
 	public static AnalyticsManager GetInst()
 	{
-		if(m_pInst == null)
+		if((object)m_pInst == null)
 		{
 			// CustomEvent uses no component features, so this instance works without being
 			// attached to a GameObject.

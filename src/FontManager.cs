@@ -63,9 +63,11 @@ public class FontManager : MonoBehaviour
                 int width = font.material.mainTexture.width;
                 int height = font.material.mainTexture.height;
 
-                // The loop ends only when the recorded size differs from the size read on entry.
+                // The loop ends when the recorded size differs from the size read on entry, or once
+                // every syllable has been visited.
                 // Nothing inside the loop assigns m_iWidthSize or m_iHeightSize.
-                while (true)
+                int count = 0;
+                while (count++ < 19 * 21 * 28)
                 {
                     //가
                     ushort startFont = 0xAC00;

@@ -291,7 +291,7 @@ public class FriendManager
 			// removed. If none matches, the friend is still added.
 			for(int i = 0 ; i < m_kFriendsRequestList.Count ; i ++)
 			{
-				if(m_kFriendsRequestList[i].m_strName.Equals(_friend.m_strName))
+				if(string.Equals(m_kFriendsRequestList[i].m_strName, _friend.m_strName))
 				{
 					m_kFriendsRequestList.RemoveAt(i);
 					break;

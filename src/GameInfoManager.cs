@@ -352,7 +352,7 @@ public class GameInfoManager
 		for( int i = 1; i < stringList.Length; i++ ){
 			string[] rtnString = stringList[i].Split( CSV_FILE_SPLIT_CHAR );
 			if( rtnString.Length == 0 || rtnString[0].CompareTo( string.Empty ) == 0 ) continue; // csv 파일 맨 마지막줄에 /n가 있기 때문에 에러방지
-			if( rtnString[rtnString.Length-1][rtnString[rtnString.Length-1].Length-1] == '\n' ) {	// 개행문자 있으면 삭제
+			if( rtnString[rtnString.Length-1].Length > 0 && rtnString[rtnString.Length-1][rtnString[rtnString.Length-1].Length-1] == '\n' ) {	// 개행문자 있으면 삭제
 				rtnString[rtnString.Length-1] = rtnString[rtnString.Length-1].Substring(0, rtnString[rtnString.Length-1].Length -1 );
 			}
 
@@ -510,7 +510,7 @@ public class GameInfoManager
 		for( int i = 1; i < stringList.Length; i++ ){
 			string[] rtnString = stringList[i].Split( CSV_FILE_SPLIT_CHAR );
 			if( rtnString.Length == 0 || rtnString[0].CompareTo( string.Empty ) == 0 ) continue; // csv 파일 맨 마지막줄에 /n가 있기 때문에 에러방지
-			if( rtnString[rtnString.Length-1][rtnString[rtnString.Length-1].Length-1] == '\n' ) {	// 개행문자 있으면 삭제
+			if( rtnString[rtnString.Length-1].Length > 0 && rtnString[rtnString.Length-1][rtnString[rtnString.Length-1].Length-1] == '\n' ) {	// 개행문자 있으면 삭제
 				rtnString[rtnString.Length-1] = rtnString[rtnString.Length-1].Substring(0, rtnString[rtnString.Length-1].Length -1 );
 			}
 			RecommendedManager.RecommendReward recommendReward = new RecommendedManager.RecommendReward();

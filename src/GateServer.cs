@@ -143,6 +143,7 @@ public class GateServer
     			SubUtil.ShowLog("gate server connect time over");
     			m_isConnectStart = false;
             	CloseSocket();
+            	m_kTcpClient.Close();
             	
             	GateServerErrorCheck(GateServerError.CONNECT_TIMEOUT);
     		}
@@ -1220,6 +1221,7 @@ public class GateServer
     /// </summary>
     void PingPacketCheck()
     {
+    	if(m_iPingCheckCount == 5) m_iPing = 0;
     	m_iPingCheckCount--;
     	
     	if(m_iPingCheckCount > 0)

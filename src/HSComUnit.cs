@@ -177,6 +177,8 @@ public class HSComUnit : HSUnit
 						Point kTPos;
 						int iDistance;
 						pTarget = FindCloserUnit(out pPathList, out kTPos, out iDistance);
+						if(pTarget == null)
+							return;
 					}
 						
 					m_bItemReserv = true;
@@ -229,12 +231,12 @@ public class HSComUnit : HSUnit
 				}
 				else if(m_pGameScene.m_pMe.IsMyTeam(this) || m_iBushGroup == m_pGameScene.m_pMe.m_iBushGroup)
 				{
-					if(m_isSecretHide == true && pTaggerUnit.m_iBushGroup != m_iBushGroup)
+					if(m_isSecretHide == true && (pTaggerUnit == null || pTaggerUnit.m_iBushGroup != m_iBushGroup))
 						m_isSecretHide = false;
 				}
 				else
 				{
-					if(m_isSecretHide == true && pTaggerUnit.m_iBushGroup != m_iBushGroup)
+					if(m_isSecretHide == true && (pTaggerUnit == null || pTaggerUnit.m_iBushGroup != m_iBushGroup))
 						m_isSecretHide = false;
 				}
 			}
@@ -278,6 +280,8 @@ public class HSComUnit : HSUnit
 							Point kTPos2;
 							int iDistance;
 							Unit pUnit = FindCloserUnit(out pList, out kTPos2, out iDistance);
+							if(pUnit == null)
+								return;
 
 							Vector2 kDir = AABB.V2(pUnit.m_kStartNetPos - m_kStartNetPos);
 							kDir.Normalize();
@@ -1184,10 +1188,13 @@ public class HSComUnit : HSUnit
 					}
 					kDisList.Sort();
 					kDisList.Reverse();
-					kTPos = kPointMap[kDisList[0]];
-					m_kStatePos = kTPos;
+					if(0 < kDisList.Count)
+					{
+						kTPos = kPointMap[kDisList[0]];
+						m_kStatePos = kTPos;
 
-					eState = AIState.eAvoid;
+						eState = AIState.eAvoid;
+					}
 				}
 			}
 			m_eNextState = eState;

@@ -199,6 +199,8 @@ public class HTComUnit : HTUnit {
                         Point pTPos;
                         int iDistance;
                         pTarget = FindCloserUnit(out pPathList, out pTPos, out iDistance);
+                        if (pTarget == null)
+                            return;
                     }
                     m_bItemReserv = true;
                     m_kNetOldJoyStickVec = pTarget.m_kStartNetPos - m_kStartNetPos;
@@ -254,14 +256,14 @@ public class HTComUnit : HTUnit {
                 {
                     if (m_pGameScene.m_pMe.IsMyTeam(this) || m_iBushGroup == m_pGameScene.m_pMe.m_iBushGroup)
                     {
-                        if (m_isSecretHide && pTaggerUnit.m_iBushGroup != m_iBushGroup)
+                        if (m_isSecretHide && (pTaggerUnit == null || pTaggerUnit.m_iBushGroup != m_iBushGroup))
                         {
                             m_isSecretHide = false;
                         }
                     }
                     else
                     {
-                        if (m_isSecretHide && pTaggerUnit.m_iBushGroup != m_iBushGroup)
+                        if (m_isSecretHide && (pTaggerUnit == null || pTaggerUnit.m_iBushGroup != m_iBushGroup))
                         {
                             m_isSecretHide = false;
                         }
@@ -302,6 +304,8 @@ public class HTComUnit : HTUnit {
                             Point kPos;
                             int iDistance;
                             Unit targetUnit = FindCloserUnit(out pPathList, out kPos, out iDistance);
+                            if (targetUnit == null)
+                                return;
                             Vector2 dir = AABB.V2(targetUnit.m_kStartNetPos - m_kStartNetPos);
                             dir.Normalize();
                             m_kDir = dir;
@@ -1290,9 +1294,12 @@ public class HTComUnit : HTUnit {
 
                     FilterList.Sort();
                     FilterList.Reverse();
-                    pTPos = FilterPoint[FilterList[0]];
-                    m_kStatePos = pTPos;
-                    eState = AIState.eAvoid;
+                    if (FilterList.Count > 0)
+                    {
+                        pTPos = FilterPoint[FilterList[0]];
+                        m_kStatePos = pTPos;
+                        eState = AIState.eAvoid;
+                    }
                 }
             }
 

@@ -139,7 +139,7 @@ public class LanguageManager
 			if(info.Length == 0 || info[0].CompareTo(string.Empty)==0)
 			    continue;
 			
-			if( info[info.Length - 1][ info[info.Length - 1].Length - 1 ] == '\n' )
+			if( info[info.Length - 1].Length > 0 && info[info.Length - 1][ info[info.Length - 1].Length - 1 ] == '\r' )
 			{
 				info[info.Length - 1] = info[info.Length - 1].Substring(0, info[info.Length - 1].Length - 1);
 			}

@@ -1319,7 +1319,7 @@ public class PlayerManager
                     element.Value.m_iLastShowCnt = int.Parse(marketData["cnt"].GetValue().ToString());
                     element.Value.m_iLastShowTime = int.Parse(marketData["regdate"].GetValue().ToString());
                 }
-                else
+                else if(i == 0)
                 {
                     element.Value.m_iLastShowCnt = 0;
                     element.Value.m_iLastShowTime = 0;

@@ -385,6 +385,10 @@ public class RelayServer
                 
                 m_isConnectStart = false;
                 CloseSocket();
+                if (m_kTcpClient != null)
+                {
+                    m_kTcpClient.Close();
+                }
                 RelayServerErrorCheck(RelayServerError.CONNECT_TIMEOUT);
             }
         }
@@ -558,6 +562,7 @@ public class RelayServer
     {
         if (m_iPingCheckCount < 3)
         {
+            if (m_iPingCount == 5) m_iPing = 0;
             --m_iPingCount;
             if (m_iPingCount > 0)
             {

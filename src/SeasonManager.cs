@@ -501,8 +501,13 @@ public class SeasonManager {
 			JsonObjectCollection info = (JsonObjectCollection) past[i];
 			PastSeasonInfo pastInfo = new PastSeasonInfo();
 			pastInfo.m_iSeason = int.Parse( info["season"].GetValue().ToString() );
-			// Unlike the other parsers, this rank has no null check, so a null rank throws here.
-			pastInfo.m_iRank = int.Parse( info["rank"].GetValue().ToString() );
+			// A null rank means no placement that season and is stored as 0.
+			if( info["rank"].GetValue() != null ) {
+				pastInfo.m_iRank = int.Parse( info["rank"].GetValue().ToString() );
+			}
+			else {
+				pastInfo.m_iRank = 0;
+			}
 
 			pInfo.m_lPastSeasonInfo.Add(pastInfo);
 		}
@@ -610,7 +615,7 @@ public class SeasonManager {
 			// Keys are the ladder game id as decimal text. Games missing from the reply keep their
 			// previous ad count.
 			if( data[m_lLadderGameInfo[i].m_iId.ToString()] != null ) { 
-				m_lLadderGameInfo[i].m_iAdCount = int.Parse( data[m_lLadderGameInfo[i].m_iId.ToString()].ToString() );
+				m_lLadderGameInfo[i].m_iAdCount = int.Parse( data[m_lLadderGameInfo[i].m_iId.ToString()].GetValue().ToString() );
 			}
 		}
 	}

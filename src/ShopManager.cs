@@ -72,7 +72,7 @@ public class ShopManager  {
 			if (splitChar2.Length == 0 || splitChar2[0].CompareTo(string.Empty) == 0)
 				continue;
 
-			if(splitChar2[splitChar2.Length-1][splitChar2[splitChar2.Length-1].Length-1] == '\n')
+			if(splitChar2[splitChar2.Length-1].Length > 0 && splitChar2[splitChar2.Length-1][splitChar2[splitChar2.Length-1].Length-1] == '\n')
 				splitChar2[splitChar2.Length-1] = splitChar2[splitChar2.Length-1].Substring(0,splitChar2[splitChar2.Length-1].Length-1);
 			
 			// The id column is stored as the item's slot.
@@ -84,7 +84,7 @@ public class ShopManager  {
 			int iResType        = int.Parse(splitChar2[field["buyResourceType"]]);	
 			// Price is parsed as a float; the other numeric columns must be whole numbers for
 			// int.Parse.
-			float fResCnt       = float.Parse(splitChar2[field["buyResourceCnt"]]); 
+			float fResCnt       = float.Parse(splitChar2[field["buyResourceCnt"]], System.Globalization.CultureInfo.InvariantCulture); 
 			string strName      = splitChar2[field["name"]];
 			string strTitle     = splitChar2[field["title"]];
 			string strExplain   = splitChar2[field["explain"]];

@@ -131,8 +131,8 @@ public class pet_sceneMaker : MonoBehaviour {
     }
 
     /// <summary>
-    /// Hides the draw, point, share and ad buttons before a request. They come back only through
-    /// ShowPetBuyBtn. Once a pet has been received, the previous result card, pet info, OK button
+    /// Hides the draw, point, share and ad buttons before a request. They come back through
+    /// ShowPetBuyBtn, or the draw error handlers. Once a pet has been received, the previous result card, pet info, OK button
     /// and background effect are cleared as well.
     /// </summary>
     public void PetBtnsEnable()
@@ -397,7 +397,7 @@ public class pet_sceneMaker : MonoBehaviour {
 
     private void WebRequestPetGacha(bool isAdChance)
     {
-        // Blocks BackBtn until ShowPetBuyBtn runs. A false m_isPetPointGacha lets a duplicate show
+        // Blocks BackBtn until ShowPetBuyBtn or an error handler runs. A false m_isPetPointGacha lets a duplicate show
         // its point reward and lets a gold draw refresh the top bar.
         m_isPetGacha = true;
         m_isPetPointGacha = false;
@@ -436,6 +436,8 @@ public class pet_sceneMaker : MonoBehaviour {
 
     public void WebRequestPetGachaError(int failType)
     {
+        m_isPetGacha = false;
+        ActivePickBtn();
         if (failType == 1)
         {
             OpenOkPanel(LanguageManager.GetInst().GetText("NOT_EXIST_PETINFO"), OkPanel.OKPANELSTATE.NORMAL);
@@ -448,6 +450,8 @@ public class pet_sceneMaker : MonoBehaviour {
 
     public void WebRequestPetPointGachaError(int failType)
     {
+        m_isPetGacha = false;
+        ActivePickBtn();
         if (failType == 1)
         {
             OpenOkPanel(LanguageManager.GetInst().GetText("PET_GACHA_FAIL"), OkPanel.OKPANELSTATE.NORMAL);
@@ -850,7 +854,7 @@ public class pet_sceneMaker : MonoBehaviour {
     public GameObject m_pLoadingPanel;
     public GameObject m_pTopBar;
     /// <summary>
-    /// Set true when a draw request goes out and cleared only in ShowPetBuyBtn. While it is true
+    /// Set true when a draw request goes out and cleared in ShowPetBuyBtn or when the request fails. While it is true
     /// BackBtn does nothing, so neither Escape nor the OK button can leave the screen mid-reveal.
     /// </summary>
     private bool m_isPetGacha;

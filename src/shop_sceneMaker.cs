@@ -282,7 +282,7 @@ public class shop_sceneMaker : MonoBehaviour
             m_pShareBtn.SetActive(true);
 
             //First Pick Button Setting
-            if (PlayerManager.GetInst().GetGold() >= int.Parse(ConstManager.GetInst().GetConstValue("PET_GACHA_GOLD")))
+            if (PlayerManager.GetInst().GetGold() >= iPickPrice)
             {
                 ActivePickBtn();
 
@@ -331,7 +331,7 @@ public class shop_sceneMaker : MonoBehaviour
 
             m_pShareBtn.SetActive(false);
 
-            if (PlayerManager.GetInst().GetGold() >= int.Parse(ConstManager.GetInst().GetConstValue("PET_GACHA_GOLD")))
+            if (PlayerManager.GetInst().GetGold() >= iPickPrice)
             {
                 ActivePickBtn();
 
@@ -507,6 +507,7 @@ public class shop_sceneMaker : MonoBehaviour
     {
         // Back is re-enabled so the player is not locked in the scene after a failed draw.
         BackBtnEnable(true);
+        ActivePickBtn();
 
         if (failType == 1)
         {

@@ -24,6 +24,7 @@ public class slobby_gachaCharInfoScrollView : MonoBehaviour {
 			tmpShopGoodsContent.m_iSrl = item.Key;
 			tmpShopGoodsContent.m_iPlusSoulGemCount = item.Value;
 			grid.AddItem(tmpShopGoodsContent, false);
+			index++;
 		}
 		
 		grid.UpdateAllCellData();

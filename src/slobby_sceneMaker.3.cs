@@ -325,18 +325,20 @@ public partial class slobby_sceneMaker : MonoBehaviour
 
     public void EventQuestCheck(int serverTime)
     {
-        // Each pass overwrites the button state and the activated id and index. After the loop
-        // they reflect the last quest in the list. An empty list leaves all three untouched.
+        // Each pass overwrites the button state and the activated id and index. The loop stops at
+        // the first running quest; if none runs, they reflect the last quest in the list. An empty
+        // list leaves all three untouched.
         for (int i = 0; i < EventQuestManager.GetInst().GetEventQuestList().Count; i++)
         {
             EventQuestManager.EventQuest se = EventQuestManager.GetInst().GetEventQuestList()[i];
-            GameObject obj = GameObject.Find("/UI Root/Panel1/EventQuestBtn").gameObject;
+            GameObject obj = GameObject.Find("/UI Root/Panel1").transform.Find("EventQuestBtn").gameObject;
             if (se.m_iStartDate <= serverTime && se.m_iEndDate >= serverTime)
             {
                 obj.SetActive(true);
                 EventQuestManager.GetInst().SetActivatedEventQuestId(se.m_iEventId);
                 EventQuestManager.GetInst().SetActivatedEventQuestIndex(i);
                 SetEventQuestCompleteCount();
+                break;
             }
             else
             {
@@ -516,7 +518,8 @@ public partial class slobby_sceneMaker : MonoBehaviour
         if (m_pEventQuestPanel.activeSelf == true)
         {
             // This index comes from EventQuestCheck, which runs just above in the same tick.
-            int endTime = EventQuestManager.GetInst().GetEventQuestList()[EventQuestManager.GetInst().GetActivatedEventQuestIndex()].m_iEndDate;
+            int questIndex = EventQuestManager.GetInst().GetActivatedEventQuestIndex();
+            int endTime = questIndex >= 0 ? EventQuestManager.GetInst().GetEventQuestList()[questIndex].m_iEndDate : 0;
             int remain = endTime - SubUtil.GetServerTime();
 
             if (remain > 0)

@@ -807,7 +807,7 @@ public partial class slobby_sceneMaker : MonoBehaviour {
 	
 	public void CloseLoadingPanel()
 	{
-		m_pLadderPanel.SetActive(false);		
+		m_pLoadingPanel.SetActive(false);		
 	}	
 	
 	public void WebRequestGetLadderGame(int id, bool isEndGame)
@@ -902,7 +902,7 @@ public partial class slobby_sceneMaker : MonoBehaviour {
 		m_iSelectSeason = season;
 		
 		// Marks a record request as in flight. The completion handler clears it after the record
-		// panel opens.
+		// panel opens, and the error handler clears it too.
 		SeasonManager.GetInst().m_isNowSeasonRecordRequesting = true;
 		
 		// Season 0 means the current season. The parameter is left out, and m_iSelectSeason takes
@@ -929,7 +929,7 @@ public partial class slobby_sceneMaker : MonoBehaviour {
 	
 	public void WebRequestGetSeasonInfoError(int failType)
 	{
-		
+		SeasonManager.GetInst().m_isNowSeasonRecordRequesting = false;
 	}
 	
 	public void WebRequestGetPastSeasonInfo()

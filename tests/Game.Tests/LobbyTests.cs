@@ -470,4 +470,15 @@ public class LobbyTests
 		Game.Run("send SceneMaker RecordMovie", "wait 0.2");
 		Assert.Equal(Say("RECORDING_NOT_SUPPORT"), Popup());
 	}
+
+	// a player signed out of Google: the leaderboard button signs in behind the loading panel, which closes again
+	[Fact]
+	public void LeaderboardSignsInAndClosesTheLoadingPanel()
+	{
+		Enter("LbBoard");
+		GooglePlayGames.PlayGamesPlatform.Instance.SignOut();
+		Game.Run("send SceneMaker ShowLeaderBoard", "wait 0.2");
+		Assert.True(Social.localUser.authenticated);
+		Assert.False(Game.Active("UI Root/LoadingPanel(Clone)"));
+	}
 }

@@ -33,7 +33,7 @@ public partial class slobby_sceneMaker : MonoBehaviour
 
     /// <summary>
     /// Sets the in-flight flag before sending so record cells cannot ask for the same page twice.
-    /// It is cleared only in WebRequestGetSeasonRankComplete; the error handler leaves it set.
+    /// It is cleared in WebRequestGetSeasonRankComplete and in the error handler.
     /// </summary>
     public void WebRequestGetSeasonRank(int time)
     {
@@ -54,6 +54,7 @@ public partial class slobby_sceneMaker : MonoBehaviour
 
     public void WebRequestGetSeasonRankError(int failType)
     {
+        SeasonManager.GetInst().m_isNowSeasonRecordRequesting = false;
     }
 
     /// <summary>

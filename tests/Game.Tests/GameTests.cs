@@ -1,4 +1,4 @@
-// Matchmaking and play (issue 15): quick match single games in the three modes, a friend room, a network game through the
+// Matchmaking and play: quick match single games in the three modes, a friend room, a network game through the
 // relay, friend requests; then the rules the game rests on. A second player is a raw socket on the gate and relay (Peer).
 using System;
 using System.Collections.Concurrent;

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.Internal;
 using Xunit;
 
-// The lobby's own jobs (issue 12): screen, timed rewards, options, coupon, nickname, account, statistics, navigation, score boost.
+// The lobby's own jobs: screen, timed rewards, options, coupon, nickname, account, statistics, navigation, score boost.
 public class LobbyTests
 {
 	static slobby_sceneMaker Lobby => Game.Scene<slobby_sceneMaker>();

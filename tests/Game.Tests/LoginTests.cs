@@ -23,7 +23,7 @@ public class LoginTests
 		Game.Until(Ready, 20, "touch to start");
 	}
 
-	// job 1: the first start finds no csv pack, downloads and unpacks it, loads the tables and goes on to log in
+	// the first start finds no csv pack, downloads and unpacks it, loads the tables and goes on to log in
 	[Fact]
 	public void FirstStartFetchesTheCsvPack()
 	{
@@ -51,7 +51,7 @@ public class LoginTests
 		Assert.Contains("badword", LanguageManager.GetInst().m_lProhibitList);
 	}
 
-	// job 2: a new player names himself once; the next start logs in by itself
+	// a new player names himself once; the next start logs in by itself
 	[Fact]
 	public void NewPlayerRegistersOnceAndThenLogsInByItself()
 	{
@@ -102,7 +102,7 @@ public class LoginTests
 		Assert.Equal(Named("Type" + channel).ChannelRefId, PlayerManager.GetInst().ChannelId);
 	}
 
-	// job 3: a guest of this device, then a Facebook sign-in from the login type panel takes the guest's account over
+	// a guest of this device, then a Facebook sign-in from the login type panel takes the guest's account over
 	[Fact]
 	public void SignInTakesOverTheGuestOfThisDevice()
 	{
@@ -152,7 +152,7 @@ public class LoginTests
 		Assert.Equal(row == 1, L != scene);
 	}
 
-	// job 4: the image notices of the login reply, "do not show today", then touch to start goes to the lobby
+	// the image notices of the login reply, "do not show today", then touch to start goes to the lobby
 	[Fact]
 	public void NoticesShowUntilTurnedOffForToday()
 	{
@@ -172,7 +172,7 @@ public class LoginTests
 		Assert.Empty(Engine.Errors);
 	}
 
-	// job 5: a first run plays the tutorial (tuto_map) to its end; the first clear is paid once by lobby/rewardOnce
+	// a first run plays the tutorial (tuto_map) to its end; the first clear is paid once by lobby/rewardOnce
 	[Theory]
 	[InlineData(false)]
 	[InlineData(true)]
@@ -241,7 +241,7 @@ public class LoginTests
 		}
 	}
 
-	// job 6: the web error panel; 80 (no answer) sends the request again, 82 quits, 92 (session gone) starts the game again
+	// the web error panel; 80 (no answer) sends the request again, 82 quits, 92 (session gone) starts the game again
 	[Fact]
 	public void WebOkPanelRetriesWhenTheServerComesBack()
 	{

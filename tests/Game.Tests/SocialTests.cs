@@ -40,7 +40,7 @@ public class SocialTests
 		Game.Until(() => Ok() != null, 20, "the answer");
 	}
 
-	// job 1: a request by nickname, a received request accepted, the new friend deleted
+	// a request by nickname, a received request accepted, the new friend deleted
 	[Fact]
 	public void FriendRequestAcceptAndDelete()
 	{
@@ -194,7 +194,7 @@ public class SocialTests
 		Send(Bar, "OnSendMessageBtnOK");
 	}
 
-	// job 2: a post costs gold, shows masked in the preview and the list
+	// a post costs gold, shows masked in the preview and the list
 	[Fact]
 	public void PostOnTheBoard()
 	{
@@ -262,7 +262,7 @@ public class SocialTests
 		Game.Until(() => Label(Bar + "/m_pOneMessageBoardList/Background/Label") == "SoTom : news", 20, "the newest post");
 	}
 
-	// job 3: the gift box lists the gifts (the day's attendance reward) and a claim pays it
+	// the gift box lists the gifts (the day's attendance reward) and a claim pays it
 	[Fact]
 	public void ClaimAGift()
 	{
@@ -302,7 +302,7 @@ public class SocialTests
 		Assert.DoesNotContain(ned.Gifts, g => g.Type == 10);
 	}
 
-	// job 4: the first lobby of the day shows the attendance with the day checked; the button shows it again
+	// the first lobby of the day shows the attendance with the day checked; the button shows it again
 	[Fact]
 	public void DailyAttendance()
 	{
@@ -343,7 +343,7 @@ public class SocialTests
 		Assert.Equal((1500, true, false), (PlayerManager.GetInst().GetGold(), Game.Active(row + "/Complete"), Game.Active(row + "/RewardBtn")));
 	}
 
-	// job 5: a friend's room (the friend on the gate server) is listed with the friend's badge; joining it reaches the ready room
+	// a friend's room (the friend on the gate server) is listed with the friend's badge; joining it reaches the ready room
 	[Fact]
 	public void JoinAFriendsRoom()
 	{

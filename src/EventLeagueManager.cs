@@ -121,8 +121,8 @@ public class EventLeagueManager {
 
 	public void ParseEventLeagueRanks(JsonObjectCollection data) {
 		// bool values stringify as "True"; anything else counts as not rewarded.
-		m_isEventLeagueRewarded = ((object)data["isRewarded"].GetValue()).ToString()=="True"?true:false;
-		m_iEventLeagueMeEntryCount = int.Parse(((object)data["myEntryCnt"].GetValue()).ToString());
+		m_isEventLeagueRewarded = data["isRewarded"].GetValue().ToString()=="True"?true:false;
+		m_iEventLeagueMeEntryCount = int.Parse(data["myEntryCnt"].GetValue().ToString());
 
 		// Dense ranking: consecutive equal scores share a rank and the next distinct score takes
 		// the next number, e.g. 900, 900, 800 give ranks 1, 1, 2. This relies on rankScores
@@ -134,14 +134,14 @@ public class EventLeagueManager {
 		for(int i=0;i<rankData.Count;i++) {
 			JsonObjectCollection rank = (JsonObjectCollection)rankData[i];
 			EventLeagueRankData ranking = new EventLeagueRankData();
-			ranking.m_iUserSrl = int.Parse(((object)rank["userSrl"].GetValue()).ToString());
-			ranking.m_iScore = int.Parse(((object)rank["score"].GetValue()).ToString());
+			ranking.m_iUserSrl = int.Parse(rank["userSrl"].GetValue().ToString());
+			ranking.m_iScore = int.Parse(rank["score"].GetValue().ToString());
 			if(pivotScore!=ranking.m_iScore)
 				rankNum++;
 			ranking.m_iRank = rankNum;
-			ranking.m_strShowName = ((object)rank["name"].GetValue()).ToString();
+			ranking.m_strShowName = rank["name"].GetValue().ToString();
 			// A null countryCode is stored as an empty string.
-			ranking.m_strNationCode = (object)rank["countryCode"].GetValue()==null?string.Empty:((object)rank["countryCode"].GetValue()).ToString();
+			ranking.m_strNationCode = rank["countryCode"].GetValue()==null?string.Empty:rank["countryCode"].GetValue().ToString();
 			pivotScore = ranking.m_iScore;
 			m_kUserScores.Add(ranking);
 		}
@@ -151,12 +151,12 @@ public class EventLeagueManager {
 		for(int i=0;i<scoreData.Count;i++) {
 			JsonObjectCollection score = (JsonObjectCollection)scoreData[i];
 			EventLeagueRankData myScore = new EventLeagueRankData();
-			myScore.m_iUserSrl =  int.Parse(((object)score["userSrl"].GetValue()).ToString());
-			myScore.m_iScore = int.Parse(((object)score["score"].GetValue()).ToString());
+			myScore.m_iUserSrl =  int.Parse(score["userSrl"].GetValue().ToString());
+			myScore.m_iScore = int.Parse(score["score"].GetValue().ToString());
 			// These entries keep the server's rank instead of a recomputed one.
-			myScore.m_iRank = int.Parse(((object)score["rank"].GetValue()).ToString());
-			myScore.m_strShowName = ((object)score["name"].GetValue()).ToString();
-			myScore.m_strNationCode = (object)score["countryCode"].GetValue()==null?string.Empty:((object)score["countryCode"].GetValue()).ToString();
+			myScore.m_iRank = int.Parse(score["rank"].GetValue().ToString());
+			myScore.m_strShowName = score["name"].GetValue().ToString();
+			myScore.m_strNationCode = score["countryCode"].GetValue()==null?string.Empty:score["countryCode"].GetValue().ToString();
 
 			// m_pMeRankData is replaced only when an entry matches the player's id; otherwise the
 			// previous value stays.
@@ -170,8 +170,8 @@ public class EventLeagueManager {
 
 	public void ParseEventLeagueReward(JsonObjectCollection data) {
 		JsonObjectCollection user = (JsonObjectCollection)data["user"];
-		int gold = int.Parse(((object)user["gold"].GetValue()).ToString());
-		int leaguePoint = int.Parse(((object)user["leaguePoint"].GetValue()).ToString());
+		int gold = int.Parse(user["gold"].GetValue().ToString());
+		int leaguePoint = int.Parse(user["leaguePoint"].GetValue().ToString());
 
 		// Rewards are the server totals minus the local totals, so they must be taken before
 		// anything updates local gold or league points. Example: server gold 1500 and local 1200

@@ -112,7 +112,7 @@ public class HSComUnit : HSUnit
 		Vector3 dir = new Vector3(m_kDir.x * move_reset, m_kDir.y * move_reset, 0);
 		RecvSingleData(m_kTargetPos, dir, dir, (int)(fDeldu*1000));
 
-		RecvNetPos (m_iPacketIndex, m_kStartSinglePos, dir, m_bRun, m_bItemUse, 0, (int)m_iTaggerSelectorIndex, (int)(fDeldu*1000));
+		RecvNetPos (m_iPacketIndex, m_kStartSinglePos, dir, m_bRun, m_bItemUse, 0, m_iTaggerSelectorIndex, (int)(fDeldu*1000));
 	}
 
 	

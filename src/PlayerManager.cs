@@ -1289,7 +1289,7 @@ public class PlayerManager
         // The refresh interval comes from LAST_BOARD_REFRESH_SECS. The last-update stamp is set to
         // the current server time, and both board flags start true.
         SetMessageBoardUpdateTime(double.Parse(ConstManager.GetInst().GetConstValue("LAST_BOARD_REFRESH_SECS")));
-        SetLastMessageBoardUpdateTime((int)SubUtil.GetServerTime());
+        SetLastMessageBoardUpdateTime(SubUtil.GetServerTime());
         SetLastMessageUpdate(true);
         SetFirstOpenAllMessageBoard(true);
 
@@ -1333,14 +1333,14 @@ public class PlayerManager
         // becomes 90000.
         if(SubUtil.GetServerTime() - PlayerPrefs.GetInt("RoomMasterKickLimitTime", 0) > 86400)
         {
-            PlayerPrefs.SetInt("RoomMasterKickLimitTime", (int)SubUtil.GetServerTime());
+            PlayerPrefs.SetInt("RoomMasterKickLimitTime", SubUtil.GetServerTime());
             PlayerPrefs.SetInt("RoomMasterKickLimitCount", int.Parse(ConstManager.GetInst().GetConstValue("ROOM_MASTER_KICK_LIMIT_COUNT")));
         }
 
         // Same daily refresh for the vote allowance, with its own stamp and count.
         if(SubUtil.GetServerTime() - PlayerPrefs.GetInt("RoomMasterKickVoteLimitTime", 0) > 86400)
         {
-            PlayerPrefs.SetInt("RoomMasterKickVoteLimitTime", (int)SubUtil.GetServerTime());
+            PlayerPrefs.SetInt("RoomMasterKickVoteLimitTime", SubUtil.GetServerTime());
             PlayerPrefs.SetInt("RoomMasterKickVoteLimitCount", int.Parse(ConstManager.GetInst().GetConstValue("ROOM_MASTER_KICK_VOTE_LIMIT_COUNT")));
         }
 

@@ -64,7 +64,7 @@ public class UserManager
 	public void UserReadyUpdate(string jsonData)
 	{
 		JsonTextParser par = new JsonTextParser();
-		JsonObjectCollection message = (JsonObjectCollection)(JsonObjectCollection)par.Parse(jsonData) as JsonObjectCollection;
+		JsonObjectCollection message = (JsonObjectCollection)par.Parse(jsonData);
 		JsonObjectCollection data = message["ref"] as JsonObjectCollection;
 		
 		string userId = data["userId"].GetValue().ToString();
@@ -349,7 +349,7 @@ public class UserManager
 			// group already chosen.
 			while( skillLst.Count < charSkillCount )
 			{
-				int rnd = Chemi.Random.Range(29,(int)SkillManager.GetInst().m_kSkillList.Count);
+				int rnd = Chemi.Random.Range(29,SkillManager.GetInst().m_kSkillList.Count);
 				bool isHas = false;
 				for( int j = 0; j < skillLst.Count; j++ )
 				{

@@ -81,7 +81,7 @@ public class WebOkPanel : MonoBehaviour {
 		if(data!=null) {
 			// The remaining time is read only for state 94 and only when data is given.
 			if(m_iOkPanelState==94) {
-				int remainTime = int.Parse(((object)data["remainDate"].GetValue()).ToString());
+				int remainTime = int.Parse(data["remainDate"].GetValue().ToString());
 				if(LanguageManager.GetInst().GetBaseLanguage().Equals("Korean")) {
 					messageExtraString2 = messageExtraString2+"\n"+SubUtil.GetTimeString(remainTime)+" 남았습니다.";
 				} else if(LanguageManager.GetInst().GetBaseLanguage().Equals("English")) {

@@ -44,7 +44,7 @@ public class market_marketContentScript : MonoBehaviour
 					// Remaining = last show time + refresh time − now, e.g. 1000 + 3600 − 2000 =
 					// 2600.
 					transform.Find("BackGround/AdTimer/Label").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("REMAIN_TIME")+"\n"+
-						SubUtil.GetTimeString((int)(pMarketItem.m_iLastShowTime + pMarketItem.GetRefreshTime() - SubUtil.GetServerTime()));
+						SubUtil.GetTimeString(pMarketItem.m_iLastShowTime + pMarketItem.GetRefreshTime() - SubUtil.GetServerTime());
 				}
 			}
 			else
@@ -216,7 +216,7 @@ public class market_marketContentScript : MonoBehaviour
 			{
 				transform.Find("BackGround/AdTimer").gameObject.SetActive(true);
 				transform.Find("BackGround/AdTimer/Label").GetComponent<UILabel>().text = LanguageManager.GetInst().GetText("REMAIN_TIME")+"\n"+
-					SubUtil.GetTimeString((int)(m_pMarketItem.m_iLastShowTime + m_pMarketItem.GetRefreshTime() - SubUtil.GetServerTime()));
+					SubUtil.GetTimeString(m_pMarketItem.m_iLastShowTime + m_pMarketItem.GetRefreshTime() - SubUtil.GetServerTime());
 			}
 		}
 	}

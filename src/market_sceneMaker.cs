@@ -703,7 +703,7 @@ public class market_sceneMaker : MonoBehaviour
 	{
 		// The product id comes back in the server reply, so the confirmation goes to the
 		// transaction that the server accepted.
-		string id = ((System.Object)requestData["productId"].GetValue()).ToString();
+		string id = requestData["productId"].GetValue().ToString();
 		ConfirmInAppProduct(id);
 	}
 	
@@ -727,7 +727,7 @@ public class market_sceneMaker : MonoBehaviour
 	// market buy complete
 	public void WebRequestMarketBuyComplete(JsonObjectCollection requestData)
 	{
-		string id = ((System.Object)requestData["productId"].GetValue()).ToString();
+		string id = requestData["productId"].GetValue().ToString();
 		ConfirmInAppProduct(id);
 	}
 	

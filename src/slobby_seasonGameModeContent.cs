@@ -310,7 +310,7 @@ public class slobby_seasonGameModeContent : UIReuseScrollViewCell
             UserManager.GetInst().m_strRoomName = string.Empty;
             UserManager.GetInst().m_iGameTypeId = 1;
             // m_dLadderTypeInfo must hold this type, or the lookup throws.
-            UserManager.GetInst().m_iGameMode = (int)SeasonManager.GetInst().m_dLadderTypeInfo[ladderGameInfo.m_eType].m_iGameMode;
+            UserManager.GetInst().m_iGameMode = SeasonManager.GetInst().m_dLadderTypeInfo[ladderGameInfo.m_eType].m_iGameMode;
             int myTicket = int.Parse(sceneMaker.m_pSeasonPanel.transform.Find("SeasonTicketBack").Find("MySeasonTicketCount").GetComponent<UILabel>().text);
             sceneMaker.m_pSeasonPanel.transform.Find("SeasonTicketBack").Find("MySeasonTicketCount").GetComponent<UILabel>().text = (myTicket - ladderGameInfo.m_iSeasonTicket).ToString();
             sceneMaker.WebRequestFindGateServer();
@@ -335,7 +335,7 @@ public class slobby_seasonGameModeContent : UIReuseScrollViewCell
             SeasonManager.GetInst().m_eLastLadderGameType = ladderGameInfo.m_eType;
             UserManager.GetInst().m_strRoomName = string.Empty;
             UserManager.GetInst().m_iGameTypeId = 1;
-            UserManager.GetInst().m_iGameMode = (int)SeasonManager.GetInst().m_dLadderTypeInfo[ladderGameInfo.m_eType].m_iGameMode;
+            UserManager.GetInst().m_iGameMode = SeasonManager.GetInst().m_dLadderTypeInfo[ladderGameInfo.m_eType].m_iGameMode;
             for(int cnt = 0; cnt < SeasonManager.GetInst().m_lLadderGameInfo.Count; cnt++)
             {
                 if(SeasonManager.GetInst().m_lLadderGameInfo[cnt].m_iId == ladderGameInfo.m_iId)

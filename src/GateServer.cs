@@ -157,7 +157,7 @@ public class GateServer
 
             // A heartbeat goes out every 5 seconds. Only SendHeartBeatPacket resets the timer, so
             // other traffic does not delay it.
-            if(m_fHearBeatTimer >= 5)
+            if(m_fHearBeatTimer >= Globals.HEARTBEAT_TIME)
             {
     			SendHeartBeatPacket();
     		}
@@ -294,7 +294,7 @@ public class GateServer
 			m_pRecvCompleteData = new byte[0];
 			
             //연결
-            m_iPingCheckCount = 5;
+            m_iPingCheckCount = Globals.PING_CHECK_COUNT;
 			m_isPingCheck = true;
 
 			// The flag is set only after both buffers exist, since Update reads
@@ -1221,7 +1221,7 @@ public class GateServer
     /// </summary>
     void PingPacketCheck()
     {
-    	if(m_iPingCheckCount == 5) m_iPing = 0;
+    	if(m_iPingCheckCount == Globals.PING_CHECK_COUNT) m_iPing = 0;
     	m_iPingCheckCount--;
     	
     	if(m_iPingCheckCount > 0)
@@ -1235,9 +1235,9 @@ public class GateServer
     	{
     		float pingTime = (Time.time - m_fPingTimer) * 1000f;	
     		m_iPing += (int)pingTime;
-    		m_iPing /= 5;
+    		m_iPing /= Globals.PING_CHECK_COUNT;
     		
-    		m_iPingCheckCount = 5;
+    		m_iPingCheckCount = Globals.PING_CHECK_COUNT;
     		
     		SubUtil.ShowLog("Gate Server Ping (" + m_iPing + ")");	
     		

@@ -165,7 +165,7 @@ public class RelayServer
             m_isConnect = true;
 
             m_pRecvData = new byte[20480];
-            m_iPingCount = 5;
+            m_iPingCount = Globals.PING_CHECK_COUNT;
             // The pending buffer starts empty so Update has nothing to parse until data arrives.
             m_pRecvCompleteData = new byte[0];
 
@@ -562,7 +562,7 @@ public class RelayServer
     {
         if (m_iPingCheckCount < 3)
         {
-            if (m_iPingCount == 5) m_iPing = 0;
+            if (m_iPingCount == Globals.PING_CHECK_COUNT) m_iPing = 0;
             --m_iPingCount;
             if (m_iPingCount > 0)
             {
@@ -578,8 +578,8 @@ public class RelayServer
                 float serverTimer = (Time.time - m_fPingTimer) * 1000f;
                 m_iPing += (int)serverTimer;
 
-                m_iPing /= 5;
-                m_iPingCount = 5;
+                m_iPing /= Globals.PING_CHECK_COUNT;
+                m_iPingCount = Globals.PING_CHECK_COUNT;
 
                 SubUtil.ShowLog("Relay Server Ping (" + m_iPing + ")");
 

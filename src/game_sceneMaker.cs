@@ -1011,7 +1011,7 @@ public class game_sceneMaker : MonoBehaviour
 				m_fShareTimer += Time.deltaTime;
 
 				// Once the relay allows sharing, the local unit's state is sent every 0.05 s.
-				if (m_fShareTimer >= 0.05f)
+				if (m_fShareTimer >= Globals.SHARE_PACKET_SEND_TIME)
 				{
 					if ( UserManager.GetInst().m_iGameMode == (int)UserManager.GameMode.SEEK )
 					{

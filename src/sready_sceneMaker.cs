@@ -146,7 +146,7 @@ public class sready_sceneMaker : MonoBehaviour
 
             if (m_fMatchingTimer  > 1)
             {
-                if (m_iMatchingCount > 10)
+                if (m_iMatchingCount > Globals.NETWORK_MATCHING_SEC)
                 {
                     GateServer.GetInst().SetMatchingStandBy(false);
                     GateServer.GetInst().CloseSocket();

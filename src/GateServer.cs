@@ -686,7 +686,7 @@ public class GateServer
 		JsonObjectCollection collection = new JsonObjectCollection();
 		collection.Add(new JsonNumericValue("userSrl", int.Parse(PlayerManager.GetInst().GetId()) ) );
 		// The version is "32." plus the CSV pack version, so pack 7 gives "32.7".
-		collection.Add(new JsonStringValue("ver", 32 + "." + UpdateManager.GetInst().GetCsvFilePackVer()) );
+		collection.Add(new JsonStringValue("ver", Globals.ROOM_VERSION + "." + UpdateManager.GetInst().GetCsvFilePackVer()) );
 		
 		JsonObjectCollection hopeRoomHash = new JsonObjectCollection("hopeRoomHash");
 		collection.Add(new JsonStringValue("roomName", UserManager.GetInst().m_strRoomName) );
@@ -699,14 +699,14 @@ public class GateServer
 		//랜덤한 유저 순서 결정을 위한 리스트
 		JsonArrayCollection normalCount = new JsonArrayCollection();
 		JsonArrayCollection userSequence = new JsonArrayCollection();
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < Globals.MAX_ROOM_USER; i++)
 		{
 			normalCount.Add(new JsonNumericValue(i));	
 		}
 		
 		// This draws a random order of 0 to 3, such as [2, 0, 3, 1]. Each index is removed once
 		// taken, so no value repeats.
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < Globals.MAX_ROOM_USER; i++)
 		{
 			int index = new System.Random().Next(normalCount.Count);
 			
@@ -716,7 +716,7 @@ public class GateServer
 		}
 		
 		JsonArrayCollection userSeq = new JsonArrayCollection("userSequence");
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < Globals.MAX_ROOM_USER; i++)
 		{
 			userSeq.Add(new JsonNumericValue(int.Parse(userSequence[i].GetValue().ToString())));						
 		}
@@ -746,7 +746,7 @@ public class GateServer
 		
 		JsonArrayCollection badgeList = new JsonArrayCollection("badgeList");
 		
-		for(int i = 0; i < 3; i++)
+		for(int i = 0; i < Globals.GAME_MODE_COUNT; i++)
 		{
 			badgeList.Add(new JsonNumericValue(ExpTable.GetInst().GetGradeByRankPoint(PlayerManager.GetInst().GetTotalScore(i))));
 		}
@@ -796,7 +796,7 @@ public class GateServer
 		
 		JsonObjectCollection collection = new JsonObjectCollection();
 		collection.Add(new JsonNumericValue("userSrl", int.Parse(PlayerManager.GetInst().GetId()) ) );
-		collection.Add(new JsonStringValue("ver", 32 + "." + UpdateManager.GetInst().GetCsvFilePackVer()) );
+		collection.Add(new JsonStringValue("ver", Globals.ROOM_VERSION + "." + UpdateManager.GetInst().GetCsvFilePackVer()) );
 		collection.Add(new JsonNumericValue("mode", UserManager.GetInst().m_iGameMode) );
 		collection.Add(new JsonBooleanValue("isTeam", GameInfoManager.GetInst().m_pModeInfo[UserManager.GetInst().m_iGameMode].m_isTeam) );
 		
@@ -839,12 +839,12 @@ public class GateServer
 		//랜덤한 유저 순서 결정을 위한 리스트
 		JsonArrayCollection normalCount = new JsonArrayCollection();
 		JsonArrayCollection userSequence = new JsonArrayCollection();
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < Globals.MAX_ROOM_USER; i++)
 		{
 			normalCount.Add(new JsonNumericValue(i));	
 		}
 		
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < Globals.MAX_ROOM_USER; i++)
 		{
 			int index = new System.Random().Next(normalCount.Count);
 			
@@ -854,7 +854,7 @@ public class GateServer
 		}
 		
 		JsonArrayCollection userSeq = new JsonArrayCollection("userSequence");
-		for(int i = 0; i < 4; i++)
+		for(int i = 0; i < Globals.MAX_ROOM_USER; i++)
 		{
 			userSeq.Add(new JsonNumericValue(int.Parse(userSequence[i].GetValue().ToString())));						
 		}
@@ -1167,7 +1167,7 @@ public class GateServer
 		
 		JsonArrayCollection badgeList = new JsonArrayCollection("badgeList");
 		
-		for(int i = 0; i < 3; i++)
+		for(int i = 0; i < Globals.GAME_MODE_COUNT; i++)
 		{
 			badgeList.Add(new JsonNumericValue(ExpTable.GetInst().GetGradeByRankPoint(PlayerManager.GetInst().GetTotalScore(i))));
 		}

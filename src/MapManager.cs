@@ -363,7 +363,7 @@ public class MapManager
 
 		m_kCheckPointIdList.Clear();
 		// Checkpoint sprites are named tile_c1 to tile_c10.
-		for(int i=0; i<10; ++i)
+		for(int i=0; i<Globals.MAP_CHECKPOINT_MAX; ++i)
 		{
 			int iCheckTileId = tileMap.SpriteCollectionInst.GetSpriteIdByName("tile_c"+(i+1));
 			m_kCheckPointIdList.Add(iCheckTileId);

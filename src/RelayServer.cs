@@ -560,7 +560,7 @@ public class RelayServer
     /// </summary>
     private void PingPacketCheck()
     {
-        if (m_iPingCheckCount < 3)
+        if (m_iPingCheckCount < Globals.PING_CHECK_MAX_COUNT)
         {
             if (m_iPingCount == Globals.PING_CHECK_COUNT) m_iPing = 0;
             --m_iPingCount;
@@ -842,7 +842,7 @@ public class RelayServer
 
         JsonArrayCollection badgeList = new JsonArrayCollection("badgeList");
         // One grade is sent for each of the indices 0 to 2.
-        for(int i = 0; i < 3; ++i)
+        for(int i = 0; i < Globals.GAME_MODE_COUNT; ++i)
         {
             badgeList.Add(new JsonNumericValue(ExpTable.GetInst().GetGradeByRankPoint(PlayerManager.GetInst().GetTotalScore(i))));
         }

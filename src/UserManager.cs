@@ -212,7 +212,7 @@ public class UserManager
 		{
 			bool is_suit = true;
 			int[] ingame_team_count = {0,0,0,0};
-			for( int i = 0;i < 4 ; i++ )
+			for( int i = 0;i < Globals.MAX_ROOM_USER ; i++ )
 			{
 				User user = UserManager.GetInst().GetUser(i);
 
@@ -288,7 +288,7 @@ public class UserManager
 		SubUtil.SetRandomSeed(seed);
 		CharManager.GetInst().SetRandomSeed(seed);
 
-		int com_user_count = 4 - this.GetUserCount();
+		int com_user_count = Globals.MAX_ROOM_USER - this.GetUserCount();
 		int[] ingame_team_count = {0,0,0,0};
 		for( int i = 0;i < this.GetUserCount() ; i++ )
 		{
@@ -304,7 +304,7 @@ public class UserManager
 			hash.Add(new JsonNumericValue("winRate",0));
 			JsonArrayCollection badgeList = new JsonArrayCollection("badgeList");
 			int cnt = SubUtil.m_pRandom.Next(0,10);
-			for( int j = 0;j < 3 ; j++ )
+			for( int j = 0;j < Globals.GAME_MODE_COUNT ; j++ )
 			{
 				badgeList.Add(new JsonNumericValue(cnt));
 			}

@@ -1051,7 +1051,7 @@ public class game_sceneMaker : MonoBehaviour
 		List<int> m_kCharIds = new List<int>();
 		// The first four user slots are scanned and empty ones skipped. Each group of three
 		// character ids sets one hidden-condition value when all three are present.
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < Globals.MAX_ROOM_USER; i++)
 		{
 			if (UserManager.GetInst().GetUser(i) == null)
 			{
@@ -1816,7 +1816,7 @@ public class game_sceneMaker : MonoBehaviour
 					
 					// Anyone who has not picked gets the first free slot in unit order. This must
 					// follow the button disable above so no late pick can claim the same slot.
-					for ( int i=0; i<4; ++i ) 
+					for ( int i=0; i<Globals.MAX_ROOM_USER; ++i ) 
 					{
 						if ( UserManager.GetInst().m_iGameMode == (int)UserManager.GameMode.SEEK )
 						{

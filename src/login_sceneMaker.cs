@@ -162,7 +162,7 @@ public class login_sceneMaker : MonoBehaviour
 		string strBuildTest = "Shipping";
 
 		GameObject.Find("UI Root").transform.Find("Panel1").Find("buildInfo").GetComponent<UILabel>().text =
-			"Spooky Runner " + strBuildTest +" ver 4.4.6 (180608)";
+			"Spooky Runner " + strBuildTest +" ver " + Globals.CLIENT_VERSION + " (" + Globals.BUILD_DATE + ")";
 
 		// 폼 비활성화
 		m_pPanel1.SetActive(false);
@@ -349,7 +349,7 @@ public class login_sceneMaker : MonoBehaviour
 	{
 		yield return new WaitForEndOfFrame();
 
-		Screen.SetResolution(1800, 1080, true);
+		Screen.SetResolution(Globals.SCREEN_WIDTH, Globals.SCREEN_HEIGHT, true);
 
 		yield return new WaitForEndOfFrame();
 		m_pPanel1.SetActive(true);
@@ -686,7 +686,7 @@ public class login_sceneMaker : MonoBehaviour
 		int iPlatformType = 2; // 0=PC, 1=DX, 2=AOS, 3=IOS
 		aGetParams.Add("platformType", iPlatformType);
 		aGetParams.Add("clientCsvPackVer", UpdateManager.GetInst().GetCsvFilePackVer());
-		aGetParams.Add("ver", "4.4.6");
+		aGetParams.Add("ver", Globals.CLIENT_VERSION);
 		aGetParams.Add("deviceId", SystemInfo.deviceUniqueIdentifier);
 
 		string strCallUrl = "prepare";
@@ -828,8 +828,8 @@ public class login_sceneMaker : MonoBehaviour
 		}
 		aGetParams.Add("lang", LanguageManager.GetInst().GetBaseLanguage());
 		aGetParams.Add("clientCsvPackVer", UpdateManager.GetInst().GetCsvFilePackVer());
-		aGetParams.Add("ver", "4.4.6");
-		aGetParams.Add("roomVer", 32);
+		aGetParams.Add("ver", Globals.CLIENT_VERSION);
+		aGetParams.Add("roomVer", Globals.ROOM_VERSION);
 		aGetParams.Add("deviceId", SystemInfo.deviceUniqueIdentifier);
 
 		string strCallUrl = "regist";
@@ -853,8 +853,8 @@ public class login_sceneMaker : MonoBehaviour
 		
 		aGetParams.Add("lang", LanguageManager.GetInst().GetBaseLanguage());
 		aGetParams.Add("clientCsvPackVer", UpdateManager.GetInst().GetCsvFilePackVer());
-		aGetParams.Add("ver", "4.4.6");
-		aGetParams.Add("roomVer", 32);
+		aGetParams.Add("ver", Globals.CLIENT_VERSION);
+		aGetParams.Add("roomVer", Globals.ROOM_VERSION);
 		aGetParams.Add("deviceId", SystemInfo.deviceUniqueIdentifier);
 
 		string strCallUrl = "login";
@@ -876,8 +876,8 @@ public class login_sceneMaker : MonoBehaviour
 		aGetParams.Add("srl", srl);
 		aGetParams.Add("lang", LanguageManager.GetInst().GetBaseLanguage());
 		aGetParams.Add("clientCsvPackVer", UpdateManager.GetInst().GetCsvFilePackVer());
-		aGetParams.Add("ver", "4.4.6");
-		aGetParams.Add("roomVer", 32);
+		aGetParams.Add("ver", Globals.CLIENT_VERSION);
+		aGetParams.Add("roomVer", Globals.ROOM_VERSION);
 		aGetParams.Add("deviceId", SystemInfo.deviceUniqueIdentifier);
 
 		string strCallUrl = "loginTransfer";

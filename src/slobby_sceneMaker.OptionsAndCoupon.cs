@@ -640,7 +640,7 @@ public partial class slobby_sceneMaker : MonoBehaviour {
 		int maxScore = 0;
 		// The lobby badge shows the best grade across game modes 0 to 2, based on the highest
 		// total score.
-		for(int i=0; i<3; i++)
+		for(int i=0; i<Globals.GAME_MODE_COUNT; i++)
 		{
 			int score = PlayerManager.GetInst().GetTotalScore(i);
 			if(maxScore < score)

@@ -415,7 +415,7 @@ public class sready_sceneMaker : MonoBehaviour
 
         UserManager.GetInst().GetMasterUser().m_isReady = true;
 
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < Globals.MAX_ROOM_USER; i++)
         {
             sready_charSlot pCharacterBack = m_pGrid.GetChild(i).GetComponent<sready_charSlot>();
 

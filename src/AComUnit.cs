@@ -1185,10 +1185,10 @@ public class AComUnit : AUnit
 			}
 			else if(eSelectedState == AIState.eNone)
 			{
-				Point kFriend;
+				Point kRandomPos;
 					
 				int iTestCount = 1;
-				List<int> kFriendDists = new List<int>();
+				List<int> kPathCountList = new List<int>();
 
 				Dictionary<int, Point> kPoints = new Dictionary<int, Point>();
 				int iXIndex, iYIndex;
@@ -1198,26 +1198,26 @@ public class AComUnit : AUnit
 				{
 					// Random walkable tile up to 10 columns and 20 rows away, used as a wander
 					// target.
-					kFriend = FindRandomPlace(
+					kRandomPos = FindRandomPlace(
 						new Point(iXIndex-iIndexRange, iYIndex-(iIndexRange*2)),
 						new Point(iXIndex+iIndexRange, iYIndex+(iIndexRange*2))
 						);
-					if (kPoints.ContainsValue(kFriend))
+					if (kPoints.ContainsValue(kRandomPos))
 					{
 						continue;
 					}
-					int kTempX = kFriend.X;
-					int kTempY = kFriend.Y;
+					int kTempX = kRandomPos.X;
+					int kTempY = kRandomPos.Y;
 					while (true)
 					{
-						List<PathFinderNode> pTPath = MapManager.GetInst().FindPath(new Point(kTempX, kTempY), kFriend);
+						List<PathFinderNode> pTPath = MapManager.GetInst().FindPath(new Point(kTempX, kTempY), kRandomPos);
 						if(pTPath != null)
 						{
 							int iCount = pTPath.Count;
-							kFriendDists.Add(iCount);
+							kPathCountList.Add(iCount);
 							if (!kPoints.ContainsKey(iCount))
 							{
-								kPoints.Add (iCount, kFriend);
+								kPoints.Add (iCount, kRandomPos);
 							}
 							break;
 						}
@@ -1225,11 +1225,11 @@ public class AComUnit : AUnit
 					}
 				}
 				
-				kFriendDists.Sort();
-				kFriendDists.Reverse();
-				if (kFriendDists.Count > 0)
+				kPathCountList.Sort();
+				kPathCountList.Reverse();
+				if (kPathCountList.Count > 0)
 				{
-					pTPos = kPoints[kFriendDists[0]];
+					pTPos = kPoints[kPathCountList[0]];
 					m_kStatePos = pTPos;
 					
 					eSelectedState = AIState.eAvoid;

@@ -804,13 +804,13 @@ public class GateServer
 		
 		// The win rate is smoothed as (wins + 2) / (wins + losses + 10) and truncated to a
 		// percent. A new player gets 2 / 10 = 20; 8 wins and 2 losses give 10 / 20 = 50.
-		int tryZeroCount = PlayerManager.GetInst().GetModeData(loadMode).m_iLoseCount + PlayerManager.GetInst().GetModeData(loadMode).m_iWinCount + 10;
-		int zeroCount = PlayerManager.GetInst().GetModeData(loadMode).m_iWinCount + 2;
+		int totalCount = PlayerManager.GetInst().GetModeData(loadMode).m_iLoseCount + PlayerManager.GetInst().GetModeData(loadMode).m_iWinCount + 10;
+		int winCount = PlayerManager.GetInst().GetModeData(loadMode).m_iWinCount + 2;
 		
 		float ratio;
-		if(tryZeroCount != 0)
+		if(totalCount != 0)
 		{
-			ratio = (float)zeroCount/(float)tryZeroCount;	
+			ratio = (float)winCount/(float)totalCount;	
 		}
 		else
 		{
@@ -1145,13 +1145,13 @@ public class GateServer
 		int loadMode = UserManager.GetInst().m_iGameMode;
 		
 		// This uses the same smoothed win rate as the quick-match request.
-		int tryZeroCount = PlayerManager.GetInst().GetModeData(loadMode).m_iLoseCount + PlayerManager.GetInst().GetModeData(loadMode).m_iWinCount + 10;
-		int zeroCount = PlayerManager.GetInst().GetModeData(loadMode).m_iWinCount + 2;
+		int totalCount = PlayerManager.GetInst().GetModeData(loadMode).m_iLoseCount + PlayerManager.GetInst().GetModeData(loadMode).m_iWinCount + 10;
+		int winCount = PlayerManager.GetInst().GetModeData(loadMode).m_iWinCount + 2;
 		
 		float ratio;
-		if(tryZeroCount != 0)
+		if(totalCount != 0)
 		{
-			ratio = (float)zeroCount/(float)tryZeroCount;	
+			ratio = (float)winCount/(float)totalCount;	
 		}
 		else
 		{

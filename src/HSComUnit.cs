@@ -384,18 +384,18 @@ public class HSComUnit : HSUnit
 		pPathList = null;
 		pTPos = new Point(-1, -1);
 		
-		Unit pTaggerUnit = null;
-		float fOneHp = 0;
+		Unit pMaxHpUnit = null;
+		float fMaxHp = 0;
 		// Finds the enemy with the highest HP. The comparison is strict from 0, so the first one
 		// wins ties and units with HP of 0 or less are never picked.
 		for(int j = 0 ; j < m_pGameScene.m_kUnitList.Count ; j++)
 		{
 			Unit pUnit = m_pGameScene.m_kUnitList[j];
 
-			if(!IsMyTeam(pUnit) && !pUnit.m_isGameOver && fOneHp < pUnit.GetHp())
+			if(!IsMyTeam(pUnit) && !pUnit.m_isGameOver && fMaxHp < pUnit.GetHp())
 			{
-				fOneHp = pUnit.GetHp();
-				pTaggerUnit = pUnit;
+				fMaxHp = pUnit.GetHp();
+				pMaxHpUnit = pUnit;
 			}
 		}
 
@@ -424,7 +424,7 @@ public class HSComUnit : HSUnit
 					else if(m_isSecretHide == true && IsOnBuff(Buff.BuffType.Scanner) == false && pUnit.m_iBushGroup != m_iBushGroup)
 						iDistance2 += 15;
 
-					if(pTaggerUnit == pUnit)
+					if(pMaxHpUnit == pUnit)
 						iDistance2 -= 2;
 					
 					if(iDistance2 < iDistance)

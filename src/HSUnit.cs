@@ -320,14 +320,14 @@ public class HSUnit : Unit
 		// speed.
 		m_fDeldu = dt;
 
-		var distance = Vector3.zero;
+		var dstVec = Vector3.zero;
 
-		distance = CollisionCheck(m_kNetJoyStickVec, speed, dt, dt, true);
-		distance = ObjCollisionWallCheck(distance);//타겟 위치 설정
+		dstVec = CollisionCheck(m_kNetJoyStickVec, speed, dt, dt, true);
+		dstVec = ObjCollisionWallCheck(dstVec);//타겟 위치 설정
 
 		if (!IsOnBuff(Buff.BuffType.TutorialStun) && !IsStun())
 		{
-			m_kTargetPos = distance;
+			m_kTargetPos = dstVec;
 		}		
 
 		var realDistance = Vector2.Distance(new Vector2(m_kTf.localPosition.x, m_kTf.localPosition.y), new Vector2(m_kTargetPos.x, m_kTargetPos.y));

@@ -343,8 +343,8 @@ public class HTComUnit : HTUnit {
 		List<PathFinderNode> Path = null;
 		Path = MapManager.GetInst().FindPath(new Point(iStartX, iStartY), kTargetPos);
 		if (Path != null) {
-		    foreach(PathFinderNode aa in Path) {
-		        Point kIsoCoord = MapManager.GetInst().ConvertOrthToIsoCoord(aa.X, aa.Y);
+		    foreach(PathFinderNode pNode in Path) {
+		        Point kIsoCoord = MapManager.GetInst().ConvertOrthToIsoCoord(pNode.X, pNode.Y);
 		        // Path finder rows run opposite to iso tile rows, so Y is mirrored against 128.
 		        // ConvertPathTileToIsoTile and RegistPathPoint use the same mirror, and all three
 		        // must agree.
@@ -478,9 +478,9 @@ public class HTComUnit : HTUnit {
         if (pPathList != null)
         {
             m_kMovePoint.Clear();
-            foreach (PathFinderNode aa in pPathList)
+            foreach (PathFinderNode pNode in pPathList)
             {
-                Point kIsoCoord = MapManager.GetInst().ConvertOrthToIsoCoord(aa.X, aa.Y);
+                Point kIsoCoord = MapManager.GetInst().ConvertOrthToIsoCoord(pNode.X, pNode.Y);
                 kIsoCoord.Y = 128 - kIsoCoord.Y;
                 m_kMovePoint.Add(kIsoCoord);
             }
@@ -935,9 +935,9 @@ public class HTComUnit : HTUnit {
 							isChaseNot = true;
 						}
 						
-                        Point zz = ConvertPathTileToIsoTile(pPathList[1]);
-                        Vector2 kZZStartTilePos = MapManager.GetInst().GetTileCenterPos(zz.X, zz.Y);
-                        Vector2 kDiff = kZZStartTilePos - AABB.V2(m_kStartNetPos);
+                        Point kFirstStepPos = ConvertPathTileToIsoTile(pPathList[1]);
+                        Vector2 kFirstStepCenter = MapManager.GetInst().GetTileCenterPos(kFirstStepPos.X, kFirstStepPos.Y);
+                        Vector2 kDiff = kFirstStepCenter - AABB.V2(m_kStartNetPos);
                         kDiff.Normalize();
 
                         Vector2 kLeftDir = Quaternion.AngleAxis(45, Vector3.forward) * kDirV2;
@@ -994,9 +994,9 @@ public class HTComUnit : HTUnit {
 
     bool IsContainsPoint(List<PathFinderNode> pList, Point pPos)
     {
-        foreach (PathFinderNode aa in pList)
+        foreach (PathFinderNode pNode in pList)
         {
-            if (ConvertPathTileToIsoTile(aa)==pPos)
+            if (ConvertPathTileToIsoTile(pNode)==pPos)
             {
                 return true;
             }

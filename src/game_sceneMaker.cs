@@ -422,21 +422,21 @@ public class game_sceneMaker : MonoBehaviour
 	{
 		FirstHiddenConditionCheck();
 		int[] TeamTmp = new int[2];
-		int iAverageWinRate = 0;
+		int iWinRateSum = 0;
 		int iTotalCount = 0;
 		
 		for ( int i = 0; i < UserManager.GetInst().GetUserCount(); ++i )
 		{
 			if (!UserManager.GetInst().GetUser(i).m_isCom)
 			{
-				iAverageWinRate += UserManager.GetInst().GetUser(i).m_iWinRate;
+				iWinRateSum += UserManager.GetInst().GetUser(i).m_iWinRate;
 				iTotalCount++;
 			}
 		}
 		
 		// This is an integer average over human players only, so win rates 15 and 20 average to
 		// 17.
-		int fAverageWinRate = iAverageWinRate/iTotalCount;
+		int iAverageWinRate = iWinRateSum/iTotalCount;
 		
 		for (int i = 0; i < UserManager.GetInst().GetUserCount(); ++i)
 		{
@@ -574,11 +574,11 @@ public class game_sceneMaker : MonoBehaviour
 			{
 				if ( UserManager.GetInst().m_iGameMode == (int)UserManager.GameMode.SEEK )
 				{
-					if(fAverageWinRate < 10)
+					if(iAverageWinRate < 10)
 					{
 						((HSComUnit)user.m_pUnit).SetDifficultLevel(1);
 					}
-					else if(fAverageWinRate < 20)
+					else if(iAverageWinRate < 20)
 					{
 						((HSComUnit)user.m_pUnit).SetDifficultLevel(2);
 					}
@@ -596,11 +596,11 @@ public class game_sceneMaker : MonoBehaviour
 				}
 				else if ( UserManager.GetInst().m_iGameMode == (int)UserManager.GameMode.TEAM_SEEK )
 				{
-					if(fAverageWinRate < 10)
+					if(iAverageWinRate < 10)
 					{
 						((HTComUnit)user.m_pUnit).SetDifficultLevel(1);
 					}
-					else if(fAverageWinRate < 20)
+					else if(iAverageWinRate < 20)
 					{
 						((HTComUnit)user.m_pUnit).SetDifficultLevel(2);
 					}
@@ -618,23 +618,23 @@ public class game_sceneMaker : MonoBehaviour
 				{
 					// Arrow bots add an offset to the configured AI level: an average of 22 gives
 					// base + 0.45, and 45 or above gives base + 0.6.
-					if(fAverageWinRate < 10)
+					if(iAverageWinRate < 10)
 					{
 						((AComUnit)user.m_pUnit).m_fDifficultLevel = GameInfoManager.GetInst().m_pArrowBasicGameSetting.m_fAiLevel;
 					}
-					else if(fAverageWinRate < 20)
+					else if(iAverageWinRate < 20)
 					{
 						((AComUnit)user.m_pUnit).m_fDifficultLevel = GameInfoManager.GetInst().m_pArrowBasicGameSetting.m_fAiLevel + 0.2f;
 					}
-					else if(fAverageWinRate < 25)
+					else if(iAverageWinRate < 25)
 					{
 						((AComUnit)user.m_pUnit).m_fDifficultLevel = GameInfoManager.GetInst().m_pArrowBasicGameSetting.m_fAiLevel + 0.45f;
 					}
-					else if(fAverageWinRate < 30)
+					else if(iAverageWinRate < 30)
 					{
 						((AComUnit)user.m_pUnit).m_fDifficultLevel = GameInfoManager.GetInst().m_pArrowBasicGameSetting.m_fAiLevel + 0.5f;
 					}
-					else if(fAverageWinRate < 45)
+					else if(iAverageWinRate < 45)
 					{
 						((AComUnit)user.m_pUnit).m_fDifficultLevel = GameInfoManager.GetInst().m_pArrowBasicGameSetting.m_fAiLevel + 0.55f;
 					}

@@ -295,6 +295,7 @@ public class GateServer
 			
             //연결
             m_iPingCheckCount = Globals.PING_CHECK_COUNT;
+            m_iPing = 0;
 			m_isPingCheck = true;
 
 			// The flag is set only after both buffers exist, since Update reads
@@ -1215,13 +1216,12 @@ public class GateServer
     }
     
     /// <summary>
-    /// Each round gathers five ping replies. OnConnected sets the counter to 5, each reply sends
-    /// the next ping, and the fifth reply divides the summed times by 5. Replies of 100, 120, 140,
-    /// 160 and 180 ms give 700 / 5 = 140, which is below PING_VALUE.
+    /// Each round gathers five ping replies. OnConnected sets the counter to 5 and clears the sum,
+    /// each reply sends the next ping, and the fifth reply divides the summed times by 5. Replies
+    /// of 100, 120, 140, 160 and 180 ms give 700 / 5 = 140, which is below PING_VALUE.
     /// </summary>
     void PingPacketCheck()
     {
-    	if(m_iPingCheckCount == Globals.PING_CHECK_COUNT) m_iPing = 0;
     	m_iPingCheckCount--;
     	
     	if(m_iPingCheckCount > 0)

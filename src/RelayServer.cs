@@ -166,6 +166,7 @@ public class RelayServer
 
             m_pRecvData = new byte[20480];
             m_iPingCount = Globals.PING_CHECK_COUNT;
+            m_iPing = 0;
             // The pending buffer starts empty so Update has nothing to parse until data arrives.
             m_pRecvCompleteData = new byte[0];
 
@@ -562,7 +563,6 @@ public class RelayServer
     {
         if (m_iPingCheckCount < Globals.PING_CHECK_MAX_COUNT)
         {
-            if (m_iPingCount == Globals.PING_CHECK_COUNT) m_iPing = 0;
             --m_iPingCount;
             if (m_iPingCount > 0)
             {

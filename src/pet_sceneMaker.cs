@@ -132,8 +132,8 @@ public class pet_sceneMaker : MonoBehaviour {
 
     /// <summary>
     /// Hides the draw, point, share and ad buttons before a request. They come back through
-    /// ShowPetBuyBtn, or the draw error handlers. Once a pet has been received, the previous result card, pet info, OK button
-    /// and background effect are cleared as well.
+    /// ShowPetBuyBtn, or the draw error handlers. Once a pet has been received, the previous result
+    /// card, pet info, OK button and background effect are cleared as well.
     /// </summary>
     public void PetBtnsEnable()
     {
@@ -397,8 +397,8 @@ public class pet_sceneMaker : MonoBehaviour {
 
     private void WebRequestPetGacha(bool isAdChance)
     {
-        // Blocks BackBtn until ShowPetBuyBtn or an error handler runs. A false m_isPetPointGacha lets a duplicate show
-        // its point reward and lets a gold draw refresh the top bar.
+        // Blocks BackBtn until ShowPetBuyBtn or an error handler runs. A false m_isPetPointGacha
+        // lets a duplicate show its point reward and lets a gold draw refresh the top bar.
         m_isPetGacha = true;
         m_isPetPointGacha = false;
 
@@ -854,8 +854,9 @@ public class pet_sceneMaker : MonoBehaviour {
     public GameObject m_pLoadingPanel;
     public GameObject m_pTopBar;
     /// <summary>
-    /// Set true when a draw request goes out and cleared in ShowPetBuyBtn or when the request fails. While it is true
-    /// BackBtn does nothing, so neither Escape nor the OK button can leave the screen mid-reveal.
+    /// Set true when a draw request goes out and cleared in ShowPetBuyBtn or when the request
+    /// fails. While it is true BackBtn does nothing, so neither Escape nor the OK button can leave
+    /// the screen mid-reveal.
     /// </summary>
     private bool m_isPetGacha;
     public BoneAnimation m_pPickBackgroundEffect;

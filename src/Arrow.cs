@@ -355,7 +355,7 @@ public class Arrow : MonoBehaviour {
 						if (kInstObject != null && kInstObject.GetComponent<ObjBase>() != null)
 						{
 							ObjBase kObj = ObjManager.GetInst().GetObjCache(kInstObject).m_pBaseScript;
-							// A true result stops the tile scan; units are still tested.
+							// A true result stops the tile scan.
 							if (kObj.ArrowCollisionEvent(this , m_pArrowObjList[i]))
 							{
 								break;
@@ -363,6 +363,11 @@ public class Arrow : MonoBehaviour {
 						}
 					}
 				}
+			}
+			// An arrow that an object stopped is back in the pool and hits no unit.
+			if (!m_pArrowObjList[i].m_isActive)
+			{
+				continue;
 			}
 			
 			for(int j = 0; j < pUnit.m_pGameScene.m_kUnitList.Count; j++)
@@ -435,11 +440,12 @@ public class Arrow : MonoBehaviour {
 	public void UnitAttack(ArrowObj arrowObj, AUnit pUnit)
 	{
 		bool _isCritical = false;
+		int iPower = m_iPower;
 		// Critical when the roll is below m_iCriticalRate. The bonus is a percentage, truncated:
 		// power 15 at value 50 gives 15 + 7 = 22.
 		if (Chemi.Random.Range (1, 99) < m_iCriticalRate) {
 			_isCritical = true;
-			m_iPower = m_iPower + (int)((float)m_iPower * (m_fCriticalValue / 100));
+			iPower = m_iPower + (int)((float)m_iPower * (m_fCriticalValue / 100));
 		}
 
 		// isVibrate 0, the default, leaves vibration on: 300 for the local victim, 100 for the
@@ -457,7 +463,7 @@ public class Arrow : MonoBehaviour {
 			}
 		}
 
-		pUnit.ArrowHit(m_iPower, _isCritical);
+		pUnit.ArrowHit(iPower, _isCritical);
 		if(pUnit == pUnit.m_pGameScene.m_pMe)
 		{
 			m_pUnit.m_pGameScene.ShackCamera();
@@ -467,7 +473,7 @@ public class Arrow : MonoBehaviour {
 			m_pUnit.m_pGameScene.ShackCamera();
 		}
 		// The total includes any critical bonus.
-		((AUnit)m_pUnit).m_iTotalDamage += m_iPower;
+		((AUnit)m_pUnit).m_iTotalDamage += iPower;
 		DestroyArrow(arrowObj, pUnit.gameObject, pUnit.transform.localPosition + new Vector3(0.0f, 0.25f, -10.0f), Effect_obj.Type.UnitHit);
 	}
 

@@ -335,6 +335,25 @@ public class GameTests
 		Assert.Single(me.GetShotArrowList());
 	}
 
+	// a critical hit adds its bonus to that hit alone: the arrow's later hits deal its power again
+	[Fact]
+	public void Arrow_critical_bonus_counts_for_its_own_hit_only()
+	{
+		game_sceneMaker g = QuickMatch("Critical", 2);
+		var me = (AUnit)g.m_pMe;
+		var target = (AUnit)g.m_kUnitList.First(x => x != me);
+		var arrow = new Arrow(me, Arrow.ArrowType.Multi4);
+		Chemi.Random.InitRandom(1);
+		for (int i = 0; i < 100; i++)
+		{
+			int total = me.m_iTotalDamage;
+			target.OffsetHp(target.m_fHpMax);
+			arrow.UnitAttack(new Arrow.ArrowObj { m_pArrowObj = ObjectPoolManager.GetInst().m_pArrowPool.PopObject() }, target);
+			Assert.Contains(me.m_iTotalDamage - total, new[] { 10, 15 });
+			Assert.Equal(target.m_fHpMax - (me.m_iTotalDamage - total), target.GetHp());
+		}
+	}
+
 	[Fact]
 	public void Gate_client_joins_frames_cut_across_reads_or_sent_together_and_drops_a_short_one()
 	{
